@@ -346,11 +346,11 @@ namespace Leopard.Cache
         static LeopardConfigs()
         {
             //ApplicationFolder
-            m_ApplicationFolder = AppDomain.CurrentDomain.BaseDirectory;
+            m_ApplicationFolder = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             //应用区分不同的目录
             m_ApplicationFolder = ApplicationFolder.Replace(@"\bin\Debug\", string.Empty);
 
-            int idx = m_ApplicationFolder.LastIndexOf(@"\");
+            int idx = m_ApplicationFolder.LastIndexOf(Path.DirectorySeparatorChar);
             m_ApplicationFolder = ApplicationFolder.Substring(0, idx + 1);
 
             if (LeopardGlobalVariables.CheckVsDesignMode)
@@ -585,7 +585,7 @@ namespace Leopard.Cache
         /// <returns>绝对路径</returns>
         public static string GetLeopardPath(string relativePath)
         {
-            return string.Format(@"{0:S}\{1:S}", LeopardFolder, relativePath);
+            return string.Format(@"{0:S}\{1:S}", LeopardFolder, relativePath).Replace('\\', Path.DirectorySeparatorChar);
         }
 
         /// <summary>
@@ -1022,7 +1022,7 @@ namespace Leopard.Cache
         /// <returns>绝对路径</returns>
         public static string GetAbsolutePath(string relativePath)
         {
-            return ApplicationFolder + relativePath;
+            return (ApplicationFolder + relativePath).Replace('\\', Path.DirectorySeparatorChar);
         }
 
         /// <summary>

@@ -2,8 +2,6 @@ using System.Collections;
 
 using Leopard.Util;
 using Leopard.Data;
-using Leopard.Common;
-using Leopard.Xml;
 
 namespace Leopard.Cache
 {

@@ -915,6 +915,10 @@ namespace Leopard.Data
                 {
                     strXecSql += "select LAST_INSERT_ROWID();";
                 }
+                else if (dbm.DBMS == EDBMS.MySql.ToString())
+                {
+                    strXecSql += "select @@identity;";
+                }
             }
 
             if (isDirectGenIdentity && dbm.DBMS != EDBMS.Access.ToString())

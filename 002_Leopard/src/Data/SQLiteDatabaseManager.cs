@@ -4,7 +4,6 @@ using System.Data.SQLite;
 using System.Data.Common;
 using System.Collections;
 using Leopard.Util;
-using Leopard.DataDefine;
 using Newtonsoft.Json.Linq;
 using System.IO;
 

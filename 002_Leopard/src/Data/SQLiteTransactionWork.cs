@@ -3,7 +3,6 @@ using System.Data.SQLite;
 using System.Data.Common;
 using System.Collections;
 using Leopard.Util;
-using Leopard.DataDefine;
 
 namespace Leopard.Data
 {

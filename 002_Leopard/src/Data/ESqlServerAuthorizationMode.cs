@@ -1,0 +1,11 @@
+namespace Leopard.Data
+{
+    /// <summary>
+    /// SqlServer登录模式
+    /// </summary>
+    public enum ESqlServerAuthorizationMode
+    {
+        Windows,
+        SqlServer
+    }
+}

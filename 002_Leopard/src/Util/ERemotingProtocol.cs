@@ -1,0 +1,11 @@
+namespace Leopard.Util
+{
+    /// <summary>
+    /// 远程调用协议
+    /// </summary>
+    public enum ERemotingProtocol
+    {
+        Http,
+        Tcp
+    }
+}
