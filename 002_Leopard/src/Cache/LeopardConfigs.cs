@@ -959,6 +959,15 @@ namespace Leopard.Cache
 
             //DBMS
             DBMS = EDBMS.SqlServer;
+            if ((ReadServerIniValue("Database", "DBMS") ?? string.Empty).ToLower().Equals("mysql"))
+            {
+                DBMS = EDBMS.MySql;
+                MySqlServerName = ReadServerIniValue("MySql", "Server");
+                MySqlDatabaseName = ReadServerIniValue("MySql", "Database");
+                MySqlUserName = ReadServerIniValue("MySql", "UserName");
+                MySqlPassword = ReadServerIniValue("MySql", "Password");
+                return ret.ReturnSuccess();
+            }
 
             //SqlServerAuthorizationMode
             value = ReadServerIniValue("SqlServer", "AuthorizationMode");

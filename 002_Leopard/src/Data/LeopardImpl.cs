@@ -29,6 +29,17 @@ namespace Leopard.Data
         #region 用户登录
         public LeopardReturn Login(string LoginName, string LoginPassword, out int OperatorID)
         {
+            if (LeopardConfigs.IsRemotingConnectMode == true)
+            {
+                LeopardRemotingRequest oRequest = new LeopardRemotingRequest(this);
+
+                oRequest.AddNonRefRequestField("LoginName", LoginName);
+                oRequest.AddNonRefRequestField("LoginPassword", LoginPassword);
+
+                LeopardReturn oReturn = oRequest.Call();
+                OperatorID = Convert.ToInt32(oRequest.GetResponseFieldValue("OperatorID"));
+                return oReturn;
+            }
             string sql;
             DbDataReader pReader;
 

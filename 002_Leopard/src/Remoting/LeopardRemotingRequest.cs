@@ -52,6 +52,8 @@ namespace Leopard.Remoting
         /// </summary>
         public void AddRequestField(string fieldName, object fieldValue, bool isRefField)
         {
+            //空值不传送，服务端取参数默认值
+            if (fieldValue == null) return;
             m_RequestFields.Add(new LeopardRemotingField(fieldName, fieldValue, isRefField));
         }
         /// <summary>

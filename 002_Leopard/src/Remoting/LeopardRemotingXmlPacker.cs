@@ -511,7 +511,7 @@ namespace Leopard.Remoting
             {
                 XmlDocument xDocument = new XmlDocument();
                 xDocument.XmlResolver = null;
-                xDocument.LoadXml(UnpackContent);
+                xDocument.LoadXml(UnpackContent.TrimStart('\uFEFF'));
 
                 XmlElement xInvokeInfoNode = (XmlElement)xDocument.SelectSingleNode("/Root/InvokeInfo");
                 if (xInvokeInfoNode == null)
