@@ -27,7 +27,7 @@ namespace Leopard.Update
 
         public UpdateManager()
         {
-            m_UpdateTempFolder = @"C:\LeopardUpdate\Temp";
+            m_UpdateTempFolder = Path.Combine(Path.GetTempPath(), @"LeopardUpdate", @"Temp");
             m_TableDataSubFolder = @"TableData";
             m_TableSchemaSubFolder = @"TableSchema";
             m_ProgramFileSubFolder = @"ProgramFile";
@@ -84,6 +84,7 @@ namespace Leopard.Update
                 OnSendLog(l.ReturnMessage);
                 return;
             }
+            OnSendLog("解压更新包成功！");
 
             //2、更新表结构
             Thread.Sleep(250);
@@ -131,7 +132,7 @@ namespace Leopard.Update
         {
             LeopardReturn ret = new LeopardReturn();
 
-            int li_loc = PackageFilePath.LastIndexOf('\\');
+            int li_loc = PackageFilePath.LastIndexOf(Path.DirectorySeparatorChar);
             if (li_loc <= 0)
             {
                 ret.ReturnCode = "1001";
@@ -162,7 +163,7 @@ namespace Leopard.Update
 
             string[] _sFileObjectNames, _sFileNames;
             string sTableSchemaCfgFileName, sTableSchemaFileName, sSqlStatement;
-            sTableSchemaCfgFileName = string.Format(@"{0:S}\TableSchema.cfg", m_UpdateTempFolder);
+            sTableSchemaCfgFileName = string.Format(@"{0:S}\TableSchema.cfg", m_UpdateTempFolder).Replace('\\', Path.DirectorySeparatorChar);
             if (!File.Exists(sTableSchemaCfgFileName))
             {
                 ret.ReturnCode = "0001";
@@ -179,7 +180,7 @@ namespace Leopard.Update
                 transactionWork.BeginTransition();
                 foreach (string sTableSchemaFileObjectName in _sFileObjectNames)
                 {
-                    sTableSchemaFileName = string.Format(@"{0:S}\{1:S}\{2:S}", m_UpdateTempFolder, m_TableSchemaSubFolder, sTableSchemaFileObjectName);
+                    sTableSchemaFileName = string.Format(@"{0:S}\{1:S}\{2:S}", m_UpdateTempFolder, m_TableSchemaSubFolder, sTableSchemaFileObjectName).Replace('\\', Path.DirectorySeparatorChar);
                     if (!IsUnderFolder(string.Format(@"{0:S}\{1:S}", m_UpdateTempFolder, m_TableSchemaSubFolder), sTableSchemaFileName) || !File.Exists(sTableSchemaFileName))
                     {
                     }
@@ -243,7 +244,7 @@ namespace Leopard.Update
 
             string[] _sFileObjectNames;
             string sTableDataCfgFileName, sTableDataFileName, sSqlStatement;
-            sTableDataCfgFileName = string.Format(@"{0:S}\TableData.cfg", m_UpdateTempFolder);
+            sTableDataCfgFileName = string.Format(@"{0:S}\TableData.cfg", m_UpdateTempFolder).Replace('\\', Path.DirectorySeparatorChar);
             if (!File.Exists(sTableDataCfgFileName))
             {
                 ret.ReturnCode = "0001";
@@ -259,7 +260,7 @@ namespace Leopard.Update
                 transactionWork.BeginTransition();
                 foreach (string sTableDataFileObjectName in _sFileObjectNames)
                 {
-                    sTableDataFileName = string.Format(@"{0:S}\{1:S}\{2:S}", m_UpdateTempFolder,m_TableDataSubFolder,sTableDataFileObjectName);
+                    sTableDataFileName = string.Format(@"{0:S}\{1:S}\{2:S}", m_UpdateTempFolder,m_TableDataSubFolder,sTableDataFileObjectName).Replace('\\', Path.DirectorySeparatorChar);
                     if (!IsUnderFolder(string.Format(@"{0:S}\{1:S}", m_UpdateTempFolder, m_TableDataSubFolder), sTableDataFileName) || !File.Exists(sTableDataFileName))
                     {
                     }
@@ -277,7 +278,7 @@ namespace Leopard.Update
                     }
                 }
                 transactionWork.Commit();
-                OnSendLog("更新表结构成功！");
+                OnSendLog("更新表数据成功！");
             }
 
             return ret.ReturnSuccess();
@@ -292,7 +293,7 @@ namespace Leopard.Update
             LeopardReturn ret = new LeopardReturn();
 
             string source, target;
-            string sProgramFileCfgFileName = string.Format(@"{0:S}\ProgramFile.cfg", m_UpdateTempFolder);
+            string sProgramFileCfgFileName = string.Format(@"{0:S}\ProgramFile.cfg", m_UpdateTempFolder).Replace('\\', Path.DirectorySeparatorChar);
             if (!File.Exists(sProgramFileCfgFileName))
             {
                 ret.ReturnCode = "0001";
@@ -305,8 +306,8 @@ namespace Leopard.Update
             {
                 foreach (string _sFileObjectName in _sFileObjectNames)
                 {
-                    source = string.Format(@"{0:S}\{1:S}\{2:S}", m_UpdateTempFolder,m_ProgramFileSubFolder, _sFileObjectName);
-                    target = string.Format(@"{0:S}\{1:S}", m_SetupFolder, _sFileObjectName);
+                    source = string.Format(@"{0:S}\{1:S}\{2:S}", m_UpdateTempFolder,m_ProgramFileSubFolder, _sFileObjectName).Replace('\\', Path.DirectorySeparatorChar);
+                    target = string.Format(@"{0:S}\{1:S}", m_SetupFolder, _sFileObjectName).Replace('\\', Path.DirectorySeparatorChar);
                     if (!IsUnderFolder(string.Format(@"{0:S}\{1:S}", m_UpdateTempFolder, m_ProgramFileSubFolder), source) || !IsUnderFolder(m_SetupFolder, target))
                     {
                         ret.ReturnCode = "0003";
@@ -331,7 +332,7 @@ namespace Leopard.Update
 
         private static bool IsUnderFolder(string folder, string path)
         {
-            string root = Path.GetFullPath((folder ?? string.Empty) + @"\");
+            string root = Path.GetFullPath(((folder ?? string.Empty) + @"\").Replace('\\', Path.DirectorySeparatorChar));
             string full = Path.GetFullPath(path);
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
