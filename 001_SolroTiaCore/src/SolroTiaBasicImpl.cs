@@ -4,7 +4,6 @@ using System.Data.Common;
 using System.Web;
 using Leopard.Cache;
 using Leopard.Data;
-using Leopard.Meta.Data;
 using Leopard.Remoting;
 using Leopard.Util;
 
@@ -41,10 +40,10 @@ namespace SolroTia.Core
             Return = DatabaseFactory.GetCurrent().GetDataTable(SqlString, Parameters);
 			if(Return.IsUnSuccess())
 				return TargetReturn.ReturnError(Return,"获取操作员失败");
-			if(Return.GetDataTable().Rows.Count <= 0)
+			if(Return.ReturnTable.Rows.Count <= 0)
 				return TargetReturn.ReturnError("0001","帐号或者密码不正确");
 			int OperatorID;
-			OperatorID = Convert.ToInt32(Return.GetDataTable().Rows[0]["OperatorID"]);
+			OperatorID = Convert.ToInt32(Return.ReturnTable.Rows[0]["OperatorID"]);
 			Parameter.OperatorID = OperatorID;
 			TargetReturn.SetValue("OperatorID",OperatorID);
 			// 根据执行角色设定会话ID

@@ -3,9 +3,7 @@ using Leopard.Cache;
 using Leopard.Data;
 using Leopard.Entity;
 using Leopard.Util;
-using Leopard.Web;
 using Leopard.WinForms.Base;
-using Leopard.WinForms.Forms;
 using System.Windows.Forms;
 
 namespace SolroTia.Core

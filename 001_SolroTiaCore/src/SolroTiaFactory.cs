@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using Leopard.Remoting;
 using Leopard.Cache;
+using Leopard.Util;
 
 namespace SolroTia.Core
 {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Leopard.Cache;
 using Leopard.Data;
+using Leopard.Util;
 using MySql.Data.MySqlClient;
 using Xunit;
 
@@ -84,6 +85,8 @@ namespace SolroTia.Tests
         {
             Create();
             Check(LeopardConfigs.LoadConfigs());
+            //直连数据库的单机方式
+            LeopardConfigs.ApplicationRole = EApplicationRole.Single;
             LeopardConfigs.MySqlServerName = Host + ":" + Port;
             LeopardConfigs.MySqlDatabaseName = Name;
             LeopardConfigs.MySqlUserName = User;

@@ -1,0 +1,17 @@
+namespace SolroTia.Core
+{
+    /// <summary>
+    /// 销售单据类型
+    /// </summary>
+    public enum SaleBillType
+    {
+        /// <summary>
+        /// 销售
+        /// </summary>
+        Sale = 1,
+        /// <summary>
+        /// 销售退货
+        /// </summary>
+        Refund = 2
+    }
+}
