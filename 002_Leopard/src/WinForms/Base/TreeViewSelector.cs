@@ -6,7 +6,6 @@ using System.Drawing;
 using System.ComponentModel.Design.Serialization;
 using System.ComponentModel.Design;
 using Leopard.Data;
-using Leopard.Data.WinForms;
 
 namespace Leopard.WinForms.Base
 {

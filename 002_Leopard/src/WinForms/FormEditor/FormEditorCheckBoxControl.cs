@@ -4,11 +4,9 @@ using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 
 using Leopard.Data;
-using Leopard.Data.Invocation;
 using Leopard.Util;
 using Leopard.WinForms;
 using Leopard.WinForms.Base;
-using Leopard.WinForms.Helper;
 
 
 namespace Leopard.WinForms.FormEditor

@@ -6,11 +6,9 @@ using System.Windows.Forms;
 using Leopard;
 using Leopard.Cache;
 using Leopard.Util;
-using Leopard.Base;
 using Leopard.Data;
 using Leopard.WinForms.Base;
 using Leopard.WinForms.Base.Input;
-using Leopard.WinForms.Base.Grid;
 using Leopard.WinForms.Base.Designer;
 
 namespace Leopard.WinForms.FormEditor

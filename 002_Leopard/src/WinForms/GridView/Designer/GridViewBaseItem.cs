@@ -5,6 +5,7 @@ using System.Xml;
 using Leopard.Util;
 using Leopard.Data;
 using Leopard.Cache;
+using Leopard.WinForms.FormEditor.Designer;
 
 namespace Leopard.WinForms.GridView.Designer
 {

@@ -8,7 +8,7 @@ using Leopard.Data;
 using Leopard.Util;
 using Leopard.WinForms.Base;
 using Leopard.WinForms.GridView;
-using Leopard.WinForms.StaticView.Body;
+using Leopard.WinForms.FormEditor.Designer;
 using Leopard.Cache;
 
 namespace Leopard.WinForms.GridView.Designer
