@@ -1,5 +1,4 @@
 using System;
-using Leopard.Window;
 using Leopard.Data;
  
 namespace SolroTia.PSIF.Core

@@ -7,8 +7,6 @@ using System.Data;
 using Leopard.Data;
 using Leopard.Util;
 using Leopard.Cache;
-using Leopard.Serialization;
-using Leopard.Forestlet;
 using Leopard.Remoting;
 using SolroTia.Core;
 

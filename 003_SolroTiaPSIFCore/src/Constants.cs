@@ -130,7 +130,8 @@ namespace SolroTia.PSIF.Core
     public enum EProductScopeItemMode
     {
         Inclusion = 1,
-        Exclusion = 2
+        Exclusion = 2,
+        Include = Inclusion,
     }
     public enum EProductScopeItemType
     {
@@ -186,11 +187,13 @@ namespace SolroTia.PSIF.Core
     public enum EProductStockChangeType
     {
         StockInit = 1, StockIn = 2, StockOut = 3,
+        CostPriceCorrect = 4,
     }
     public enum EProductStockChangeStatus
     {
         OK = 1,
         Cancel = 2,
+        Normal = OK, Cancelled = Cancel,
     }
     public enum EStockProfitLossType
     {

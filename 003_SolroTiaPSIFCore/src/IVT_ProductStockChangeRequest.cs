@@ -1,7 +1,5 @@
 using Leopard;
-using Leopard.Password;
 using Leopard.Data;
-using Leopard.Web;
 
 namespace SolroTia.PSIF.Core
 {

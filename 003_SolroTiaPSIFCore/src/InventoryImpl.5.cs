@@ -274,7 +274,7 @@ namespace SolroTia.PSIF.Core
             dbCmd += " where a.DomainID=@DomainID";
             if (WarehouseID != 0) dbCmd += " and a.WarehouseID=@WarehouseID";
             if (ProductID != 0) dbCmd += " and a.ProductID=@ProductID";
-            leoRtn = DatabaseFactory.GetCurrent().GetDataTable(dbCmd, htParms, StartIndex, MaxCount, ref currDataTable);
+            leoRtn = DatabaseFactory.GetCurrent().GetDataTable(dbCmd, htParms, StartIndex, MaxCount, out currDataTable);
             if (leoRtn.IsUnSuccess())
                 return psiRtn.ReturnError(leoRtn, "查询商品库存列表失败");
 
@@ -416,7 +416,7 @@ namespace SolroTia.PSIF.Core
                       left join BSC_ProductSpec f on b.DomainID=f.DomainID and b.ProductSpecID=f.ProductSpecID 
                       left join LPD_Operator g on a.DomainID=g.DomainID and a.OperatorID=g.OperatorID 
                       where " + where + " order by a.CreateTime desc";
-            leoRtn = DatabaseFactory.GetCurrent().GetDataTable(dbCmd, htParms, StartIndex, MaxCount, ref currDataTable);
+            leoRtn = DatabaseFactory.GetCurrent().GetDataTable(dbCmd, htParms, StartIndex, MaxCount, out currDataTable);
             if (leoRtn.IsUnSuccess())
                 return psiRtn.ReturnError(leoRtn, "查询商品规格列表失败");
 
@@ -486,7 +486,7 @@ namespace SolroTia.PSIF.Core
                       left join BSC_ProductCategory e on d.DomainID=e.DomainID and d.ProductCategoryID=e.ProductCategoryID 
                       left join BSC_ProductSpec f on b.DomainID=f.DomainID and b.ProductSpecID=f.ProductSpecID 
                       where " + where + " order by a.CreateTime desc";
-            leoRtn = DatabaseFactory.GetCurrent().GetDataTable(dbCmd, htParms, StartIndex, MaxCount, ref currDataTable);
+            leoRtn = DatabaseFactory.GetCurrent().GetDataTable(dbCmd, htParms, StartIndex, MaxCount, out currDataTable);
             if (leoRtn.IsUnSuccess())
                 return psiRtn.ReturnError(leoRtn, "查询商品规格列表失败");
 

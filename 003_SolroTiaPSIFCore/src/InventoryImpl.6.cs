@@ -11,7 +11,6 @@ using Leopard.Cache;
 using Leopard.Remoting;
 using Leopard.Data;
 using Leopard.Util;
-using Leopard.Web;
 using SolroTia.Core;
 
 namespace SolroTia.PSIF.Core
@@ -21,7 +20,7 @@ namespace SolroTia.PSIF.Core
 	 */
 
 
-	public class InventoryImpl : LeopardRemotingService
+	public partial class InventoryImpl : LeopardRemotingService
 	{
 
 		//提交库存变动记录
@@ -199,7 +198,7 @@ namespace SolroTia.PSIF.Core
                     DataTable DataTable = null;
                     string sql = "select * from IVT_ProductStockDetail where ProductStockID={0:D} and Quantity>0 order by ProductStockDetailID ASC";
                     sql = string.Format(sql, ProductStock.ProductStockID);
-                    ret = transactionWork.GetDataTable(sql, ref DataTable);
+                    ret = transactionWork.GetDataTable(sql, out DataTable);
                     if (ret.IsUnSuccess())
                     {
                         return Return.ReturnError(ret, "查询商品库存明细列表失败");
@@ -609,7 +608,7 @@ namespace SolroTia.PSIF.Core
             sql = "select a.*,b.ProductSkuPairValue from IVT_ProductStock a " +
                 " left join BSC_ProductSpec b on a.DomainID=b.DomainID and b.ProductSpecID=a.ProductSpecID " +
                 " where " + filter;
-            ret =  DatabaseFactory.GetCurrent().GetDataTable(sql, HashParam, ref DataTable);
+            ret =  DatabaseFactory.GetCurrent().GetDataTable(sql, HashParam, out DataTable);
             //获取商品库存列表，一般都是从某个指定的库存点查询
             if (ret.IsUnSuccess())
             {

@@ -8,10 +8,6 @@ namespace SolroTia.PSIF.Core
     using Leopard;
     using Leopard.Cache;
     using Leopard.Data;
-    using Leopard.Web;
-    using Leopard.WinForms;
-    using Leopard.WinForms.Grid;
-    using Leopard.WinForms.AdvEditors;
     using Leopard.Remoting;
     using SolroTia.Core;
     #endregion

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using Leopard.Data;
-using La = global::Leopard.Linq;
 namespace SolroTia.PSIF.Core
 {
 	///<summary>

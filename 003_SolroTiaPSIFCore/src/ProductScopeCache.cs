@@ -1,6 +1,5 @@
 using System.Collections;
 using SolroTia.Core;
-using Leopard.Core;
 using Leopard.Data;
 
 namespace SolroTia.PSIF.Core

@@ -4,7 +4,6 @@ using System.Data;
 
 using Leopard;
 using Leopard.Data;
-using Leopard.Expression;
 using Leopard.Util;
 
 using SolroTia.Core;
@@ -152,7 +151,6 @@ namespace SolroTia.PSIF.Core
 			}
 
 			// 处理
-			BSC_ProductSkuConfigEx ProductSkuConfigEx ;
 			BSC_ProductCategorySkuConfigEx ProductCategorySkuConfigEx ;
 			foreach(BSC_ProductCategorySkuConfig ProductCategorySkuConfig in ProductCategorySkuConfigQueryer.EntityList)
 			{
@@ -171,7 +169,7 @@ namespace SolroTia.PSIF.Core
 					m_ProductCategorySkuConfigExList.Add(ProductCategorySkuConfigEx);
 				}
 
-				ProductSkuConfigEx = GetProductSkuConfigEx(ProductCategorySkuConfig.ProductSkuID);
+				BSC_ProductSkuConfigEx ProductSkuConfigEx = GetProductSkuConfigEx(ProductCategorySkuConfig.ProductSkuID);
 				ProductCategorySkuConfigEx.ProductSkuConfigExList.Add(ProductSkuConfigEx);
 			}
 			

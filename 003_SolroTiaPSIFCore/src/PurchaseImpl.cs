@@ -4,10 +4,8 @@ using System.Web;
 using System.Collections;
 
 using Leopard.Util;
-using Leopard.IO;
 using Leopard.Cache;
 using Leopard.Data;
-using Leopard.Net;
 using Leopard.Remoting;
 
 using SolroTia.Core;
@@ -228,7 +226,7 @@ namespace SolroTia.PSIF.Core
                 " left join BSC_ProductCategory d on c.DomainID=d.DomainID and c.ProductCategoryID=d.ProductCategoryID " +
                 " left join BSC_ProductSpec e on a.DomainID=e.DomainID and a.ProductSpecID=e.ProductSpecID " +
                 " where a.DomainID=@DomainID and a.OrderID=@OrderID";
-            Return = DatabaseFactory.GetCurrent().GetDataTable(Sql, SqlParameters, ref RecordTable);
+            Return = DatabaseFactory.GetCurrent().GetDataTable(Sql, SqlParameters, out RecordTable);
 
             //如果查询失败，则返回
             if (Return.IsUnSuccess())
@@ -630,7 +628,7 @@ namespace SolroTia.PSIF.Core
                 " left join BSC_ProductSpec c on a.DomainID=c.DomainID and a.ProductSpecID=c.ProductSpecID " +
                 " where {0:S}";
             Sql = string.Format(Sql, Filter);
-            Return = DatabaseFactory.GetCurrent().GetDataTable(Sql, SqlParameters, ref RecordTable);
+            Return = DatabaseFactory.GetCurrent().GetDataTable(Sql, SqlParameters, out RecordTable);
 
             //如果查询失败，则返回
             if (Return.IsUnSuccess())
@@ -1824,7 +1822,7 @@ namespace SolroTia.PSIF.Core
                 " left join BSC_ProductSpec f on a.DomainID=f.DomainID and a.ProductSpecID=f.ProductSpecID " +
                 " left join BSC_Branch h on b.DomainID=h.DomainID and b.BranchID=h.BranchID " +
                 " where " + Filter + " order by b.BillDate desc,b.BillTime desc";
-            Return = DatabaseFactory.GetCurrent().GetDataTable(Sql, SqlParameters, StartIndex, MaxCount, ref RecordTable);
+            Return = DatabaseFactory.GetCurrent().GetDataTable(Sql, SqlParameters, StartIndex, MaxCount, out RecordTable);
 
             //如果查询失败，则返回
             if (Return.IsUnSuccess())
@@ -1997,7 +1995,7 @@ namespace SolroTia.PSIF.Core
                 " left join BSC_Product d on d.DomainID=@DomainID and c.ProductID=d.ProductID" +
                 " left join BSC_ProductSpec e on e.DomainID=@DomainID and c.ProductSpecID=e.ProductSpecID" +
                 " order by c.TotalAmount desc,c.TotalQuantity desc";
-            Return = DatabaseFactory.GetCurrent().GetDataTable(Sql, SqlParameters, StartIndex, MaxCount, ref RecordTable);
+            Return = DatabaseFactory.GetCurrent().GetDataTable(Sql, SqlParameters, StartIndex, MaxCount, out RecordTable);
 
             //如果查询失败，则返回
             if (Return.IsUnSuccess())
@@ -2168,7 +2166,7 @@ namespace SolroTia.PSIF.Core
                " left join BSC_ProductSpec g on a.DomainID=g.DomainID and a.ProductSpecID=g.ProductSpecID " +
                " left join BSC_Branch h on b.DomainID=h.DomainID and b.BranchID=h.BranchID " +
                " where " + Filter + " order by b.BillDate desc,b.BillTime desc";
-            Return = DatabaseFactory.GetCurrent().GetDataTable(Sql, SqlParameters, StartIndex, MaxCount, ref RecordTable);
+            Return = DatabaseFactory.GetCurrent().GetDataTable(Sql, SqlParameters, StartIndex, MaxCount, out RecordTable);
 
             //如果查询失败，则返回
             if (Return.IsUnSuccess())

@@ -5,8 +5,6 @@ using Leopard.Data;
 using Leopard.Cache;
 using Leopard.Remoting;
 using Leopard.Util;
-using Leopard.DB;
-using Leopard.Collections;
 using SolroTia.Core;
 
 namespace SolroTia.PSIF.Core
@@ -222,13 +220,13 @@ namespace SolroTia.PSIF.Core
                 ht["DomainID"] = LeopardFactory.GetDomainID();
                 ht["OrderID"] = OrderID;
 
-                lr = DatabaseFactory.GetCurrent().GetDataTable(sql, ht, ref datatable);
+                lr = DatabaseFactory.GetCurrent().GetDataTable(sql, ht, out datatable);
                 if (lr.IsUnSuccess())
                 {
                     return ret.ReturnError(lr, "查询商品规格列表失败");
                 }
 
-                lr = PSIFFactory.GetProductSkuConfigCache().SupplyProductSkuPairTextToDataTable(datatable);
+                lr = PSIFFactory.GetProductSkuConfigCache().SupplyProductSkuPairTextToDataTable(datatable, false);
                 if (lr.IsUnSuccess())
                 {
                     return lr.ReturnError(lr, "补充商品SKU对文本失败");
@@ -635,7 +633,7 @@ namespace SolroTia.PSIF.Core
                 #endregion
 
                 #region 执行SQL
-                lr = DatabaseFactory.GetCurrent().GetDataTable(sql, parameters, ref datatable);
+                lr = DatabaseFactory.GetCurrent().GetDataTable(sql, parameters, out datatable);
                 if (lr.IsUnSuccess())
                 {
                     return ret.ReturnError(lr, "查询商品规格列表失败");
@@ -2093,7 +2091,7 @@ namespace SolroTia.PSIF.Core
                 sql = string.Format(sql, wherestr);
                 //执行sql
 
-                lr = DatabaseFactory.GetCurrent().GetDataTable(sql, parameters, StartIndex, MaxCount, ref datatable);
+                lr = DatabaseFactory.GetCurrent().GetDataTable(sql, parameters, StartIndex, MaxCount, out datatable);
                 if (lr.IsUnSuccess())
                 {
                     return ret.ReturnError(lr, "查询销售明细列表失败");
@@ -2426,7 +2424,7 @@ namespace SolroTia.PSIF.Core
                         + " left join BSC_ProductSpec g on a.DomainID=g.DomainID and a.ProductSpecID=g.ProductSpecID "
                         + " where " + wherestr + " order by b.BillDate desc,b.BillTime desc";
 
-                lr = DatabaseFactory.GetCurrent().GetDataTable(sql, parameters, StartIndex, MaxCount, ref datatable);
+                lr = DatabaseFactory.GetCurrent().GetDataTable(sql, parameters, StartIndex, MaxCount, out datatable);
                 if (lr.IsUnSuccess())
                 {
                     return ret.ReturnError(lr, "查询商品销售明细列表失败");
@@ -2800,7 +2798,7 @@ namespace SolroTia.PSIF.Core
                         + " left join BSC_Branch h on a.DomainID=h.DomainID and a.BranchID=h.BranchID "
                         + wherestr
                         + " group by a.BillType";
-                lr = DatabaseFactory.GetCurrent().GetDataTable(sql, parameters, ref dt);
+                lr = DatabaseFactory.GetCurrent().GetDataTable(sql, parameters, out dt);
                 if (lr.IsUnSuccess())
                 {
                     return ret.ReturnError(lr, "查询营业销售数据失败");
@@ -2863,7 +2861,7 @@ namespace SolroTia.PSIF.Core
 
                 sql = string.Format(sql, wherestr);
 
-                lr = DatabaseFactory.GetCurrent().GetDataTable(sql, parameters, ref dt);
+                lr = DatabaseFactory.GetCurrent().GetDataTable(sql, parameters, out dt);
                 if (lr.IsUnSuccess())
                 {
                     return ret.ReturnError(lr, "查询采购数据失败");

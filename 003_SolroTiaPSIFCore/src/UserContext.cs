@@ -1,14 +1,8 @@
 using Leopard;
-using Leopard.Text;
 using Leopard.Data;
 using Leopard.Util;
-using Leopard.Xml;
-using Leopard.Windows;
-using Leopard.Authority;
-using Leopard.Tree;
 using SolroTia;
 using SolroTia.Core;
-using SolroTia.Core.Data;
 
 namespace SolroTia.PSIF.Core
 {

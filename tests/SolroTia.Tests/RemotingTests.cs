@@ -83,3 +83,35 @@ namespace SolroTia.Tests
         }
     }
 }
+
+namespace SolroTia.Tests
+{
+    /// <summary>
+    /// 客户端经运行中的服务端调用(HTTP 与 TCP)
+    /// </summary>
+    public class ServerRemotingTests
+    {
+        [Theory]
+        [InlineData(Leopard.Util.ERemotingProtocol.Http, ELeopardRemotingCallFormatType.Json)]
+        [InlineData(Leopard.Util.ERemotingProtocol.Tcp, ELeopardRemotingCallFormatType.Xml)]
+        public void ClientCallsImplThroughServer(Leopard.Util.ERemotingProtocol protocol, ELeopardRemotingCallFormatType format)
+        {
+            TestServer.Connect(protocol, format);
+            Assert.True(Leopard.Cache.LeopardConfigs.IsRemotingConnectMode);
+            LeopardImpl impl = new LeopardImpl();
+            string code = TestServer.NewCode("D");
+            TestDatabase.Check(impl.SaveDict(1, new LPD_Dict { DictCode = code, DictName = "远程字典" }));
+            LeopardReturn ret = TestDatabase.Check(impl.QueryDictList(0, code, null, 0, 10));
+            Assert.Equal(1, ret.ReturnTable.Rows.Count);
+            Assert.Equal("远程字典", ret.ReturnTable.Rows[0]["DictName"]);
+
+            LPD_Dict read = new LPD_Dict { DictCode = code };
+            TestDatabase.Check(read.Select());
+            Assert.Equal("远程字典", read.DictName);
+
+            LeopardReturn unknown = new LeopardRemotingRequest().Call("LeopardImpl", "NoSuchMethod");
+            Assert.True(unknown.IsUnSuccess());
+            Assert.Contains("NoSuchMethod", unknown.ReturnMessage);
+        }
+    }
+}

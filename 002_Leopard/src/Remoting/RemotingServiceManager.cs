@@ -27,6 +27,8 @@ namespace Leopard.Remoting
         public LeopardReturn LoadConfig()
         {
             LeopardReturn ret = new LeopardReturn();
+            //网站中先载入bin下的全部程序集
+            if (System.Web.Hosting.HostingEnvironment.IsHosted) System.Web.Compilation.BuildManager.GetReferencedAssemblies();
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
                 Type[] types;

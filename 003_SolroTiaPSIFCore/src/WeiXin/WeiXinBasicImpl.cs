@@ -2,13 +2,9 @@ using System;
 using System.Collections;
 using System.Web;
 using System.Data;
-using Leopard.Common;
 using Leopard.Data;
-using Leopard.Pipelet;
 using Leopard.Cache;
-using Leopard.Context;
 using Leopard.Remoting;
-using Leopard.TransactionQueueSystem;
 using Newtonsoft.Json.Linq;
 
 
@@ -476,7 +472,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             if (WeiXinProductID != string.Empty)
                 strSQL += string.Format(" and a.WeiXinProductID='{0:S}'", EscapeSqlValue(WeiXinProductID));
 
-            LeopardReturn objLRTmp = DatabaseFactory.GetCurrent().GetDataTable(strSQL, ref dtProductSku);
+            LeopardReturn objLRTmp = DatabaseFactory.GetCurrent().GetDataTable(strSQL, out dtProductSku);
             if (objLRTmp.IsUnSuccess())
             {
                 return objLR.ReturnError(objLRTmp, "查询商品SKU列表失败");

@@ -2,7 +2,6 @@ using System;
 using Leopard.Data;
 using Leopard.Cache;
 using Leopard.Util;
-using PSIF.Core.DataViewForOPS;
 
 namespace SolroTia.PSIF.Core.WeiXin
 {

@@ -3,11 +3,8 @@ using System.Data;
 using System.Windows.Forms; 
 using Leopard.Util; 
 using Leopard.Data; 
-using Leopard.Actions; 
 using Leopard.Remoting; 
 using Leopard.Cache; 
-using PSIF.Core;
-using SolroTia.PSIF.Core.Finances; 
 
 namespace SolroTia.PSIF.Core.WeiXin
 {
@@ -108,7 +105,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 					commandText += " and a.ProductID=" + ProductID.ToString();
 				if (!string.IsNullOrEmpty(WeiXinProductID))
 					commandText += string.Format(" and a.WeiXinProductID='{0:S}'", EscapeSqlText(WeiXinProductID));
-				LeopardReturn dbRet = DatabaseFactory.GetCurrent().GetDataTable(commandText, StartIndex, MaxCount, ref dataTable);
+				LeopardReturn dbRet = DatabaseFactory.GetCurrent().GetDataTable(commandText, StartIndex, MaxCount, out dataTable);
 				if (dbRet.IsUnSuccess())
 					return leopardReturn.ReturnError(dbRet, "查询商品库存失败");
 				dataTable.Columns.Add(new DataColumn("WeiXinProductSkuPairText", typeof(string)));
@@ -207,7 +204,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 				              " left join WX_Product c on b.ProductID=c.ProductID " +
 					          " left join WX_ProductSku d on b.ProductID=d.ProductID and b.WeiXinProductSkuPairValue=d.WeiXinProductSkuPairValue " +
 					          " where 1=1" + sqlCondition + commandText + " order by a.CreateTime desc";
-				LeopardReturn dbRet = DatabaseFactory.GetCurrent().GetDataTable(commandText, StartIndex, MaxCount, ref dataTable);
+				LeopardReturn dbRet = DatabaseFactory.GetCurrent().GetDataTable(commandText, StartIndex, MaxCount, out dataTable);
 				if (dbRet.IsUnSuccess())
 					return leopardReturn.ReturnError(dbRet, "查询商品库存失败");
 				dataTable.Columns.Add(new DataColumn("WeiXinProductSkuPairText", typeof(string)));

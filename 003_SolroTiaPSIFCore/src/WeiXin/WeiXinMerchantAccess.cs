@@ -322,7 +322,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 new JProperty("cate_id", ParentProductCateogoryID));
             string strRequestContent = objTemp.ToString();
 
-            string strUrl = "https://api.weixin.qq.com/merchant/category/getsub?access_token=ACCESS_TOKEN";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/category/getsub?access_token=ACCESS_TOKEN";
 
 
 
@@ -377,7 +377,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                new JProperty("cate_id", ProductCateogoryID));
             string strRequestContent = objTemp.ToString();
           
-            string strUrl = "https://api.weixin.qq.com/merchant/category/getsku?access_token=ACCESS_TOKEN";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/category/getsku?access_token=ACCESS_TOKEN";
 
 
 
@@ -453,7 +453,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 new JProperty("product_id", ProductID));
             string strRequestContent = objTemp.ToString();
 
-            string strUrl = "https://api.weixin.qq.com/merchant/del?access_token=ACCESS_TOKEN";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/del?access_token=ACCESS_TOKEN";
 
 
 
@@ -494,7 +494,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 new JProperty("status", Status));
             string strRequestContent = objTemp.ToString();
 
-            string strUrl = "https://api.weixin.qq.com/merchant/modproductstatus?access_token=ACCESS_TOKEN";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/modproductstatus?access_token=ACCESS_TOKEN";
 
 
 
@@ -537,7 +537,7 @@ namespace SolroTia.PSIF.Core.WeiXin
               new JProperty("quantity", Quantity));
             string strRequestContent = objTemp.ToString();
 
-            string strUrl = "https://api.weixin.qq.com/merchant/stock/add?access_token=ACCESS_TOKEN";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/stock/add?access_token=ACCESS_TOKEN";
 
 
 
@@ -579,7 +579,7 @@ namespace SolroTia.PSIF.Core.WeiXin
               new JProperty("quantity", Quantity));
             string strRequestContent = objTemp.ToString();
 
-            string strUrl = "https://api.weixin.qq.com/merchant/stock/reduce?access_token=ACCESS_TOKEN";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/stock/reduce?access_token=ACCESS_TOKEN";
 
 
 
@@ -630,7 +630,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 
             strSql = string.Format(strSql, ExpressTemplateID);
             System.Data.DataTable tb = null;
-            lr = Leopard.Data.DatabaseFactory.GetCurrent().GetDataTable(strSql, ref tb);
+            lr = Leopard.Data.DatabaseFactory.GetCurrent().GetDataTable(strSql, out tb);
             if (lr.IsUnSuccess())
             {
                 return lrTemp.ReturnError(lr, "查询邮费模板具体费用失败");
@@ -728,7 +728,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             }
 
             string strAccessToken = lr.GetStringValue();
-            string strUrl = "https://api.weixin.qq.com/merchant/express/add?" + "access_token=" + strAccessToken;
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/express/add?" + "access_token=" + strAccessToken;
             string strContent = string.Empty;
             lr = HttpUtil.PostHttpRequest(strUrl, strRequestContent, Encoding.UTF8, null, ref strContent);
             if (lr.IsUnSuccess())
@@ -791,7 +791,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             JObject objTemp = new JObject(new JProperty("order_id", WeiXinOrderID));
             string strRequestContent = objTemp.ToString();
 
-            string strUrl = "https://api.weixin.qq.com/merchant/order/getbyid?access_token=ACCESS_TOKEN";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/order/getbyid?access_token=ACCESS_TOKEN";
 
             string strResult = "{\t\"errcode\": 0,\t\"errmsg\": \"success\",\t\"order\": {\t\t\"order_id\": \"7197417460812533543\",\t\t\"order_status\": 6,\t\t\"order_total_price\": 6,\t\t\"order_create_time\": 1394635817,\t\t\"order_express_price\": 5,\t\t\"buyer_openid\": \"oDF3iY17NsDAW4UP2qzJXPsz1S9Q\",\t\t\"buyer_nick\": \"likeacat\",\t\t\"receiver_name\": \"张小猫\",\t\t\"receiver_province\": \"广东省\",\t\t\"receiver_city\": \"广州市\",\t\t\"receiver_address\": \"华景路一号南方通信大厦5楼\",\t\t\"receiver_mobile\": \"123456789\",\t\t\"receiver_phone\": \"123456789\",\t\t\"product_id\": \"pDF3iYx7KDQVGzB7kDg6Tge5OKFo\",\t\t\"product_name\": \"安莉芳E-BRA专柜女士舒适内衣蕾丝3/4薄杯聚拢上托性感文胸KB0716\",\t\t\"product_price\": 1,\t\t\"product_sku\": \"1075741873:1079742375;1075741874:1079742378\",\t\t\"product_count\": 1,\t\t\"product_img\": \"http://img2.paipaiimg.com/00000000/item-52B87243-63CCF66C00000000040100003565C1EA.0.300x300.jpg\",\t\t\"delivery_id\": \"1900659372473\",\t\t\"delivery_company\": \"059Yunda\", \t\t\"trans_id\": \"1900000109201404103172199813\"\t}}";
             JObject jsonResult = (JObject)JObject.Parse(strResult);
@@ -849,7 +849,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             JObject objTemp = new JObject(new JProperty("Status", Status), new JProperty("begintime", lBeginTimeStamp / 1000), new JProperty("endtime", lEndTimeStamp / 1000));
             string strRequestContent = objTemp.ToString();
 
-            string strUrl = "https://api.weixin.qq.com/merchant/order/getbyfilter?access_token=ACCESS_TOKEN";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/order/getbyfilter?access_token=ACCESS_TOKEN";
 
             string strResult = "{   \"errcode\": 0,   \"errmsg\": \"success\",   \"order_list\": [\t\t{\t\t  \"order_id\": \"7197417460812533543\",\t\t  \"order_status\": 6,\t\t  \"order_total_price\": 6,\t\t  \"order_create_time\": 1394635817,\t\t  \"order_express_price\": 5,\t\t  \"buyer_openid\": \"oDF3iY17NsDAW4UP2qzJXPsz1S9Q\",\t\t  \"buyer_nick\": \"likeacat\",\t\t  \"receiver_name\": \"张小猫\",\t\t  \"receiver_province\": \"广东省\",\t\t  \"receiver_city\": \"广州市\",\t\t  \"receiver_address\": \"华景路一号南方通信大厦5楼\",\t\t  \"receiver_mobile\": \"123456\",\t\t  \"receiver_phone\": \"123456\",\t\t  \"product_id\": \"pDF3iYx7KDQVGzB7kDg6Tge5OKFo\", \t\t  \"product_name\": \"安莉芳E-BRA专柜女士舒适内衣蕾丝3/4薄杯聚拢上托性感文胸KB0716\",\t\t  \"product_price\": 1,\t\t  \"product_sku\": \"1075741874:1079742378\",\t\t  \"product_count\": 1,\t\t  \"product_img\": \"http://mmbiz.qpic.cn/mmbiz/4whpV1VZl2icND8WwMThBEcehjhDv2icY4GrDSG5RLM3B2qd9kOicWGVJcsAhvXfibhWRNoGOvCfMC33G9z5yQr2Qw/0\",\t\t  \"delivery_id\": \"1900659372473\",\t\t  \"delivery_company\": \"059Yunda\", \t\t  \"trans_id\": \"1900000109201404103172199813\"\t\t},\t\t{\t\t  \"order_id\": \"7197417460812533569\",\t\t  \"order_status\": 8,\t\t  \"order_total_price\": 1,\t\t  \"order_create_time\": 1394636235,\t\t  \"order_express_price\": 0,\t\t  \"buyer_openid\": \"oDF3iY17NsDAW4UP2qzJXPsz1S9Q\",\t\t  \"buyer_nick\": \"likeacat\",\t\t  \"receiver_name\": \"张小猫\",\t\t  \"receiver_province\": \"广东省\",\t\t  \"receiver_city\": \"广州市\",\t\t  \"receiver_address\": \"华景路一号南方通信大厦5楼\",\t\t  \"receiver_mobile\": \"123456\",\t\t  \"receiver_phone\": \"123456\",\t\t  \"product_id\": \"pDF3iYx7KDQVGzB7kDg6Tge5OKFo\", \t\t  \"product_name\": \"项坠333\",\t\t  \"product_price\": 1,\t\t  \"product_sku\": \"1075741873:1079742375\",\t\t  \"product_count\": 1,\t\t  \"product_img\": \"http://mmbiz.qpic.cn/mmbiz/4whpV1VZl2icND8WwMThBEcehjhDv2icY4GrDSG5RLM3B2qd9kOicWGVJcsAhvXfibhWRNoGOvCfMC33G9z5yQr2Qw/0\",\t\t  \"delivery_id\": \"1900659372473\",\t\t  \"delivery_company\": \"059Yunda\",    \t  \"trans_id\": \"1900000109201404103172199813\"\t\t}\t]}";
             JObject jsonResult = (JObject)JObject.Parse(strResult);
@@ -913,7 +913,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 new JProperty("delivery_track_no", DeliveryID));
             string strRequestContent = objTemp.ToString();
           
-            string strUrl = "https://api.weixin.qq.com/merchant/order/setdelivery?access_token=ACCESS_TOKEN";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/order/setdelivery?access_token=ACCESS_TOKEN";
 
 
 
@@ -960,7 +960,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             JObject objTemp = new JObject(new JProperty("order_id", WeiXinOrderID));
             string strRequestContent = objTemp.ToString();
 
-            string strUrl = "https://api.weixin.qq.com/merchant/order/close?access_token=ACCESS_TOKEN";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/order/close?access_token=ACCESS_TOKEN";
 
 
 
@@ -1171,7 +1171,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 
             string strAccessToken = string.Empty;
             string strResult = string.Empty;
-            string strUrl = "https://api.weixin.qq.com/merchant/common/upload_img?access_token={0:S}&filename={1:S}";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/common/upload_img?access_token={0:S}&filename={1:S}";
             strUrl = string.Format(strUrl, strAccessToken, wxImage.FileName);
 
             System.Drawing.Image img = System.Drawing.Image.FromFile(wxImage.ImageFilePath);

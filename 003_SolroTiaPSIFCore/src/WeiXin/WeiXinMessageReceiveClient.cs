@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Leopard.Cache;
-using Leopard.Net;
 using Leopard.Util;
 using Leopard.WinForms.Base;
 

@@ -4,7 +4,6 @@ using System.Data;
 
 using Leopard;
 using Leopard.Data;
-using Leopard.Expression;
 using Leopard.Util;
 
 namespace SolroTia.PSIF.Core.WeiXin

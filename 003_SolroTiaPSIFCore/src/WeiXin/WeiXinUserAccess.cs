@@ -3,15 +3,9 @@ using System.Collections;
 using System.Data;
 using Leopard;
 using Leopard.Data;
-using Leopard.Authority;
-using Leopard.Text;
 using Leopard.Util;
-using Leopard.Web;
-using Leopard.Json;
-using Leopard.Prompt;
 using SolroTia;
 using SolroTia.Core;
-using SolroTia.Core.Data;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
@@ -47,7 +41,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strAccessToken = oReturn.GetStringValue();
 
             //发送HTTP请求
-            string strUrl = "https://api.weixin.qq.com/cgi-bin/user/get?access_token={0:S}&next_openid={1:S}";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/cgi-bin/user/get?access_token={0:S}&next_openid={1:S}";
             strUrl = string.Format(strUrl, strAccessToken, NextOpendID);
             oReturn = HttpUtil.PostHttpRequest(strUrl, string.Empty, Encoding.UTF8, null, ref strResult);
             if (oReturn.IsUnSuccess())
@@ -144,7 +138,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strAccessToken = oReturn.GetStringValue();
 
             //发送HTTP请求
-            string strUrl = "https://api.weixin.qq.com/cgi-bin/user/info?access_token={0:S}&openid={1:S}&lang=zh_CN";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/cgi-bin/user/info?access_token={0:S}&openid={1:S}&lang=zh_CN";
             strUrl = string.Format(strUrl, strAccessToken, OpendID);
             oReturn = HttpUtil.PostHttpRequest(strUrl, string.Empty, Encoding.UTF8, null, ref strResult);
             if (oReturn.IsUnSuccess())
@@ -279,7 +273,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             /*
              * 发送HTTP请求
              */
-            string strUrl = "https://api.weixin.qq.com/cgi-bin/groups/create?access_token=" + strAccessToken;
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/cgi-bin/groups/create?access_token=" + strAccessToken;
             oReturn = HttpUtil.PostHttpRequest(strUrl, strPostData, Encoding.UTF8, null, ref strResult);
             if (oReturn.IsUnSuccess())
             {
@@ -362,7 +356,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             /*
              * 发送HTTP请求
              */
-            string strUrl = "https://api.weixin.qq.com/cgi-bin/groups/get?access_token=" + strAccessToken;
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/cgi-bin/groups/get?access_token=" + strAccessToken;
             oReturn = HttpUtil.PostHttpRequest(strUrl, strPostData, Encoding.UTF8, null, ref strResult);
             if (oReturn.IsUnSuccess())
             { 
@@ -460,7 +454,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strAccessToken = oReturn.GetStringValue();
 
             //发送HTTP请求
-            string strUrl = "https://api.weixin.qq.com/cgi-bin/groups/getid?access_token=" + strAccessToken;
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/cgi-bin/groups/getid?access_token=" + strAccessToken;
             oReturn = HttpUtil.PostHttpRequest(strUrl, strPostData, Encoding.UTF8, null, ref strResult);
             if (oReturn.IsUnSuccess())
             {
@@ -535,7 +529,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strAccessToken = oReturn.GetStringValue();
 
             //发送HTTP请求
-            string strUrl = "https://api.weixin.qq.com/cgi-bin/groups/update?access_token=" + strAccessToken;
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/cgi-bin/groups/update?access_token=" + strAccessToken;
             oReturn = HttpUtil.PostHttpRequest(strUrl, strPostData, Encoding.UTF8, null, ref strResult);
             if (oReturn.IsUnSuccess())
             {
@@ -619,7 +613,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strAccessToken = oReturn.GetStringValue();
 
             //发送HTTP请求
-            string strUrl = "https://api.weixin.qq.com/cgi-bin/groups/members/update?access_token=" + strAccessToken;
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/cgi-bin/groups/members/update?access_token=" + strAccessToken;
             oReturn = HttpUtil.PostHttpRequest(strUrl, strPostData, Encoding.UTF8, null, ref strResult);
             if (oReturn.IsUnSuccess())
             {
@@ -745,7 +739,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strAccessToken = oReturn.GetStringValue();
             
             //发送HTTP请求
-            string strUrl = "https://api.weixin.qq.com/cgi-bin/message/custom/send?access_token={0:S}";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/cgi-bin/message/custom/send?access_token={0:S}";
             strUrl = string.Format(strUrl, strAccessToken);
             oReturn = HttpUtil.PostHttpRequest(strUrl, strPostData, Encoding.UTF8, null, ref strResult);
             if (oReturn.IsUnSuccess())

@@ -1,0 +1,44 @@
+using System;
+using Leopard.Data;
+
+namespace SolroTia.PSIF.Core
+{
+	/// <summary>
+	/// 商品图片
+	/// </summary>
+	[Serializable]
+	public class BSC_ProductPicture : BaseEntity
+	{
+		public BSC_ProductPicture()
+		{
+			x.Init("BSC_ProductPicture");
+		}
+
+		#region Model
+		/// <summary>
+		/// 域ID
+		/// </summary>
+		public int DomainID
+		{
+			get { return x.GetInt32("DomainID"); }
+			set { x.SetValue("DomainID", value); }
+		}
+		/// <summary>
+		/// 商品图片ID
+		/// </summary>
+		public int ProductPictureID
+		{
+			get { return x.GetInt32("ProductPictureID"); }
+			set { x.SetValue("ProductPictureID", value); }
+		}
+		/// <summary>
+		/// 文件名
+		/// </summary>
+		public string FileName
+		{
+			get { return x.GetString("FileName"); }
+			set { x.SetValue("FileName", value); }
+		}
+		#endregion Model
+	}
+}

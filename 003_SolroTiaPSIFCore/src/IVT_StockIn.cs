@@ -1,0 +1,92 @@
+using System;
+using Leopard.Data;
+
+namespace SolroTia.PSIF.Core
+{
+	/// <summary>
+	/// 其他入库单
+	/// </summary>
+	[Serializable]
+	public class IVT_StockIn : BaseEntity
+	{
+		public IVT_StockIn()
+		{
+			x.Init("IVT_StockIn");
+		}
+
+		#region Model
+		/// <summary>
+		/// 域ID
+		/// </summary>
+		public int DomainID
+		{
+			get { return x.GetInt32("DomainID"); }
+			set { x.SetValue("DomainID", value); }
+		}
+		/// <summary>
+		/// 其他入库单ID
+		/// </summary>
+		public int StockInID
+		{
+			get { return x.GetInt32("StockInID"); }
+			set { x.SetValue("StockInID", value); }
+		}
+		/// <summary>
+		/// 其他入库单号
+		/// </summary>
+		public string StockInNo
+		{
+			get { return x.GetString("StockInNo"); }
+			set { x.SetValue("StockInNo", value); }
+		}
+		/// <summary>
+		/// 机构ID
+		/// </summary>
+		public int BranchID
+		{
+			get { return x.GetInt32("BranchID"); }
+			set { x.SetValue("BranchID", value); }
+		}
+		/// <summary>
+		/// 仓库ID
+		/// </summary>
+		public int WarehouseID
+		{
+			get { return x.GetInt32("WarehouseID"); }
+			set { x.SetValue("WarehouseID", value); }
+		}
+		/// <summary>
+		/// 操作员ID
+		/// </summary>
+		public int OperatorID
+		{
+			get { return x.GetInt32("OperatorID"); }
+			set { x.SetValue("OperatorID", value); }
+		}
+		/// <summary>
+		/// 状态
+		/// </summary>
+		public int Status
+		{
+			get { return x.GetInt32("Status"); }
+			set { x.SetValue("Status", value); }
+		}
+		/// <summary>
+		/// 审核人ID
+		/// </summary>
+		public int AuditorID
+		{
+			get { return x.GetInt32("AuditorID"); }
+			set { x.SetValue("AuditorID", value); }
+		}
+		/// <summary>
+		/// 审核时间
+		/// </summary>
+		public DateTime AuditTime
+		{
+			get { return x.GetDateTime("AuditTime"); }
+			set { x.SetValue("AuditTime", value); }
+		}
+		#endregion Model
+	}
+}

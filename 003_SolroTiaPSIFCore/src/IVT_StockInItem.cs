@@ -1,0 +1,76 @@
+using System;
+using Leopard.Data;
+
+namespace SolroTia.PSIF.Core
+{
+	/// <summary>
+	/// 其他入库单明细
+	/// </summary>
+	[Serializable]
+	public class IVT_StockInItem : BaseEntity
+	{
+		public IVT_StockInItem()
+		{
+			x.Init("IVT_StockInItem");
+		}
+
+		#region Model
+		/// <summary>
+		/// 域ID
+		/// </summary>
+		public int DomainID
+		{
+			get { return x.GetInt32("DomainID"); }
+			set { x.SetValue("DomainID", value); }
+		}
+		/// <summary>
+		/// 其他入库单明细ID
+		/// </summary>
+		public int StockInItemID
+		{
+			get { return x.GetInt32("StockInItemID"); }
+			set { x.SetValue("StockInItemID", value); }
+		}
+		/// <summary>
+		/// 其他入库单ID
+		/// </summary>
+		public int StockInID
+		{
+			get { return x.GetInt32("StockInID"); }
+			set { x.SetValue("StockInID", value); }
+		}
+		/// <summary>
+		/// 商品规格ID
+		/// </summary>
+		public int ProductSpecID
+		{
+			get { return x.GetInt32("ProductSpecID"); }
+			set { x.SetValue("ProductSpecID", value); }
+		}
+		/// <summary>
+		/// 单价
+		/// </summary>
+		public double Price
+		{
+			get { return x.GetDouble("Price"); }
+			set { x.SetValue("Price", value); }
+		}
+		/// <summary>
+		/// 数量
+		/// </summary>
+		public double Quantity
+		{
+			get { return x.GetDouble("Quantity"); }
+			set { x.SetValue("Quantity", value); }
+		}
+		/// <summary>
+		/// 状态
+		/// </summary>
+		public int Status
+		{
+			get { return x.GetInt32("Status"); }
+			set { x.SetValue("Status", value); }
+		}
+		#endregion Model
+	}
+}

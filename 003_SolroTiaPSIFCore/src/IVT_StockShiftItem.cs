@@ -1,0 +1,76 @@
+using System;
+using Leopard.Data;
+
+namespace SolroTia.PSIF.Core
+{
+	/// <summary>
+	/// 移库单明细
+	/// </summary>
+	[Serializable]
+	public class IVT_StockShiftItem : BaseEntity
+	{
+		public IVT_StockShiftItem()
+		{
+			x.Init("IVT_StockShiftItem");
+		}
+
+		#region Model
+		/// <summary>
+		/// 域ID
+		/// </summary>
+		public int DomainID
+		{
+			get { return x.GetInt32("DomainID"); }
+			set { x.SetValue("DomainID", value); }
+		}
+		/// <summary>
+		/// 移库单明细ID
+		/// </summary>
+		public int StockShiftItemID
+		{
+			get { return x.GetInt32("StockShiftItemID"); }
+			set { x.SetValue("StockShiftItemID", value); }
+		}
+		/// <summary>
+		/// 移库单ID
+		/// </summary>
+		public int StockShiftID
+		{
+			get { return x.GetInt32("StockShiftID"); }
+			set { x.SetValue("StockShiftID", value); }
+		}
+		/// <summary>
+		/// 商品规格ID
+		/// </summary>
+		public int ProductSpecID
+		{
+			get { return x.GetInt32("ProductSpecID"); }
+			set { x.SetValue("ProductSpecID", value); }
+		}
+		/// <summary>
+		/// 单价
+		/// </summary>
+		public double Price
+		{
+			get { return x.GetDouble("Price"); }
+			set { x.SetValue("Price", value); }
+		}
+		/// <summary>
+		/// 数量
+		/// </summary>
+		public double Quantity
+		{
+			get { return x.GetDouble("Quantity"); }
+			set { x.SetValue("Quantity", value); }
+		}
+		/// <summary>
+		/// 状态
+		/// </summary>
+		public int Status
+		{
+			get { return x.GetInt32("Status"); }
+			set { x.SetValue("Status", value); }
+		}
+		#endregion Model
+	}
+}
