@@ -49,8 +49,7 @@ http {
 CONF
 (setsid fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 & echo $! > "$RUN/fastcgi.pid")
 (setsid nginx -c "$RUN/nginx.conf" > "$RUN/nginx.log" 2>&1 & echo $! > "$RUN/nginx.pid")
-for _ in $(seq 1 60); do
-  curl -s -o /dev/null -X POST --data '{}' "http://127.0.0.1:8080/Remoting.ashx?Format=Json" && break
-  sleep 1
-done
+up() { curl -sf -o /dev/null -X POST --data '{}' "http://127.0.0.1:8080/Remoting.ashx?Format=Json"; }
+for _ in $(seq 1 120); do up && break; sleep 1; done
+up || { echo "server: did not answer, see $RUN" >&2; exit 1; }
 echo "server: http://127.0.0.1:8080/Remoting.ashx (TCP 127.0.0.1:6000), logs in $RUN"

@@ -40,7 +40,7 @@ namespace SolroTia.Tests
         public static void Connect(ERemotingProtocol protocol = ERemotingProtocol.Http,
             ELeopardRemotingCallFormatType format = ELeopardRemotingCallFormatType.Json)
         {
-            if (!Listening(8080) || !Listening(TcpPort))
+            if (!Listening(8080))
             {
                 Process start = Process.Start(new ProcessStartInfo("bash",
                     Path.Combine(TestDatabase.RepoRoot, "003_SolroTiaPSIFCore/Server/start.sh")) { UseShellExecute = false });
