@@ -160,6 +160,12 @@ namespace SolroTia.Core
         /// <returns></returns>
         public LeopardReturn TryDeleteAccount(int AccountID)
         {
+            if (LeopardConfigs.IsRemotingConnectMode)
+            {
+                LeopardRemotingRequest rr = new LeopardRemotingRequest(this);
+                rr.AddNonRefRequestField("AccountID", AccountID);
+                return rr.Call();
+            }
             LeopardReturn oLeopardReturn = new LeopardReturn();
             CRM_Account account = new CRM_Account();
             account.AccountID = AccountID;
@@ -223,8 +229,8 @@ namespace SolroTia.Core
             sql = "select a.*,b.CustomerFlag,b.ProviderFlag,b.MemberFlag,b.AccountName,c.EmployeeName,d.OperatorName"
                 + " from CRM_AccountChange a"
                 + "  left join CRM_Account b on a.DomainID=b.DomainID and a.AccountID=b.AccountID"
-                + "  left join BSC_Employee c on a.DomainID=b.DomainID and a.EmployeeID=c.EmployeeID"
-                + "  left join LPD_Operator d on a.DomainID=b.DomainID and a.OperatorID=d.OperatorID"
+                + "  left join BSC_Employee c on a.DomainID=c.DomainID and a.EmployeeID=c.EmployeeID"
+                + "  left join LPD_Operator d on a.DomainID=d.DomainID and a.OperatorID=d.OperatorID"
                 + "  where " + sqlWhere + " order by a.ChangeDate desc,a.AccountChangeID desc";
             return DatabaseFactory.GetCurrent().GetDataTable(sql, arguments);
         }
@@ -1307,8 +1313,8 @@ namespace SolroTia.Core
             sql = "select a.*,b.MemberNo,c.AccountName as MemberName,d.OperatorName"
                 + " from CRM_MemberPointChange a"
                 + " left join CRM_Member b on a.DomainID=b.DomainID and b.MemberID=a.MemberID"
-                + "  left join CRM_Account c on a.DomainID=b.DomainID and c.AccountID=b.MemberID"
-                + "  left join LPD_Operator d on a.DomainID=b.DomainID and d.OperatorID=a.OperatorID"
+                + "  left join CRM_Account c on a.DomainID=c.DomainID and c.AccountID=b.MemberID"
+                + "  left join LPD_Operator d on a.DomainID=d.DomainID and d.OperatorID=a.OperatorID"
                 + "  where " + sWhere + " order by a.CreateTime desc";
             return DatabaseFactory.GetCurrent().GetDataTable(sql, arguments, StartIndex, MaxCount);
         }
@@ -1435,7 +1441,7 @@ namespace SolroTia.Core
             EntityQueryer qy = new EntityQueryer("CRM_MemberPointChange");
             qy.AddFilter("AssoVoucherType", AssoVoucherType);
             qy.AddFilter("AssoVoucherNo", AssoVoucherNo);
-            qy.AddFilter("AssociateID", AssociateID);
+            qy.AddFilter("AssoVoucherID", AssociateID);
             lr = qy.Query(transactionWork);
             if (lr.IsUnSuccess()) { return oLeopardReturn.ReturnError(lr, "查询会员积分变动失败"); }
             if (qy.EntityCount != 1) { return oLeopardReturn.ReturnError("查询会员积分变动无记录"); }
@@ -1445,7 +1451,7 @@ namespace SolroTia.Core
             lr = mc.x.UpdateByIdentity(transactionWork);
             if (lr.IsUnSuccess()) { return oLeopardReturn.ReturnError(lr, "更新会员积分变动状态失败"); }
 
-            Member.PointValue += (mc.ChangeType == (int)ECRMChangeType.CRMChangeType_Consume ? -mc.ChangePointValue : mc.ChangePointValue);
+            Member.PointValue += (mc.ChangeType == (int)ECRMChangeType.CRMChangeType_Decrease ? mc.ChangePointValue : -mc.ChangePointValue);
             lr = Member.x.Update(transactionWork);
             if (lr.IsUnSuccess()) { return oLeopardReturn.ReturnError(lr, "更新会员积分值失败"); }
             return oLeopardReturn.ReturnSuccess();

@@ -8,10 +8,10 @@ namespace SolroTia.Core
         /// <summary>
         /// 已审核未入库
         /// </summary>
-        AuditNotWarrant = 1,
+        AuditNotWarrant = 6,
         /// <summary>
         /// 已入库
         /// </summary>
-        AlreadyIn = 2
+        AlreadyIn = 8
     }
 }

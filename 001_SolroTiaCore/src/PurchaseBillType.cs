@@ -8,6 +8,6 @@ namespace SolroTia.Core
         /// <summary>
         /// 采购退货
         /// </summary>
-        Refund = 2
+        Refund = 3
     }
 }

@@ -8,10 +8,10 @@ namespace SolroTia.Core
         /// <summary>
         /// 已审核未出库
         /// </summary>
-        AuditNotWarrant = 1,
+        AuditNotWarrant = 6,
         /// <summary>
         /// 已出库
         /// </summary>
-        AlreadyWarrant = 2
+        AlreadyWarrant = 8
     }
 }

@@ -8,10 +8,10 @@ namespace SolroTia.Core
         /// <summary>
         /// 销售
         /// </summary>
-        Sale = 1,
+        Sale = 2,
         /// <summary>
         /// 销售退货
         /// </summary>
-        Refund = 2
+        Refund = 4
     }
 }

@@ -29,7 +29,6 @@ namespace SolroTia.Core
 			return LeopardRequest.Call();}
 			else{
 			LeopardReturn Return, TargetReturn = new LeopardReturn();
-			TargetReturn.SetValue("Parameter",Parameter);
 			// 获取操作员ID
 			String SqlString;
 			SqlString = "select OperatorID from LPD_Operator where DomainID=@DomainID and OperatorNo=@OperatorNo and Password=@Password";
@@ -47,7 +46,7 @@ namespace SolroTia.Core
 			Parameter.OperatorID = OperatorID;
 			TargetReturn.SetValue("OperatorID",OperatorID);
 			// 根据执行角色设定会话ID
-			if(LeopardConfigs.ApplicationRole==EApplicationRole.Client){
+			if(LeopardConfigs.ApplicationRole!=EApplicationRole.Single){
 				if(LeopardConfigs.ApplicationType==EApplicationType.Web){
 					// WEB客户端使用 Session的SessionID作为会话ID
                     TargetReturn.SetValue("SessionID", HttpContext.Current.Session.SessionID);
@@ -55,7 +54,16 @@ namespace SolroTia.Core
 					// Windows客户端使用 OperatorID 作为会话ID
 					TargetReturn.SetValue("SessionID",OperatorID);
 				}
+				// 创建会话及其软件、用户上下文
+				Return = SolroTiaSession.CreateSession(Parameter);
+				if(Return.IsSuccess())
+					Return = SolroTiaSession.CreateContext();
+			}else{
+				// 单机方式：创建用户上下文
+				Return = SolroTiaFactory.GetSolroTiaUserContext().Create(Parameter.DomainID, OperatorID);
 			}
+			if(Return.IsUnSuccess())
+				return TargetReturn.ReturnError(Return,"创建用户上下文失败");
 			return TargetReturn.ReturnSuccess();}
 		}
 
@@ -175,6 +183,11 @@ namespace SolroTia.Core
 		/// </summary>
 		public LeopardReturn QueryProjectList(String ProjectNo, String ProjectName)
 		{
+			if(LeopardConfigs.IsRemotingConnectMode){
+			LeopardRemotingRequest LeopardRequest = new LeopardRemotingRequest(this);
+			LeopardRequest.AddNonRefRequestField("ProjectNo",ProjectNo);
+			LeopardRequest.AddNonRefRequestField("ProjectName",ProjectName);
+			return LeopardRequest.Call();}
 			
 			String SqlString;
 			Hashtable Parameters = new Hashtable();
@@ -197,6 +210,11 @@ namespace SolroTia.Core
 		/// </summary>
 		public LeopardReturn SaveProject(int EditMode, BSC_Project Project)
 		{
+			if(LeopardConfigs.IsRemotingConnectMode){
+			LeopardRemotingRequest LeopardRequest = new LeopardRemotingRequest(this);
+			LeopardRequest.AddNonRefRequestField("EditMode",EditMode);
+			LeopardRequest.AddRefRequestField("Project",Project);
+			return LeopardRequest.Call();}
 			if(EditMode==(int)EEditMode.Insert){
 				return Project.x.Insert();
 			}
@@ -208,6 +226,10 @@ namespace SolroTia.Core
 		/// </summary>
 		public LeopardReturn DeleteProject(int ProjectID)
 		{
+			if(LeopardConfigs.IsRemotingConnectMode){
+			LeopardRemotingRequest LeopardRequest = new LeopardRemotingRequest(this);
+			LeopardRequest.AddNonRefRequestField("ProjectID",ProjectID);
+			return LeopardRequest.Call();}
 			BSC_Project Project = new BSC_Project();
 			Project.ProjectID = ProjectID;
 			return Project.x.DeleteByIdentity();
@@ -518,6 +540,7 @@ namespace SolroTia.Core
 			TransactionWork Transaction = DatabaseFactory.GetCurrent().GetTransactionWork();
 
 			TargetReturn.SetTransactionWork(Transaction);
+			Transaction.BeginTransition();
 			Return = this.ResetOrderNo(Transaction, ParentProductCateogoryID);
 			if (Return.IsUnSuccess()){
 				return TargetReturn.ReturnError(Return,"重置机构序号失败");
@@ -876,6 +899,8 @@ namespace SolroTia.Core
 			LeopardRequest.AddNonRefRequestField("EmployeeNo",EmployeeNo);
 			LeopardRequest.AddNonRefRequestField("EmployeeName",EmployeeName);
 			LeopardRequest.AddNonRefRequestField("DepartmentID",DepartmentID);
+			LeopardRequest.AddNonRefRequestField("StartIndex",StartIndex);
+			LeopardRequest.AddNonRefRequestField("MaxCount",MaxCount);
 			return LeopardRequest.Call();}
 			else{
 
@@ -1495,6 +1520,7 @@ namespace SolroTia.Core
 			// 开启事务
 			TransactionWork Transaction = DatabaseFactory.GetCurrent().GetTransactionWork();
 			TargetReturn.SetTransactionWork(Transaction);
+			Transaction.BeginTransition();
 
 			// 删除商品单位分组记录
 			SqlString = @"delete from BSC_ProductUnitGroup where DomainID={0:D} and ProductUnitGroupID={1:D}";
@@ -1902,6 +1928,7 @@ namespace SolroTia.Core
 			LeopardReturn Return, TargetReturn = new LeopardReturn();
 			TransactionWork Transaction = DatabaseFactory.GetCurrent().GetTransactionWork();
 			TargetReturn.SetTransactionWork(Transaction);
+			Transaction.BeginTransition();
 			// 更新商品类型
 			Return = ResetProductCategoryOrder(Transaction, ParentProductCateogoryID);
 			if (Return.IsUnSuccess()){

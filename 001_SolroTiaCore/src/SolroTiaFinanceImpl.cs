@@ -55,6 +55,8 @@ namespace SolroTia.Core
             {
                 LeopardRemotingRequest rr = new LeopardRemotingRequest(this);
                 rr.AddNonRefRequestField("FinanceAccountName", FinanceAccountName);
+                rr.AddNonRefRequestField("StartIndex", StartIndex);
+                rr.AddNonRefRequestField("MaxCount", MaxCount);
                 return rr.Call();
             }
             else
@@ -349,7 +351,7 @@ namespace SolroTia.Core
                 if (!string.IsNullOrEmpty(SubjectName))
                     sQuery += " and a.SubjectName like @SubjectName";
                 if (!string.IsNullOrEmpty(ParentSubjects))
-                    sQuery += " and a.ParentNo in (@ParentSubjects)";
+                    sQuery += " and a.ParentNo in ('" + ParentSubjects.Replace("'", "").Replace(" ", "").Replace(",", "','") + "')";
                 // 查询类型
                 if (SubjectCategory > 0)
                     sQuery += " and a.SubjectCategory = @SubjectCategory";
@@ -541,8 +543,7 @@ namespace SolroTia.Core
                 }
 
                 // 更新科目余额
-                if ((Subject.SubjectCategory == 1 && SubjectChangeDetail.DCFlag == "D")
-                    || (Subject.SubjectCategory == 2 && SubjectChangeDetail.DCFlag == "C"))
+                if (SubjectChangeDetail.DCFlag == Subject.IncreaseDCFlag)
                 {
                     Subject.Balance += SubjectChangeDetail.ChangeAmount;
                 }
@@ -958,10 +959,10 @@ namespace SolroTia.Core
                     "( " +
                     "select a.DomainID,a.SubjectNo,sum(a.ChangeAmount) as TotalChangeAmount from FNC_SubjectChangeDetail a " +
                     "  left join FNC_SubjectChange b on a.DomainID=b.DomainID and a.SubjectChangeID=b.SubjectChangeID " +
-                    "  left join FNC_Subject c on a.DomainID=b.DomainID and a.SubjectNo=c.SubjectNo " +
+                    "  left join FNC_Subject c on a.DomainID=c.DomainID and a.SubjectNo=c.SubjectNo " +
                     " where " + sWhere + " " +
                     " group by a.DomainID,a.SubjectNo" +
-                    ") e on d.DomainID=e.DomainID and d.SubjectNo=e.SubjectNo where d.SubjectCategory = '6'";
+                    ") e on d.DomainID=e.DomainID and d.SubjectNo=e.SubjectNo where d.DomainID=@DomainID and d.SubjectCategory = '6'";
 
                 sql = string.Format(sql, SqlKeyword.IsNull);
 
@@ -976,6 +977,13 @@ namespace SolroTia.Core
             out DataTable BalanceSheets)
         {
             BalanceSheets = null;
+            if (LeopardConfigs.IsRemotingConnectMode)
+            {
+                LeopardRemotingRequest rr = new LeopardRemotingRequest(this);
+                LeopardReturn lr = rr.Call();
+                BalanceSheets = rr.GetResponseFieldValue("BalanceSheets") as DataTable;
+                return lr;
+            }
             string sql = "select * from FNC_Subject where SubjectCategory in ('1','2')";
             sql += string.Format(" and DomainID={0:D}", LeopardFactory.GetDomainID());
             return DatabaseFactory.GetCurrent().GetDataTable(sql, out BalanceSheets);

@@ -17,6 +17,13 @@ CREATE TABLE IF NOT EXISTS LPD_AssemblyClass (
   PRIMARY KEY (AssemblyClassName)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+-- 客户信息：只由 SolroTia.PSIF.Core 的 DomainImpl.CreateDomain 从模板域拷贝
+CREATE TABLE IF NOT EXISTS LPD_ClientInfo (
+  DomainID INT NOT NULL DEFAULT 0,
+  ClientName VARCHAR(100) NOT NULL DEFAULT '',
+  PRIMARY KEY (DomainID)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS LPD_Dict (
   DomainID INT NOT NULL DEFAULT 0,
   DictCode VARCHAR(50) NOT NULL,
@@ -240,3 +247,12 @@ CREATE TABLE IF NOT EXISTS LPD_WordKey (
   Transliterate VARCHAR(100) NOT NULL DEFAULT '',
   PRIMARY KEY (Word)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- 汉字拼音词库的种子数据(WordKeyCache 取名称的拼音首字母)：只含测试用到的字与词组；
+-- 词组优先于单字，如"银行"为 YH 而非单字的 YX
+INSERT IGNORE INTO LPD_WordKey (Word, HeadLetter, Transliterate) VALUES
+  ('中', 'Z', 'zhong'), ('国', 'G', 'guo'), ('银', 'Y', 'yin'), ('行', 'X', 'xing'),
+  ('银行', 'YH', 'yinhang'), ('张', 'Z', 'zhang'), ('三', 'S', 'san');
+
+-- 初始操作员 admin，口令 123456(MD5)
+INSERT IGNORE INTO LPD_Operator (DomainID, OperatorNo, OperatorName, Password, RoleCode) VALUES (1, 'admin', '管理员', UPPER(MD5('123456')), 'admin');

@@ -1064,3 +1064,9 @@ CREATE TABLE IF NOT EXISTS WX_UserGroup (
   UpdateStatus INT NOT NULL DEFAULT 0,
   PRIMARY KEY (WeiXinUserGroupID)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- 微信商品类目根节点和微信商品编号(首次登录时载入的微信缓存需要)
+INSERT IGNORE INTO WX_ProductCategory (WeiXinProductCategoryID, WeiXinProductCategoryName, ParentID, NodeLevel, OrderNo, IsLeaf, FullPath) VALUES ('1', '全部类目', '', 0, 1, 0, '#1');
+INSERT IGNORE INTO LPD_Sequence (DomainID, SequenceCode, SequenceName, CurrentValue, StartValue, `MaxValue`) VALUES (1, 'WeiXinProductNo', '微信商品编号', 1, 1, 99999999);
+INSERT IGNORE INTO LPD_VoucherNumber (DomainID, VoucherNumberCode, VoucherNumberName) VALUES (1, 'WeiXinProductNo', '微信商品编号');
+INSERT IGNORE INTO LPD_VoucherNumberItem (DomainID, VoucherNumberCode, VoucherNumberItemCode, VoucherNumberItemType, Length, OrderNo, SequenceCode, Text) VALUES (1, 'WeiXinProductNo', '1', 'FIX', 0, 1, '', 'WX'), (1, 'WeiXinProductNo', '2', 'SEQUENCE', 8, 2, 'WeiXinProductNo', '');

@@ -32,6 +32,14 @@ namespace SolroTia.PSIF.Core
 			set { x.SetValue("ProductPictureID", value); }
 		}
 		/// <summary>
+		/// 商品ID
+		/// </summary>
+		public int ProductID
+		{
+			get { return x.GetInt32("ProductID"); }
+			set { x.SetValue("ProductID", value); }
+		}
+		/// <summary>
 		/// 文件名
 		/// </summary>
 		public string FileName

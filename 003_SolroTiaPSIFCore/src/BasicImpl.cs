@@ -509,7 +509,7 @@ namespace SolroTia.PSIF.Core
             BSC_ProductCategoryBrand CategoryBrand=new BSC_ProductCategoryBrand();
             CategoryBrand.ProductBrandID=Product.ProductBrandID;
             CategoryBrand.ProductCategoryID=Product.ProductCategoryID;
-            factoryReturn = SolroTiaFactory.GetSolroTiaBasicImpl().SaveProductCategoryBrand(transactionWork, CategoryBrand);
+            factoryReturn = Product.ProductBrandID == 0 ? LeopardReturn.ReturnNewSccess() : SolroTiaFactory.GetSolroTiaBasicImpl().SaveProductCategoryBrand(transactionWork, CategoryBrand);
             if (factoryReturn.IsUnSuccess())
             {
                 return returnByte.ReturnError(factoryReturn,"保存商品类型品牌关联失败");
@@ -797,7 +797,7 @@ namespace SolroTia.PSIF.Core
             {
                 return returnValue.ReturnError(factoryReturn,"检查商品SKU信息是否包含商品SKU参数配置失败");
             }
-            if (factoryReturn.RowCount > 0)
+            if (factoryReturn.GetIntValue() > 0)
             {
                 return returnValue.ReturnError("该商品SKU配置已经被用于商品SKU信息");
             }
@@ -807,7 +807,7 @@ namespace SolroTia.PSIF.Core
             {
                 return returnValue.ReturnError(factoryReturn,"检查商品规格是否包含商品SKU参数配置失败");
             }
-            if (factoryReturn.RowCount > 0)
+            if (factoryReturn.GetIntValue() > 0)
             {
                 return returnValue.ReturnError("该商品SKU参数配置已经被用于商品规格");
             }
@@ -891,7 +891,7 @@ namespace SolroTia.PSIF.Core
             {
                 return returnValue.ReturnError(factoryReturn,"检查商品SKU信息是否包含商品SKU参数值配置失败");
             }
-            if (factoryReturn.RowCount > 0)
+            if (factoryReturn.GetIntValue() > 0)
             {
                 return returnValue.ReturnError("该商品SKU参数值配置已经被用于商品SKU信息");
             }
@@ -901,7 +901,7 @@ namespace SolroTia.PSIF.Core
             {
                 return returnValue.ReturnError(factoryReturn,"检查商品规格是否包含商品SKU参数值配置失败");
             }
-            if (factoryReturn.RowCount > 0)
+            if (factoryReturn.GetIntValue() > 0)
             {
                 return returnValue.ReturnError("该商品SKU参数值配置已经被用于商品规格");
             }

@@ -18,7 +18,7 @@ namespace SolroTia.PSIF.Core
             LeopardReturn lr;
             LeopardReturn leopardReturn = new LeopardReturn();
 
-            sql = "select isnull(DomainID,0) from LPD_Domain where RequestCode='{0:S}'";
+            sql = "select " + SqlKeyword.IsNull + "(DomainID,0) from LPD_Domain where RequestCode='{0:S}'";
             sql = string.Format(sql, SqlQuote(RequestCode));
             lr = DatabaseFactory.GetCurrent().ExecuteScalar(sql);
             if ( lr.IsUnSuccess())
@@ -200,17 +200,17 @@ namespace SolroTia.PSIF.Core
             string FieldNameList = string.Empty;
             foreach (FieldConfig fieldConfig in tableConfig.FieldConfigs)
             {
-                if (fieldConfig.FieldName.Equals("DomainID"))
+                if (fieldConfig.FieldName.Equals("DomainID") || (fieldConfig.IsIdentity && !SqlKeyword.IsSqlServer))
                 {
                     continue;
                 }
                 if (!string.IsNullOrEmpty(FieldNameList)) FieldNameList += ",";
-                FieldNameList += fieldConfig.FieldName;
+                FieldNameList += SqlKeyword.IsSqlServer ? fieldConfig.FieldName : "`" + fieldConfig.FieldName + "`";
             }
             string sql = string.Empty;
-            if (tableConfig.IdentityFieldConfig != null) sql = "SET IDENTITY_INSERT {0:S} ON;";
+            if (tableConfig.IdentityFieldConfig != null && SqlKeyword.IsSqlServer) sql = "SET IDENTITY_INSERT {0:S} ON;";
             sql += "insert into {0:S} (DomainID,{3:S}) (select {2:D},{3:S} from {0:S} where DomainID={1:D});";
-            if (tableConfig.IdentityFieldConfig != null) sql += "SET IDENTITY_INSERT {0:S} OFF;";
+            if (tableConfig.IdentityFieldConfig != null && SqlKeyword.IsSqlServer) sql += "SET IDENTITY_INSERT {0:S} OFF;";
             sql = string.Format(sql, TableName, FromDomainID, ToDomainID, FieldNameList);
             return transactionWork.ExecuteNonQuery(sql);
         }

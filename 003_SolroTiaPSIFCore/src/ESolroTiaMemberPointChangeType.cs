@@ -6,6 +6,6 @@ namespace SolroTia.PSIF.Core
     public enum ESolroTiaMemberPointChangeType
     {
         /// <summary>兑换赠品消费积分</summary>
-        LargessExchange = 3,
+        LargessExchange = 2,
     }
 }

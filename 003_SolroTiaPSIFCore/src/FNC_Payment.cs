@@ -119,6 +119,22 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetDateTime("AuditTime"); }
 			set { x.SetValue("AuditTime", value); }
 		}
+		/// <summary>
+		/// 付款日期
+		/// </summary>
+		public string PaymentDate
+		{
+			get { return x.GetString("PaymentDate"); }
+			set { x.SetValue("PaymentDate", value); }
+		}
+		/// <summary>
+		/// 余额
+		/// </summary>
+		public double Balance
+		{
+			get { return x.GetDouble("Balance"); }
+			set { x.SetValue("Balance", value); }
+		}
 		#endregion Model
 	}
 }

@@ -1338,7 +1338,7 @@ namespace SolroTia.PSIF.Core
 					" (select c.ProviderID,sum(c.BillAmount) as TotalBillAmount,sum(c.PayedAmount) as TotalPayedAmount,sum(c.ReductionAmount) as TotalReductionAmount,sum(c.RemainClearAmount) as TotalRemainClearAmount from " + 
 					"       (select a.AccountID as ProviderID,a.BillAmount,(ImprestAmount+CashPayAmount+OtherClearAmount) as PayedAmount,ReductionAmount,RemainClearAmount from PCS_Bill a where " +
 					sheet1 + 
-					"       union "+ 
+					"       union all "+ 
 					"       select b.AccountID as ProviderID,0 as BillAmount,b.Balance as PayedAmount,0 as ReductionAmount, (0-b.Balance) as RemainClearAmount from FNC_Payment b where " + 
 					sheet2+ 
 					" ) c group by c.ProviderID "+
@@ -1392,7 +1392,7 @@ namespace SolroTia.PSIF.Core
 					" (select c.ProviderID,sum(c.BillAmount) as TotalBillAmount,sum(c.PayedAmount) as TotalPayedAmount,sum(c.ReductionAmount) as TotalReductionAmount,sum(c.RemainClearAmount) as TotalRemainClearAmount from " + 
 					"       (select a.AccountID as ProviderID,a.BillAmount,(ImprestAmount+CashPayAmount+OtherClearAmount) as PayedAmount,ReductionAmount,RemainClearAmount from PCS_Bill a where " +
 					sheet1 + 
-					"       union "+ 
+					"       union all "+ 
 					"       select b.AccountID as ProviderID,0 as BillAmount,b.Balance as PayedAmount,0 as ReductionAmount, (0-b.Balance) as RemainClearAmount from FNC_Payment b where " + 
 					sheet2+ 
 					" ) c group by c.ProviderID "+
@@ -1443,7 +1443,7 @@ namespace SolroTia.PSIF.Core
 					" (select c.CustomerID,sum(c.BillAmount) as TotalBillAmount,sum(c.RecvAmount) as TotalRecvAmount,sum(c.ReductionAmount) as TotalReductionAmount,sum(c.RemainClearAmount) as TotalRemainClearAmount from " + 
 					"       (select a.AccountID as CustomerID,a.BillAmount,(ImprestAmount+CashPayAmount+OtherClearAmount) as RecvAmount,ReductionAmount,RemainClearAmount from SLS_Bill a where " +
 					sheet1 + 
-					"       union "+ 
+					"       union all "+ 
 					"       select b.AccountID as CustomerID,0 as BillAmount,b.Balance as RecvAmount,0 as ReductionAmount, (0-b.Balance) as RemainClearAmount from FNC_Receipt b where " + 
 					sheet2+ 
 					" ) c group by c.CustomerID "+
@@ -1497,7 +1497,7 @@ namespace SolroTia.PSIF.Core
 					" (select c.CustomerID,sum(c.BillAmount) as TotalBillAmount,sum(c.RecvAmount) as TotalRecvAmount,sum(c.ReductionAmount) as TotalReductionAmount,sum(c.RemainClearAmount) as TotalRemainClearAmount from " + 
 					"       (select a.AccountID as CustomerID,a.BillAmount,(ImprestAmount+CashPayAmount+OtherClearAmount) as RecvAmount,ReductionAmount,RemainClearAmount from SLS_Bill a where " +
 					sheet1 + 
-					"       union "+ 
+					"       union all "+ 
 					"       select b.AccountID as CustomerID,0 as BillAmount,b.Balance as RecvAmount,0 as ReductionAmount, (0-b.Balance) as RemainClearAmount from FNC_Receipt b where " + 
 					sheet2+ 
 					" ) c group by c.CustomerID "+

@@ -48,6 +48,22 @@ namespace SolroTia.PSIF.Core
 			set { x.SetValue("ProfitLossQuantity", value); }
 		}
 		/// <summary>
+		/// 库存数量
+		/// </summary>
+		public double StockQuantity
+		{
+			get { return x.GetDouble("StockQuantity"); }
+			set { x.SetValue("StockQuantity", value); }
+		}
+		/// <summary>
+		/// 盘点数量
+		/// </summary>
+		public double CheckQuantity
+		{
+			get { return x.GetDouble("CheckQuantity"); }
+			set { x.SetValue("CheckQuantity", value); }
+		}
+		/// <summary>
 		/// 状态
 		/// </summary>
 		public int Status

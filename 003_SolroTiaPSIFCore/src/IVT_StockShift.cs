@@ -56,6 +56,14 @@ namespace SolroTia.PSIF.Core
 			set { x.SetValue("WarehouseOutID", value); }
 		}
 		/// <summary>
+		/// 调入仓库ID
+		/// </summary>
+		public int WarehouseInID
+		{
+			get { return x.GetInt32("WarehouseInID"); }
+			set { x.SetValue("WarehouseInID", value); }
+		}
+		/// <summary>
 		/// 操作员ID
 		/// </summary>
 		public int OperatorID

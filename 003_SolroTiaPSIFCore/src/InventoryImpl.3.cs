@@ -108,6 +108,7 @@ namespace SolroTia.PSIF.Core
                 }
 
                 PSCR.ChangeType = 2;
+                PSCR.WarehouseID = StockShift.WarehouseInID;
                 rt = PSIFFactory.GetInventoryImpl().SubmitProductStockChange(tw, PSCR);
                 if (rt.IsUnSuccess())
                 {
@@ -167,7 +168,7 @@ namespace SolroTia.PSIF.Core
                     StockShift.StockShiftNo, StockShiftItem.StockShiftItemID);
                 if (rt.IsUnSuccess())
                 {
-                    return rt.ReturnError("撤销商品库存变动失败");
+                    return lrt.ReturnError(rt, "撤销商品库存变动失败");
                 }
 
                 StockShiftItem.Status = (int)StockShiftItemStatus.Canceled;

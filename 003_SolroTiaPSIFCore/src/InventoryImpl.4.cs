@@ -322,14 +322,14 @@ namespace SolroTia.PSIF.Core
                 work.BeginTransition();
                 lrReturn.SetTransactionWork(work);
 
+                //单据的库存变动(目标商品与明细商品)都以单据ID关联，一并撤销
+                lReturn = PSIFFactory.GetInventoryImpl().CancelProductStockChange(work, (int)ProductSplitVoucherType.ProductSplit, productSplit.ProductSplitNo, productSplit.ProductSplitID);
+                if (lReturn.IsUnSuccess())
+                {
+                    return lrReturn.ReturnError(lReturn, "撤销商品库存变动失败");
+                }
                 foreach (IVT_ProductSplitItem entity in eq.EntityList)
                 {
-                    lReturn = PSIFFactory.GetInventoryImpl().CancelProductStockChange(work, (int)ProductSplitVoucherType.ProductSplit, productSplit.ProductSplitNo, entity.ProductSplitItemID);
-                    if (lReturn.IsUnSuccess())
-                    {
-                        return lReturn.ReturnError("撤销商品库存变动失败");
-                    }
-
                     // 处理明细单据的状态
                     entity.Status = (int)ProductSplitStatus.Cancelled;
                     lReturn = entity.x.UpdateByIdentity(work);

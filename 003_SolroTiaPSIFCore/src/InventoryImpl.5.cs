@@ -53,7 +53,7 @@ namespace SolroTia.PSIF.Core
                     dbRtn = dbWork.ExecuteNonQuery(dbCmd);
                     if (dbRtn.IsUnSuccess())
                         return psiRtn.ReturnError(dbRtn, "删除暂存销售出库单失败");
-                    dbCmd = string.Format("delete from IVT_StockProfitLoss where DomainID={0:D} and StockProfitLossID={1:D}",
+                    dbCmd = string.Format("delete from IVT_StockProfitLossItem where DomainID={0:D} and StockProfitLossID={1:D}",
                         LeopardFactory.GetDomainID(), delSalesOutID);
                     dbRtn = dbWork.ExecuteNonQuery(dbCmd);
                     if (dbRtn.IsUnSuccess())
@@ -149,7 +149,7 @@ namespace SolroTia.PSIF.Core
                 leoRtn = PSIFFactory.GetInventoryImpl().CancelProductStockChange(dbWork,
                     37, stockProfitLoss.StockProfitLossNo, currRow.StockProfitLossItemID);
                 if (leoRtn.IsUnSuccess())
-                    return leoRtn.ReturnError("撤销商品库存变动失败");
+                    return psiRtn.ReturnError(leoRtn, "撤销商品库存变动失败");
 
                 currRow.Status = 2;
                 leoRtn = currRow.x.UpdateByIdentity(dbWork);
@@ -201,6 +201,7 @@ namespace SolroTia.PSIF.Core
             LeopardReturn dbRtn = DatabaseFactory.GetCurrent().ExecuteScalar(dbCmd, htParms);
             if (dbRtn.IsUnSuccess())
                 return psiRtn.ReturnError(dbRtn, "查询商品库存数量失败");
+            psiRtn.ReturnValue = dbRtn.ReturnValue;
             return psiRtn.ReturnSuccess();
         }
 
@@ -507,6 +508,12 @@ namespace SolroTia.PSIF.Core
         /// <returns></returns>
         public LeopardReturn SubmitProductStockChange(IVT_ProductStockChangeRequest ProductStockChangeRequest)
         {
+            if (LeopardConfigs.IsRemotingConnectMode)
+            {
+                LeopardRemotingRequest leoRR = new LeopardRemotingRequest(this);
+                leoRR.AddRefRequestField("ProductStockChangeRequest", ProductStockChangeRequest);
+                return leoRR.Call();
+            }
             LeopardReturn leoRtn;
             LeopardReturn psiRtn = new LeopardReturn();
             TransactionWork dbWork = DatabaseFactory.GetCurrent().GetTransactionWork();

@@ -345,6 +345,14 @@ namespace SolroTia.PSIF.Core
         //取消商品库存变动记录,计算成本,明细数据已经正常
         public LeopardReturn CancelProductStockChange(int AssoVoucherType, string AssoVoucherNo, int AssociateID)
         {
+            if (LeopardConfigs.IsRemotingConnectMode)
+            {
+                LeopardRemotingRequest Request = new LeopardRemotingRequest(this);
+                Request.AddNonRefRequestField("AssoVoucherType", AssoVoucherType);
+                Request.AddNonRefRequestField("AssoVoucherNo", AssoVoucherNo);
+                Request.AddNonRefRequestField("AssociateID", AssociateID);
+                return Request.Call();
+            }
             LeopardReturn ret;
             LeopardReturn Return = new LeopardReturn();
             TransactionWork transactionWork = DatabaseFactory.GetCurrent().GetTransactionWork();
@@ -372,7 +380,8 @@ namespace SolroTia.PSIF.Core
             ChangeQueryer.AddFilter("AssoVoucherType", AssoVoucherType);
             ChangeQueryer.AddFilter("AssoVoucherNo", AssoVoucherNo);
             if (AssociateID > 0)
-                ChangeQueryer.AddFilter("AssociateID", AssociateID);
+                ChangeQueryer.AddFilter("AssoVoucherID", AssociateID);
+            ChangeQueryer.AddFilter("Status", (int)EProductStockChangeStatus.Normal);
             ret = ChangeQueryer.Query(transactionWork);
             if (ret.IsUnSuccess())
             {
@@ -689,7 +698,7 @@ namespace SolroTia.PSIF.Core
                 " left join IVT_ProductStock b on a.DomainID=b.DomainID and a.ProductStockID=b.ProductStockID " +
                 "  where " + filter + 
                 " group by b.ProductStockID,b.WarehouseID,b.ProductID,b.ProductSpecID) c ";
-            return DatabaseFactory.GetCurrent().ExecuteScalar(sql);
+            return DatabaseFactory.GetCurrent().ExecuteScalar(sql, HashParam);
         }
 
     }

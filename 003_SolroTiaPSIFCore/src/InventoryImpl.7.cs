@@ -63,7 +63,7 @@ namespace SolroTia.PSIF.Core
                 sql = string.Format(sql, (short)IVT_ProductStockConfig.ProductChangeType.StockOut);
 
                 DataTable queryTable;
-                LeopardReturn readReturn = DatabaseFactory.GetCurrent().GetDataTable(sql, StartIndex, MaxCount, out queryTable);
+                LeopardReturn readReturn = DatabaseFactory.GetCurrent().GetDataTable(sql, hashtable, StartIndex, MaxCount, out queryTable);
                 if (readReturn.IsUnSuccess())
                     return returnValue.ReturnError(readReturn, "查询收发存汇总列表失败");
 
@@ -173,7 +173,7 @@ namespace SolroTia.PSIF.Core
                     (short)IVT_StockAlarmConfig.StockAlarmStatus.Upper);
 
                 DataTable queryTable;
-                LeopardReturn readReturn = DatabaseFactory.GetCurrent().GetDataTable(sql, StartIndex, MaxCount, out queryTable);
+                LeopardReturn readReturn = DatabaseFactory.GetCurrent().GetDataTable(sql, hashtable, StartIndex, MaxCount, out queryTable);
                 if (readReturn.IsUnSuccess())
                     return returnValue.ReturnError(readReturn, "查询库存警戒列表失败");
 

@@ -439,7 +439,7 @@ namespace SolroTia.PSIF.Core
                 qtReturn = PSIFFactory.GetInventoryImpl().CancelProductStockChange(tw, 31, StockIn.StockInNo, detail.StockInItemID);
                 if (qtReturn.IsUnSuccess())
                 {
-                    return qtReturn.ReturnError("撤销商品库存变动失败");
+                    return qaReturn.ReturnError(qtReturn, "撤销商品库存变动失败");
                 }
 
                 detail.Status = 2;//作废状态

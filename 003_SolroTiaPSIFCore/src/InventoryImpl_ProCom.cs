@@ -442,14 +442,14 @@ namespace SolroTia.PSIF.Core
 
                 MyTransaction.BeginTransition();
                 UpdateResult.SetTransactionWork(MyTransaction);
+                //单据的库存变动(目标商品与明细商品)都以单据ID关联，一并撤销
+                ret = PSIFFactory.GetInventoryImpl().CancelProductStockChange(MyTransaction, 33, o.ProductCombineNo, o.ProductCombineID);
+                if (ret.IsUnSuccess())
+                {
+                    return UpdateResult.ReturnError(ret, "撤销商品库存变动失败");
+                }
                 foreach (IVT_ProductCombineItem e in PackItemList.EntityList)
                 {
-                    ret = PSIFFactory.GetInventoryImpl().CancelProductStockChange(MyTransaction, 33, o.ProductCombineNo, e.ProductCombineItemID);
-                    if (ret.IsUnSuccess())
-                    {
-                        return ret.ReturnError("撤销商品库存变动失败");
-                    }
-
                     e.Status = 2;
                     ret = e.x.UpdateByIdentity(MyTransaction);
                     if (ret.IsUnSuccess())

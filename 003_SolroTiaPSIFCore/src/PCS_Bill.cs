@@ -311,6 +311,13 @@ namespace SolroTia.PSIF.Core
 			set{x.SetValue("AuditStatus",value);}
 		}
 		/// <summary>
+		///属性ProviderID,Int32 供应商ID
+		///</summary>
+		public int ProviderID{
+			get{return x.GetInt32("ProviderID");}
+			set{x.SetValue("ProviderID",value);}
+		}
+		/// <summary>
 		///账单
 		///</summary>
 		public PCS_Bill(){x.Init("PCS_Bill");}

@@ -95,6 +95,14 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetInt32("Status"); }
 			set { x.SetValue("Status", value); }
 		}
+		/// <summary>
+		/// 金额
+		/// </summary>
+		public double Amount
+		{
+			get { return x.GetDouble("Amount"); }
+			set { x.SetValue("Amount", value); }
+		}
 		#endregion Model
 	}
 }

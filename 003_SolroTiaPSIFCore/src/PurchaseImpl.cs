@@ -2400,7 +2400,7 @@ namespace SolroTia.PSIF.Core
             Sql = "select count(*) as TotalCount, {0:S}(sum(c.TotalQuantity),0) as TotalQuantity, {0:S}(sum(c.TotalAmount),0) as TotalAmount from " +
                    " (select d.ProductCategoryID, sum(a.Quantity) as TotalQuantity, sum(a.Amount) as TotalAmount from PCS_BillItem a" +
                    "  left join PCS_Bill b on a.DomainID=b.DomainID and a.BillID=b.BillID " +
-                   "  left join BSC_Product d on b.DomainID=d.DomainID and b.ProductID=d.ProductID " +
+                   "  left join BSC_Product d on b.DomainID=d.DomainID and a.ProductID=d.ProductID " +
                    "  left join BSC_Branch h on b.DomainID=h.DomainID and b.BranchID=h.BranchID " +
                    "  where " + Filter + " group by d.ProductCategoryID) c";
             Sql = string.Format(Sql, SqlKeyword.IsNull);

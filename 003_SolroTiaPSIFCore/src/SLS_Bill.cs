@@ -231,6 +231,14 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetInt32("AuditStatus"); }
 			set { x.SetValue("AuditStatus", value); }
 		}
+		/// <summary>
+		/// 库存方向(StockOut出库)
+		/// </summary>
+		public string StockDirection
+		{
+			get { return x.GetString("StockDirection"); }
+			set { x.SetValue("StockDirection", value); }
+		}
 		#endregion Model
 	}
 }

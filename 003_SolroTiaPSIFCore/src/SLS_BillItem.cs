@@ -40,6 +40,14 @@ namespace SolroTia.PSIF.Core
 			set { x.SetValue("BillID", value); }
 		}
 		/// <summary>
+		/// 机构ID(同销售单)
+		/// </summary>
+		public int BranchID
+		{
+			get { return x.GetInt32("BranchID"); }
+			set { x.SetValue("BranchID", value); }
+		}
+		/// <summary>
 		/// 商品ID
 		/// </summary>
 		public int ProductID

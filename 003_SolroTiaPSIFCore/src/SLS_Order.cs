@@ -47,6 +47,54 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetInt32("Status"); }
 			set { x.SetValue("Status", value); }
 		}
+		/// <summary>
+		/// 订单号
+		/// </summary>
+		public string OrderNo
+		{
+			get { return x.GetString("OrderNo"); }
+			set { x.SetValue("OrderNo", value); }
+		}
+		/// <summary>
+		/// 订单日期
+		/// </summary>
+		public string OrderDate
+		{
+			get { return x.GetString("OrderDate"); }
+			set { x.SetValue("OrderDate", value); }
+		}
+		/// <summary>
+		/// 客户账户ID
+		/// </summary>
+		public int AccountID
+		{
+			get { return x.GetInt32("AccountID"); }
+			set { x.SetValue("AccountID", value); }
+		}
+		/// <summary>
+		/// 营业员ID
+		/// </summary>
+		public int SalesmanID
+		{
+			get { return x.GetInt32("SalesmanID"); }
+			set { x.SetValue("SalesmanID", value); }
+		}
+		/// <summary>
+		/// 仓库ID
+		/// </summary>
+		public int WarehouseID
+		{
+			get { return x.GetInt32("WarehouseID"); }
+			set { x.SetValue("WarehouseID", value); }
+		}
+		/// <summary>
+		/// 操作员ID
+		/// </summary>
+		public int OperatorID
+		{
+			get { return x.GetInt32("OperatorID"); }
+			set { x.SetValue("OperatorID", value); }
+		}
 		#endregion Model
 	}
 }

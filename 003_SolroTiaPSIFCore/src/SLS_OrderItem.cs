@@ -31,6 +31,22 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetInt32("OrderID"); }
 			set { x.SetValue("OrderID", value); }
 		}
+		/// <summary>
+		/// 商品ID
+		/// </summary>
+		public int ProductID
+		{
+			get { return x.GetInt32("ProductID"); }
+			set { x.SetValue("ProductID", value); }
+		}
+		/// <summary>
+		/// 商品规格ID
+		/// </summary>
+		public int ProductSpecID
+		{
+			get { return x.GetInt32("ProductSpecID"); }
+			set { x.SetValue("ProductSpecID", value); }
+		}
 		#endregion Model
 	}
 }

@@ -359,7 +359,6 @@ namespace SolroTia.PSIF.Core
                     return ret.ReturnError(lr, "删除订单失败");
                 }
 
-                tw.Commit();
                 return ret.ReturnSuccess();
             }
         }
@@ -803,6 +802,7 @@ namespace SolroTia.PSIF.Core
                 foreach (SLS_BillItem bi in BillItemList)
                 {
                     bi.BillID = Bill.BillID;
+                    bi.BranchID = Bill.BranchID;
                     lr = bi.x.Insert(tw);
                     if (lr.IsUnSuccess())
                     {
@@ -1021,6 +1021,7 @@ namespace SolroTia.PSIF.Core
                 foreach (SLS_BillItem bi in BillItems)
                 {
                     bi.BillID = Bill.BillID;
+                    bi.BranchID = Bill.BranchID;
                     lr = bi.x.UpdateByIdentity(tw);
                     if (lr.IsUnSuccess())
                     {
@@ -1057,6 +1058,7 @@ namespace SolroTia.PSIF.Core
                 foreach (SLS_BillItem bi in BillItems)
                 {
                     bi.BillID = Bill.BillID;
+                    bi.BranchID = Bill.BranchID;
                     lr = bi.x.Insert(tw);
                     if (lr.IsUnSuccess())
                     {
@@ -1707,6 +1709,7 @@ namespace SolroTia.PSIF.Core
                 foreach (SLS_BillItem bi in BillItemList)
                 {
                     bi.BillID = Bill.BillID;
+                    bi.BranchID = Bill.BranchID;
                     lr = bi.x.Insert(tw);
                     if (lr.IsUnSuccess())
                     {

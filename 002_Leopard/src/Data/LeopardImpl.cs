@@ -523,7 +523,7 @@ namespace Leopard.Data
                     return ret.ReturnError(R, "新增树字典项失败");
                 }
                 Tree.RootID = Root.TreeItemID;
-                R = Tree.UpdateByIdentity();
+                R = Tree.UpdateByIdentity(oTransactionWork);
                 if (R.IsUnSuccess())
                 {
                     return ret.ReturnError(R, "更新树字典失败");
@@ -1549,6 +1549,13 @@ namespace Leopard.Data
         // 批量修改自动增长序列当前值
         public LeopardReturn FixTableSequenceCurrentValue(int DomainID)
         {
+            if (LeopardConfigs.IsRemotingConnectMode == true)
+            {
+                LeopardRemotingRequest oRequest = new LeopardRemotingRequest(this);
+                oRequest.AddNonRefRequestField("DomainID", DomainID);
+                return oRequest.Call();
+            }
+
             string sSqlText;
             LeopardReturn r;
             LeopardReturn ret = new LeopardReturn();
@@ -1613,6 +1620,13 @@ namespace Leopard.Data
         // 取得指定自增序列的当前值
         public LeopardReturn PickCurrentValue(TransactionWork transactionWork, string SequenceCode)
         {
+            if (LeopardConfigs.IsRemotingConnectMode == true)
+            {
+                LeopardRemotingRequest oRequest = new LeopardRemotingRequest(this);
+                oRequest.AddNonRefRequestField("SequenceCode", SequenceCode);
+                return oRequest.Call();
+            }
+
             LeopardReturn ret = new LeopardReturn();
 
             ret.ReturnValue = LeopardFactory.GetSequenceCache().PickCurrentValue(transactionWork, SequenceCode);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Data.Common;
+using System.Text.RegularExpressions;
 using MySql.Data.MySqlClient;
 using Leopard.Util;
 
@@ -59,11 +60,16 @@ namespace Leopard.Data
         }
 
         /// <summary>
-        /// 生成带参数的命令
+        /// 用作字段名的 MariaDB 保留字(LPD_Sequence.MaxValue)，不含参数名(@MaxValue)和已加反引号的
+        /// </summary>
+        private static readonly Regex m_ReservedFieldNames = new Regex(@"(?<![@.`])\bMaxValue\b(?!`)");
+
+        /// <summary>
+        /// 生成带参数的命令，保留字字段名加反引号
         /// </summary>
         private MySqlCommand CreateCommand(MySqlConnection conn, string sql, Hashtable Parameters)
         {
-            MySqlCommand cmd = new MySqlCommand(sql, conn);
+            MySqlCommand cmd = new MySqlCommand(m_ReservedFieldNames.Replace(sql, "`$0`"), conn);
             cmd.CommandType = CommandType.Text;
             if (Parameters != null)
             {

@@ -143,8 +143,8 @@ namespace Leopard.Remoting
                 }
                 else
                 {
-                    message = string.Format("不支持转换为数据类型[{0:S}]", type.Name);
-                    return false;
+                    //实体、内存实体等对象在返回值集合中只以其文本传送
+                    value = text;
                 }
             }
             catch (Exception e)

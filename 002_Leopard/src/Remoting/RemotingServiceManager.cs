@@ -152,13 +152,12 @@ namespace Leopard.Remoting
                 if (method.Name != MethodName || method.ReturnType != typeof(LeopardReturn)) continue;
                 ParameterInfo[] parameters = method.GetParameters();
                 int matched = 0;
-                bool usable = true;
+                //事务参数不能远程传送，调用时为null(如PickCurrentValue，方法自行开启事务)
                 foreach (ParameterInfo parameter in parameters)
                 {
-                    if (typeof(TransactionWork).IsAssignableFrom(parameter.ParameterType)) usable = false;
                     if (FindField(RequestFields, parameter.Name) != null) ++matched;
                 }
-                if (!usable || matched < RequestFields.Count) continue;
+                if (matched < RequestFields.Count) continue;
                 if (parameters.Length - matched < foundUnmatched)
                 {
                     found = method;

@@ -490,6 +490,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             }
 
 
+            objLR.ReturnTable = dtProductSku;
             return objLR.ReturnSuccess();
         }
 
@@ -591,7 +592,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             }
 
             //是否有子类型
-            string strSQL = string.Format("select count(*) from BSC_ProductCategory where ParentID='{0:S}'",
+            string strSQL = string.Format("select count(*) from WX_ProductCategory where ParentID='{0:S}'",
                 EscapeSqlValue(ProductCategoryID));
             LeopardReturn objLRTmp = DatabaseFactory.GetCurrent().ExecuteScalar(strSQL);
             int nCount = objLRTmp.GetIntValue();
@@ -642,7 +643,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             }
             
             //查询该商品类型下面是否有子节点
-            string strSQL = string.Format("select count(*) from BSC_ProductCategory where ParentID='{0:S}'",
+            string strSQL = string.Format("select count(*) from WX_ProductCategory where ParentID='{0:S}'",
                 EscapeSqlValue(ProductCategoryID));
             LeopardReturn objLRTmp = transactionWork.ExecuteScalar(strSQL);
             int nCount = objLRTmp.GetIntValue();
@@ -742,7 +743,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 }
 
                  //插入类型
-                objLR = objProductCategory.x.Insert(transactionWork);
+                objLR = objProductCategory.x.Insert(transactionWork, true);
                 if (objLR.IsUnSuccess())
                 {
                     string strLogMessage = string.Format("插入商品类型[{0:S}-{1:S}]失败",
@@ -829,7 +830,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 
             //查询商品类型取出SKU列表
             EntityQueryer objEntityQueryer = new EntityQueryer("WX_ProductCategory");
-            objEntityQueryer.AddFilter("LeafFlag", (int)EWeiXinProductCategoryLeafFlag.EIsNotLeaf);
+            objEntityQueryer.AddFilter("IsLeaf", (int)EWeiXinProductCategoryLeafFlag.EIsLeaf);
             objLR = objEntityQueryer.Query();
             if (objLR.IsUnSuccess())
             {
@@ -1015,7 +1016,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             if (LeopardConfigs.IsRemotingConnectMode)
             {
                 LeopardRemotingRequest objRemotingRequest = new LeopardRemotingRequest(this);
-                objRemotingRequest.AddNonRefRequestField("ImageCategory", ImageCategory);
+                objRemotingRequest.AddRefRequestField("ImageCategory", ImageCategory);
                 return objRemotingRequest.Call();
             }
 
@@ -1086,7 +1087,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             }
 
             //是否有子类型
-            string strSQL = string.Format("select count(*) from BSC_ImageCategory where ParentID={0:D}",
+            string strSQL = string.Format("select count(*) from WX_ImageCategory where ParentID={0:D}",
                 ImageCategoryID);
             LeopardReturn objLRTmp = DatabaseFactory.GetCurrent().ExecuteScalar(strSQL);
             int nCount = objLRTmp.GetIntValue();
@@ -1138,7 +1139,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             }
 
             //查询该图片类型下面是否有子节点
-            string strSQL = string.Format("select count(*) from BSC_ImageCategory where ParentID={0:D}",
+            string strSQL = string.Format("select count(*) from WX_ImageCategory where ParentID={0:D}",
                 ImageCategoryID);
             LeopardReturn objLRTmp = transactionWork.ExecuteScalar(strSQL);
             int nCount = objLRTmp.GetIntValue();

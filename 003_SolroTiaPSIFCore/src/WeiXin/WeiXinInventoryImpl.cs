@@ -39,7 +39,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 				if (!string.IsNullOrEmpty(WeiXinProductID))
 					sqlCondition += string.Format(" and WeiXinProductID='{0:S}'", EscapeSqlText(WeiXinProductID));
 				if (!string.IsNullOrEmpty(ProductSkuID))
-					sqlCondition += string.Format(" and ProductSpecID='{0:S}'", EscapeSqlText(ProductSkuID));
+					sqlCondition += string.Format(" and WeiXinProductSkuPairValue='{0:S}'", EscapeSqlText(ProductSkuID));
 				commandText = "select {0:S}(sum(Quantity),0) as Quantity,{0:S}(sum(FrozenQuantity),0) as FrozenQuantity " +
 							  "from WX_ProductStock where {1:S}";
 				commandText = string.Format(commandText, SqlKeyword.IsNull, sqlCondition);
@@ -116,6 +116,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 					WeiXinFactory.GetWeiXinProductSkuConfigCache().ConvertProductSkuPairValueToText(pairValue, out pairText);
 					dataRow["WeiXinProductSkuPairText"] = pairText;
 				}
+				leopardReturn.ReturnTable = dataTable;
 				return leopardReturn.ReturnSuccess();
             }  
 		}
@@ -141,8 +142,8 @@ namespace SolroTia.PSIF.Core.WeiXin
 				string commandText = String.Empty;
 				commandText = "select count(*) as TotalCount,{0:S}(sum(a.ChangeQuantity),0) as TotalQuantity " +
 					          "from WX_ProductStockChange a " +
-					          " left join WX_ProductStock b on a.ProductStockID=b.ProductStockID " +
-				              " left join WX_Product c on a.WeiXinProductID=c.WeiXinProductID " +
+					          " left join WX_ProductStock b on a.WeiXinProductStockID=b.WeiXinProductStockID " +
+				              " left join WX_Product c on b.ProductID=c.ProductID " +
 					          "where 1=1";
 				if (ProductID > 0)
 					commandText += string.Format(" and c.ProductID={0:D}", ProductID);
@@ -215,6 +216,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 					WeiXinFactory.GetWeiXinProductSkuConfigCache().ConvertProductSkuPairValueToText(pairValue, out pairText);
 					dataRow["WeiXinProductSkuPairText"] = pairText;
 				}
+				leopardReturn.ReturnTable = dataTable;
 				return leopardReturn.ReturnSuccess();
             }  
 		}
@@ -305,6 +307,11 @@ namespace SolroTia.PSIF.Core.WeiXin
 			{
 				return leopardReturn.ReturnError(dbRet, "更新商品库存数量失败");
 			}
+			dbRet = SyncWeiXinStock(transactionWork, ProductStock.ProductID, ProductStock.WeiXinProductSkuPairValue, changeQuantity);
+			if (dbRet.IsUnSuccess())
+			{
+				return leopardReturn.ReturnError(dbRet);
+			}
             return leopardReturn.ReturnSuccess();
 		}
 		/// <summary>
@@ -348,7 +355,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 			entityQueryer.AddFilter("AssoVoucherType", AssoVoucherType);
 			entityQueryer.AddFilter("AssoVoucherNo", AssoVoucherNo);
 			if (AssociateID > 0)
-				entityQueryer.AddFilter("AssociateID", AssociateID);
+				entityQueryer.AddFilter("AssoVoucherID", AssociateID);
 			LeopardReturn dbRet = entityQueryer.Query(transactionWork);
 			if (dbRet.IsUnSuccess())
 			{
@@ -383,6 +390,11 @@ namespace SolroTia.PSIF.Core.WeiXin
 				{
 					return leopardReturn.ReturnError(dbRet, "更新微信商品库存数量失败");
 				}
+				dbRet = SyncWeiXinStock(transactionWork, ProductStockEnt.ProductID, ProductStockEnt.WeiXinProductSkuPairValue, changeQuantity);
+				if (dbRet.IsUnSuccess())
+				{
+					return leopardReturn.ReturnError(dbRet);
+				}
 			}
             return leopardReturn.ReturnSuccess();
 		}
@@ -412,9 +424,9 @@ namespace SolroTia.PSIF.Core.WeiXin
 				if (ToDate != string.Empty)
 					sqlCondition += string.Format(" and a.ChangeDate<='{0:S}'", EscapeSqlText(ToDate));
 				string commandText = "select count(*) from " +
-					                 " (select b.ProductStockID,b.WarehouseID,b.ProductID,b.ProductSpecID " +
-									 " from WX_ProductStockChange a left join WX_ProductStock b on a.ProductStockID=b.ProductStockID where {0:S} " +
-									 " group by b.ProductStockID,b.WarehouseID,b.ProductID,b.ProductSpecID) c ";
+					                 " (select b.WeiXinProductStockID,b.WarehouseID,b.ProductID,b.ProductSpecID " +
+									 " from WX_ProductStockChange a left join WX_ProductStock b on a.WeiXinProductStockID=b.WeiXinProductStockID where {0:S} " +
+									 " group by b.WeiXinProductStockID,b.WarehouseID,b.ProductID,b.ProductSpecID) c ";
 				commandText = string.Format(commandText, sqlCondition);
 				return DatabaseFactory.GetCurrent().ExecuteScalar(commandText);
             }
@@ -448,12 +460,12 @@ namespace SolroTia.PSIF.Core.WeiXin
 					sqlCondition += string.Format(" and a.ChangeDate<='{0:S}'", EscapeSqlText(ToDate));
 				string commandText = "select e.ProductNo,e.ProductName,f.ProductSpec,e.ProductUnit,g.WarehouseName,c.*,d.Quantity as StockQuantity " +
 					"from " +
-					" (select b.ProductStockID,b.WarehouseID,b.ProductID,b.ProductSpecID," +
+					" (select b.WeiXinProductStockID,b.WarehouseID,b.ProductID,b.ProductSpecID," +
 					"		    sum(case a.ChangeType when {1:D} then 0 else a.ChangeQuantity end) as StockInQuantity, " +
 					"           sum(case a.ChangeType when {1:D} then a.ChangeQuantity else 0 end) as StockOutQuantity " +
-					"		from WX_ProductStockChange a left join WX_ProductStock b on a.ProductStockID=b.ProductStockID where {0:S} " +
-					"		group by b.ProductStockID,b.WarehouseID,b.ProductID,b.ProductSpecID) c " +
-					" left join WX_ProductStock d on c.ProductStockID=d.ProductStockID " +
+					"		from WX_ProductStockChange a left join WX_ProductStock b on a.WeiXinProductStockID=b.WeiXinProductStockID where {0:S} " +
+					"		group by b.WeiXinProductStockID,b.WarehouseID,b.ProductID,b.ProductSpecID) c " +
+					" left join WX_ProductStock d on c.WeiXinProductStockID=d.WeiXinProductStockID " +
 					" left join BSC_Product e on c.ProductID=e.ProductID " +
 					" left join BSC_ProductSpec f on c.ProductSpecID=f.ProductSpecID " +
 					" left join BSC_Warehouse g on c.WarehouseID=g.WarehouseID";
@@ -483,7 +495,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 				string commandText = "select count(*) " +
 					                 " from (select a.*,b.StockUpperLimit,b.StockLowerLimit,(b.StockLowerLimit-a.Quantity) as LowerQuantity," +
 					                 "       (a.Quantity-b.StockUpperLimit) as UpperQuantity" +
-					                 "       from (select ProductID,ProductSpecID,sum(Quantity) as Quantity from WX_ProductStock where 1=1 " + sqlCondition + " group by ProductID,ProductSpecID) a " +
+					                 "       from (select ProductID,ProductSpecID,sum(Quantity) as Quantity from WX_ProductStock where " + sqlCondition + " group by ProductID,ProductSpecID) a " +
 					                 "        left join BSC_ProductSpec b on  a.ProductID=b.ProductID and a.ProductSpecID=b.ProductSpecID" +
 					                 "       where a.Quantity<b.StockLowerLimit or a.Quantity>b.StockUpperLimit) c ";
 				commandText = string.Format(commandText, sqlCondition);
@@ -536,6 +548,33 @@ namespace SolroTia.PSIF.Core.WeiXin
 									   ); 
 				return DatabaseFactory.GetCurrent().GetDataTable(commandText, StartIndex, MaxCount);
             }
+		}
+		/// <summary>
+		/// 已提交微信的商品(有微信商品ID)，把库存变动数量同步到微信
+		/// </summary>
+		private LeopardReturn SyncWeiXinStock(TransactionWork transactionWork, int ProductID, string WeiXinProductSkuPairValue, double ChangeQuantity)
+		{
+			LeopardReturn leopardReturn = new LeopardReturn();
+			WX_Product ProductEnt = new WX_Product();
+			ProductEnt.ProductID = ProductID;
+			LeopardReturn dbRet = ProductEnt.x.Select(transactionWork);
+			if (dbRet.IsUnSuccess())
+			{
+				return leopardReturn.ReturnError(dbRet, "微信商品不存在");
+			}
+			if (string.IsNullOrEmpty(ProductEnt.WeiXinProductID) || ChangeQuantity == 0)
+			{
+				return leopardReturn.ReturnSuccess();
+			}
+			if (ChangeQuantity > 0)
+				dbRet = WeiXinFactory.GetWeiXinMerchantAccess().AddStock(ProductEnt.WeiXinProductID, WeiXinProductSkuPairValue, ChangeQuantity);
+			else
+				dbRet = WeiXinFactory.GetWeiXinMerchantAccess().ReduceStock(ProductEnt.WeiXinProductID, WeiXinProductSkuPairValue, -ChangeQuantity);
+			if (dbRet.IsUnSuccess())
+			{
+				return leopardReturn.ReturnError(dbRet);
+			}
+			return leopardReturn.ReturnSuccess();
 		}
 		/// <summary>
 		/// SQL文本值转义

@@ -265,7 +265,10 @@ namespace SolroTia.PSIF.Core.WeiXin
 
 
 
-            string strResult = "{   \"errcode\": 0,   \"errmsg\": \"success\",   \"product_id\": \"pDF3iYwktviE3BzU3BKiSWWi9Nkw\"}";
+            string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/create?access_token=ACCESS_TOKEN";
+            string strResult = string.Empty;
+            LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
+            if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
             JObject jsonResult = JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
@@ -326,7 +329,9 @@ namespace SolroTia.PSIF.Core.WeiXin
 
 
 
-            string strResult = "{   \"errcode\": 0,   \"errmsg\": \"success\",   \"cate_list\":    [       {           \"id\": \"537074292\",           \"name\": \"数码相机\"       },       {           \"id\": \"537074293\",           \"name\": \"家用摄像机\"       },       {           \"id\": \"537074298\",           \"name\": \"单反相机\"       },       {           \"id\": \"537082412\",           \"name\": \"镜头\"       },       {           \"id\": \"537102001\",           \"name\": \"单电/微单\"       }   ]}";
+            string strResult = string.Empty;
+            LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
+            if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
             JObject jsonResult = (JObject)JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
@@ -381,7 +386,9 @@ namespace SolroTia.PSIF.Core.WeiXin
 
 
 
-            string strResult = "{   \"errcode\": 0,   \"errmsg\": \"success\",   \"sku_table\": [   {       \"id\": \"1075741873\",       \"name\": \"颜色\",       \"value_list\": [       {           \"id\": \"1079742375\",           \"name\": \"撞色\"       },       {           \"id\": \"1079742376\",           \"name\": \"桔色\"       }   ]}]}";
+            string strResult = string.Empty;
+            LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
+            if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
             JObject jsonResult = (JObject)JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
@@ -407,6 +414,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 jpTemp = joProperty.Property("id");
                 if (jpTemp == null) { return lrTemp.ReturnError("返回报文无效"); }
                 wxProductSkuConfigEx.ProductSkuConfig.WeiXinProductSkuID = jpTemp.Value.ToString();
+                wxProductSkuConfigEx.ProductSkuConfig.WeiXinProductCategoryID = ProductCateogoryID;
                 jpTemp = joProperty.Property("name");
                 if (jpTemp == null) { return lrTemp.ReturnError("返回报文无效"); }
                 wxProductSkuConfigEx.ProductSkuConfig.WeiXinProductSkuName = jpTemp.Value.ToString();
@@ -459,7 +467,9 @@ namespace SolroTia.PSIF.Core.WeiXin
 
 
 
-            string strResult = "{   \"errcode\": 0,   \"errmsg\": \"success\"}";
+            string strResult = string.Empty;
+            LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
+            if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
             JObject jsonResult = (JObject)JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
@@ -500,7 +510,9 @@ namespace SolroTia.PSIF.Core.WeiXin
 
 
 
-            string strResult = "{   \"errcode\": 0,   \"errmsg\": \"success\"}";
+            string strResult = string.Empty;
+            LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
+            if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
             JObject jsonResult = (JObject)JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
@@ -542,7 +554,9 @@ namespace SolroTia.PSIF.Core.WeiXin
 
 
 
-            string strResult = "{   \"errcode\": 0,   \"errmsg\": \"success\"}";
+            string strResult = string.Empty;
+            LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
+            if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
             JObject jsonResult = (JObject)JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
@@ -584,7 +598,9 @@ namespace SolroTia.PSIF.Core.WeiXin
 
 
 
-            string strResult = "{   \"errcode\": 0,   \"errmsg\": \"success\"}";
+            string strResult = string.Empty;
+            LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
+            if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
             JObject jsonResult = (JObject)JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
@@ -793,7 +809,9 @@ namespace SolroTia.PSIF.Core.WeiXin
 
             string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/order/getbyid?access_token=ACCESS_TOKEN";
 
-            string strResult = "{\t\"errcode\": 0,\t\"errmsg\": \"success\",\t\"order\": {\t\t\"order_id\": \"7197417460812533543\",\t\t\"order_status\": 6,\t\t\"order_total_price\": 6,\t\t\"order_create_time\": 1394635817,\t\t\"order_express_price\": 5,\t\t\"buyer_openid\": \"oDF3iY17NsDAW4UP2qzJXPsz1S9Q\",\t\t\"buyer_nick\": \"likeacat\",\t\t\"receiver_name\": \"张小猫\",\t\t\"receiver_province\": \"广东省\",\t\t\"receiver_city\": \"广州市\",\t\t\"receiver_address\": \"华景路一号南方通信大厦5楼\",\t\t\"receiver_mobile\": \"123456789\",\t\t\"receiver_phone\": \"123456789\",\t\t\"product_id\": \"pDF3iYx7KDQVGzB7kDg6Tge5OKFo\",\t\t\"product_name\": \"安莉芳E-BRA专柜女士舒适内衣蕾丝3/4薄杯聚拢上托性感文胸KB0716\",\t\t\"product_price\": 1,\t\t\"product_sku\": \"1075741873:1079742375;1075741874:1079742378\",\t\t\"product_count\": 1,\t\t\"product_img\": \"http://img2.paipaiimg.com/00000000/item-52B87243-63CCF66C00000000040100003565C1EA.0.300x300.jpg\",\t\t\"delivery_id\": \"1900659372473\",\t\t\"delivery_company\": \"059Yunda\", \t\t\"trans_id\": \"1900000109201404103172199813\"\t}}";
+            string strResult = string.Empty;
+            LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
+            if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
             JObject jsonResult = (JObject)JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
@@ -851,7 +869,9 @@ namespace SolroTia.PSIF.Core.WeiXin
 
             string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/order/getbyfilter?access_token=ACCESS_TOKEN";
 
-            string strResult = "{   \"errcode\": 0,   \"errmsg\": \"success\",   \"order_list\": [\t\t{\t\t  \"order_id\": \"7197417460812533543\",\t\t  \"order_status\": 6,\t\t  \"order_total_price\": 6,\t\t  \"order_create_time\": 1394635817,\t\t  \"order_express_price\": 5,\t\t  \"buyer_openid\": \"oDF3iY17NsDAW4UP2qzJXPsz1S9Q\",\t\t  \"buyer_nick\": \"likeacat\",\t\t  \"receiver_name\": \"张小猫\",\t\t  \"receiver_province\": \"广东省\",\t\t  \"receiver_city\": \"广州市\",\t\t  \"receiver_address\": \"华景路一号南方通信大厦5楼\",\t\t  \"receiver_mobile\": \"123456\",\t\t  \"receiver_phone\": \"123456\",\t\t  \"product_id\": \"pDF3iYx7KDQVGzB7kDg6Tge5OKFo\", \t\t  \"product_name\": \"安莉芳E-BRA专柜女士舒适内衣蕾丝3/4薄杯聚拢上托性感文胸KB0716\",\t\t  \"product_price\": 1,\t\t  \"product_sku\": \"1075741874:1079742378\",\t\t  \"product_count\": 1,\t\t  \"product_img\": \"http://mmbiz.qpic.cn/mmbiz/4whpV1VZl2icND8WwMThBEcehjhDv2icY4GrDSG5RLM3B2qd9kOicWGVJcsAhvXfibhWRNoGOvCfMC33G9z5yQr2Qw/0\",\t\t  \"delivery_id\": \"1900659372473\",\t\t  \"delivery_company\": \"059Yunda\", \t\t  \"trans_id\": \"1900000109201404103172199813\"\t\t},\t\t{\t\t  \"order_id\": \"7197417460812533569\",\t\t  \"order_status\": 8,\t\t  \"order_total_price\": 1,\t\t  \"order_create_time\": 1394636235,\t\t  \"order_express_price\": 0,\t\t  \"buyer_openid\": \"oDF3iY17NsDAW4UP2qzJXPsz1S9Q\",\t\t  \"buyer_nick\": \"likeacat\",\t\t  \"receiver_name\": \"张小猫\",\t\t  \"receiver_province\": \"广东省\",\t\t  \"receiver_city\": \"广州市\",\t\t  \"receiver_address\": \"华景路一号南方通信大厦5楼\",\t\t  \"receiver_mobile\": \"123456\",\t\t  \"receiver_phone\": \"123456\",\t\t  \"product_id\": \"pDF3iYx7KDQVGzB7kDg6Tge5OKFo\", \t\t  \"product_name\": \"项坠333\",\t\t  \"product_price\": 1,\t\t  \"product_sku\": \"1075741873:1079742375\",\t\t  \"product_count\": 1,\t\t  \"product_img\": \"http://mmbiz.qpic.cn/mmbiz/4whpV1VZl2icND8WwMThBEcehjhDv2icY4GrDSG5RLM3B2qd9kOicWGVJcsAhvXfibhWRNoGOvCfMC33G9z5yQr2Qw/0\",\t\t  \"delivery_id\": \"1900659372473\",\t\t  \"delivery_company\": \"059Yunda\",    \t  \"trans_id\": \"1900000109201404103172199813\"\t\t}\t]}";
+            string strResult = string.Empty;
+            LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
+            if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
             JObject jsonResult = (JObject)JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
@@ -920,7 +940,9 @@ namespace SolroTia.PSIF.Core.WeiXin
 
 
 
-            string strResult = "{   \"errcode\": 0,   \"errmsg\": \"success\"}";
+            string strResult = string.Empty;
+            LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
+            if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
             JObject jsonResult = (JObject)JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
@@ -965,7 +987,9 @@ namespace SolroTia.PSIF.Core.WeiXin
 
 
 
-            string strResult = "{   \"errcode\": 0,   \"errmsg\": \"success\"}";
+            string strResult = string.Empty;
+            LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
+            if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
             JObject jsonResult = (JObject)JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
@@ -1169,7 +1193,7 @@ namespace SolroTia.PSIF.Core.WeiXin
         {
             LeopardReturn lr, lrTemp = new LeopardReturn();
 
-            string strAccessToken = string.Empty;
+            string strAccessToken = WeiXinFactory.GetWeiXinCommonCache().GetAccessToken().GetStringValue();
             string strResult = string.Empty;
             string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/common/upload_img?access_token={0:S}&filename={1:S}";
             strUrl = string.Format(strUrl, strAccessToken, wxImage.FileName);
@@ -1187,7 +1211,8 @@ namespace SolroTia.PSIF.Core.WeiXin
 
 
 
-            strResult = "{   \"errcode\": 0,   \"errmsg\": \"success\",  \"image_url\": \"http://mmbiz.qpic.cn/mmbiz/4whpV1VZl2ibl4JWwwnW3icSJGqecVtRiaPxwWEIr99eYYL6AAAp1YBo12CpQTXFH6InyQWXITLvU4CU7kic4PcoXA/0\"}";
+            try { strResult = Encoding.UTF8.GetString(new System.Net.WebClient().UploadData(strUrl, imgBytes)); }
+            catch (Exception e) { return lrTemp.ReturnError("发送HTTP请求失败:" + e.Message); }
             JObject jsonResult = (JObject)JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
@@ -1257,5 +1282,23 @@ namespace SolroTia.PSIF.Core.WeiXin
 
 
      
+        /// <summary>
+        /// 取接口调用凭证后提交请求至微信(地址中的ACCESS_TOKEN换成凭证)
+        /// </summary>
+        private LeopardReturn PostToWeiXin(string Url, string Content, ref string Result)
+        {
+            LeopardReturn lr, lrTemp = new LeopardReturn();
+            lr = WeiXinFactory.GetWeiXinCommonCache().GetAccessToken();
+            if (lr.IsUnSuccess())
+            {
+                return lrTemp.ReturnError(lr, "获取微信AccessToken失败");
+            }
+            lr = HttpUtil.PostHttpRequest(Url.Replace("ACCESS_TOKEN", lr.GetStringValue()), Content, Encoding.UTF8, null, ref Result);
+            if (lr.IsUnSuccess())
+            {
+                return lrTemp.ReturnError(lr, "发送HTTP请求失败");
+            }
+            return lrTemp.ReturnSuccess();
+        }
     }
 }

@@ -172,7 +172,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 LeopardLog.Error("请求报文元素[FromUserName]不存在");
                 return;
             }
-            string FromUserName = xmlElement.InnerXml ;
+            string FromUserName = xmlElement.InnerText ;
 
             xmlElement = (XmlElement)xmlDoc.SelectSingleNode("xml/ToUserName");
             if (xmlElement == null)
@@ -180,7 +180,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 LeopardLog.Error("请求报文元素[ToUserName]不存在");
                 return;
             }
-            string ToUserName = xmlElement.InnerXml;
+            string ToUserName = xmlElement.InnerText;
 
             xmlElement = (XmlElement)xmlDoc.SelectSingleNode("xml/CreateTime");
             if (xmlElement == null)
@@ -188,7 +188,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 LeopardLog.Error("请求报文元素[CreateTime]不存在");
                 return;
             }
-            string CreateTimeStr = xmlElement.InnerXml;
+            string CreateTimeStr = xmlElement.InnerText;
             Int64 CreateTimeInt64 = Convert.ToInt64(CreateTimeStr);
             DateTime CreateTime = DateTimeUtil.GetDateTimeFromJavaTicks(CreateTimeInt64 * 1000);
             xmlElement = (XmlElement)xmlDoc.SelectSingleNode("xml/MsgType");
@@ -197,7 +197,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 LeopardLog.Error("请求报文元素[MsgType]不存在");
                 return;
             }
-            string MsgType = xmlElement.InnerXml;
+            string MsgType = xmlElement.InnerText;
 
             xmlElement = (XmlElement)xmlDoc.SelectSingleNode("xml/Content");
             if (xmlElement == null)
@@ -205,7 +205,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 LeopardLog.Error("请求报文元素[Content]不存在");
                 return;
             }
-            string Content = xmlElement.InnerXml;
+            string Content = xmlElement.InnerText;
 
             xmlElement = (XmlElement)xmlDoc.SelectSingleNode("xml/MsgId");
             if (xmlElement == null)
@@ -213,7 +213,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 LeopardLog.Error("请求报文元素[MsgId]不存在");
                 return;
             }
-            string MsgId = xmlElement.InnerXml;
+            string MsgId = xmlElement.InnerText;
             Hashtable UIParamter = new Hashtable();
             UIParamter["FromUserName"] = FromUserName;
             UIParamter["ToUserName"] = ToUserName;
