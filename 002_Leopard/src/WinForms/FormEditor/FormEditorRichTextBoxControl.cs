@@ -8,10 +8,8 @@ namespace Leopard.WinForms.FormEditor
     /// <summary>
     /// 表单输入项——多行文本框，高度取控件高度
     /// </summary>
-    public class FormEditorRichTextBoxControl : FormEditorBaseEditorControl
+    public class FormEditorRichTextBoxControl : FormEditorTextBoxControl
     {
-        public RichTextBox m_Editor;
-
         public FormEditorRichTextBoxControl()
         {
         }
@@ -22,83 +20,20 @@ namespace Leopard.WinForms.FormEditor
             set { SetAttributeValue("Height", value); }
         }
 
-        public override bool InitControl()
+        protected override TextBoxBase CreateEditor()
         {
-            base.InitControl();
-
-            m_Editor = new RichTextBox();
-            m_Editor.TabIndex = ItemIndex + 1;
-            m_Editor.TextChanged += new EventHandler(m_Editor_TextChanged);
-            m_Panel.Controls.Add(m_Editor);
-
-            OnReadOnlyChanged();
-            return true;
+            return new RichTextBox();
         }
 
         public override LeopardReturn DoLayout()
         {
             base.DoLayout();
 
-            m_Editor.Left = EditorStyle.Left;
-            m_Editor.Width = EditorStyle.Width;
             m_Editor.Top = 2;
             m_Editor.Height = Math.Max(20, m_Panel.Height - 4);
             m_Header.Top = 4;
 
             return LeopardReturn.ReturnNewSccess();
-        }
-
-        private void m_Editor_TextChanged(object sender, EventArgs e)
-        {
-            FireEditorControlValueChanged();
-        }
-
-        protected override void OnReadOnlyChanged()
-        {
-            if (m_Editor == null) return;
-            m_Editor.ReadOnly = ReadOnly;
-            m_Editor.BackColor = ReadOnly ? ControlColor.ReadOnly : (IsRequired ? ControlColor.Required : ControlColor.Default);
-        }
-
-        public override void ResetControl()
-        {
-            m_Editor.Text = string.Empty;
-        }
-
-        public override void SetEnabled(bool bEnabled)
-        {
-            m_Editor.Enabled = bEnabled;
-        }
-
-        public override object GetControlValue()
-        {
-            return m_Editor.Text;
-        }
-
-        public override void SetControlValue(object controlValue)
-        {
-            m_Editor.Text = controlValue == null ? string.Empty : controlValue.ToString();
-        }
-
-        public override string GetText()
-        {
-            return m_Editor.Text;
-        }
-
-        public override bool SetText(string strText)
-        {
-            m_Editor.Text = strText;
-            return true;
-        }
-
-        public override bool RequiredCheck()
-        {
-            return m_Editor.Text.Trim().Length > 0;
-        }
-
-        public override void SetFocus()
-        {
-            m_Editor.Focus();
         }
     }
 }

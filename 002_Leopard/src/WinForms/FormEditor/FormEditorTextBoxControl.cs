@@ -10,7 +10,7 @@ namespace Leopard.WinForms.FormEditor
     /// </summary>
     public class FormEditorTextBoxControl : FormEditorBaseEditorControl
     {
-        public TextBox m_Editor;
+        public TextBoxBase m_Editor;
 
         /// <summary>
         /// 最大长度，0为不限
@@ -28,7 +28,7 @@ namespace Leopard.WinForms.FormEditor
         {
             base.InitControl();
 
-            m_Editor = new TextBox();
+            m_Editor = CreateEditor();
             m_Editor.TabIndex = ItemIndex + 1;
             if (MaxLength > 0) m_Editor.MaxLength = MaxLength;
             m_Editor.TextChanged += new EventHandler(m_Editor_TextChanged);
@@ -36,6 +36,14 @@ namespace Leopard.WinForms.FormEditor
 
             OnReadOnlyChanged();
             return true;
+        }
+
+        /// <summary>
+        /// 生成编辑框
+        /// </summary>
+        protected virtual TextBoxBase CreateEditor()
+        {
+            return new TextBox();
         }
 
         public override LeopardReturn DoLayout()
