@@ -1,6 +1,8 @@
+using System;
 using System.Collections;
 using System.Data;
 using System.Data.Common;
+using Leopard.Util;
 
 namespace Leopard.Data
 {
@@ -41,9 +43,68 @@ namespace Leopard.Data
             m_DBMS = dbms;
         }
 
+        /// <summary>
+        /// 数据提供者工厂，通用的访问方法由它生成连接、命令和适配器
+        /// </summary>
+        protected virtual DbProviderFactory ProviderFactory
+        {
+            get { return null; }
+        }
+        /// <summary>
+        /// 执行前调整SQL语句(数据库的特别写法)
+        /// </summary>
+        protected virtual string PrepareSql(string sql)
+        {
+            return sql;
+        }
+        /// <summary>
+        /// 生成连接
+        /// </summary>
+        protected DbConnection CreateConnection()
+        {
+            DbConnection conn = ProviderFactory.CreateConnection();
+            conn.ConnectionString = m_ConnectionString;
+            return conn;
+        }
+        /// <summary>
+        /// 生成带参数的命令，参数名为 @键
+        /// </summary>
+        protected DbCommand CreateCommand(DbConnection conn, string sql, Hashtable Parameters)
+        {
+            DbCommand cmd = conn.CreateCommand();
+            cmd.CommandText = PrepareSql(sql);
+            cmd.CommandType = CommandType.Text;
+            if (Parameters != null)
+            {
+                foreach (string key in Parameters.Keys)
+                {
+                    if (Parameters[key] == null) continue;
+                    DbParameter parameter = cmd.CreateParameter();
+                    parameter.ParameterName = "@" + key;
+                    parameter.Value = Parameters[key];
+                    cmd.Parameters.Add(parameter);
+                }
+            }
+            return cmd;
+        }
+
         public virtual LeopardReturn ConnectTest()
         {
-            return LeopardReturn.ReturnNewError("不支持该操作");
+            LeopardReturn ret = new LeopardReturn();
+            DbConnection conn = CreateConnection();
+            try
+            {
+                conn.Open();
+                return ret.ReturnSuccess();
+            }
+            catch (Exception e)
+            {
+                return ret.ReturnError(e.Message);
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
         public virtual TransactionWork GetTransactionWork()
         {
@@ -55,7 +116,24 @@ namespace Leopard.Data
         }
         public virtual LeopardReturn ExecuteNonQuery(string sql, Hashtable Parameters)
         {
-            return null;
+            LeopardReturn ret = new LeopardReturn();
+            DbConnection conn = CreateConnection();
+            try
+            {
+                conn.Open();
+                ret.RowCount = CreateCommand(conn, sql, Parameters).ExecuteNonQuery();
+                ret.SetSuccess();
+            }
+            catch (DbException e)
+            {
+                LeopardLog.Error(sql);
+                ret.SetError(e.Message);
+            }
+            finally
+            {
+                conn.Close();
+            }
+            return ret;
         }
         public virtual LeopardReturn GetReader(string sql, out DbDataReader dr)
         {
@@ -63,8 +141,23 @@ namespace Leopard.Data
         }
         public virtual LeopardReturn GetReader(string sql, Hashtable Parameters, out DbDataReader dr)
         {
+            LeopardReturn ret = new LeopardReturn();
+            DbConnection conn = CreateConnection();
             dr = null;
-            return null;
+            try
+            {
+                conn.Open();
+                //关闭阅读器时关闭连接
+                dr = CreateCommand(conn, sql, Parameters).ExecuteReader(CommandBehavior.CloseConnection);
+                ret.SetSuccess();
+            }
+            catch (DbException e)
+            {
+                LeopardLog.Error(sql);
+                ret.SetError(e.Message);
+                conn.Close();
+            }
+            return ret;
         }
         public virtual LeopardReturn ExecuteScalar(string sql)
         {
@@ -72,7 +165,24 @@ namespace Leopard.Data
         }
         public virtual LeopardReturn ExecuteScalar(string sql, Hashtable Parameters)
         {
-            return null;
+            LeopardReturn ret = new LeopardReturn();
+            DbConnection conn = CreateConnection();
+            try
+            {
+                conn.Open();
+                ret.ReturnValue = CreateCommand(conn, sql, Parameters).ExecuteScalar();
+                ret.SetSuccess();
+            }
+            catch (DbException e)
+            {
+                LeopardLog.Error(sql);
+                ret.SetError(e.Message);
+            }
+            finally
+            {
+                conn.Close();
+            }
+            return ret;
         }
         public virtual LeopardReturn ExecuteMultiScalar(string sql)
         {
@@ -112,8 +222,32 @@ namespace Leopard.Data
         }
         public virtual LeopardReturn GetDataTable(string sql, Hashtable Parameters, int startindex, int maxcount, out DataTable dt)
         {
+            LeopardReturn ret = new LeopardReturn();
+            DbConnection conn = CreateConnection();
+            DbDataAdapter adapter = ProviderFactory.CreateDataAdapter();
+            adapter.SelectCommand = CreateCommand(conn, sql, Parameters);
             dt = null;
-            return null;
+            try
+            {
+                conn.Open();
+                DataSet ds = new DataSet();
+                if (startindex == 0 && maxcount == 0)
+                    adapter.Fill(ds, "mytable");
+                else
+                    adapter.Fill(ds, startindex, maxcount, "mytable");
+                dt = ds.Tables["mytable"];
+                ret.SetSuccess();
+            }
+            catch (DbException e)
+            {
+                LeopardLog.Error(sql);
+                ret.SetError(e.Message);
+            }
+            finally
+            {
+                conn.Close();
+            }
+            return ret;
         }
         public virtual LeopardReturn ImportTableData(string TableName, string XmlFilePath, bool HasIdentityKey)
         {

@@ -1,10 +1,6 @@
-using System;
-using System.Collections;
-using System.Data;
 using System.Data.Common;
 using System.Text.RegularExpressions;
 using MySql.Data.MySqlClient;
-using Leopard.Util;
 
 namespace Leopard.Data
 {
@@ -35,28 +31,14 @@ namespace Leopard.Data
             return true;
         }
 
-        public override LeopardReturn ConnectTest()
-        {
-            LeopardReturn ret = new LeopardReturn();
-            MySqlConnection conn = new MySqlConnection(m_ConnectionString);
-            try
-            {
-                conn.Open();
-                return ret.ReturnSuccess();
-            }
-            catch (Exception e)
-            {
-                return ret.ReturnError(e.Message);
-            }
-            finally
-            {
-                conn.Close();
-            }
-        }
-
         public override TransactionWork GetTransactionWork()
         {
             return new MySqlTransactionWork(this);
+        }
+
+        protected override DbProviderFactory ProviderFactory
+        {
+            get { return MySqlClientFactory.Instance; }
         }
 
         /// <summary>
@@ -65,115 +47,11 @@ namespace Leopard.Data
         private static readonly Regex m_ReservedFieldNames = new Regex(@"(?<![@.`])\bMaxValue\b(?!`)");
 
         /// <summary>
-        /// 生成带参数的命令，保留字字段名加反引号
+        /// 保留字字段名加反引号
         /// </summary>
-        private MySqlCommand CreateCommand(MySqlConnection conn, string sql, Hashtable Parameters)
+        protected override string PrepareSql(string sql)
         {
-            MySqlCommand cmd = new MySqlCommand(m_ReservedFieldNames.Replace(sql, "`$0`"), conn);
-            cmd.CommandType = CommandType.Text;
-            if (Parameters != null)
-            {
-                foreach (string key in Parameters.Keys)
-                {
-                    if (Parameters[key] == null) continue;
-                    cmd.Parameters.Add(new MySqlParameter("@" + key, Parameters[key]));
-                }
-            }
-            return cmd;
-        }
-
-        public override LeopardReturn ExecuteNonQuery(string sql, Hashtable Parameters)
-        {
-            LeopardReturn ret = new LeopardReturn();
-            MySqlConnection conn = new MySqlConnection(m_ConnectionString);
-            try
-            {
-                conn.Open();
-                ret.RowCount = CreateCommand(conn, sql, Parameters).ExecuteNonQuery();
-                ret.SetSuccess();
-            }
-            catch (MySqlException e)
-            {
-                LeopardLog.Error(sql);
-                ret.SetError(e.Message);
-            }
-            finally
-            {
-                conn.Close();
-            }
-            return ret;
-        }
-
-        public override LeopardReturn GetReader(string sql, Hashtable Parameters, out DbDataReader dr)
-        {
-            LeopardReturn ret = new LeopardReturn();
-            MySqlConnection conn = new MySqlConnection(m_ConnectionString);
-            dr = null;
-            try
-            {
-                conn.Open();
-                //关闭阅读器时关闭连接
-                dr = CreateCommand(conn, sql, Parameters).ExecuteReader(CommandBehavior.CloseConnection);
-                ret.SetSuccess();
-            }
-            catch (MySqlException e)
-            {
-                LeopardLog.Error(sql);
-                ret.SetError(e.Message);
-                conn.Close();
-            }
-            return ret;
-        }
-
-        public override LeopardReturn ExecuteScalar(string sql, Hashtable Parameters)
-        {
-            LeopardReturn ret = new LeopardReturn();
-            MySqlConnection conn = new MySqlConnection(m_ConnectionString);
-            try
-            {
-                conn.Open();
-                ret.ReturnValue = CreateCommand(conn, sql, Parameters).ExecuteScalar();
-                ret.SetSuccess();
-            }
-            catch (MySqlException e)
-            {
-                LeopardLog.Error(sql);
-                ret.SetError(e.Message);
-            }
-            finally
-            {
-                conn.Close();
-            }
-            return ret;
-        }
-
-        public override LeopardReturn GetDataTable(string sql, Hashtable Parameters, int startindex, int maxcount, out DataTable dt)
-        {
-            LeopardReturn ret = new LeopardReturn();
-            MySqlConnection conn = new MySqlConnection(m_ConnectionString);
-            MySqlDataAdapter adapter = new MySqlDataAdapter(CreateCommand(conn, sql, Parameters));
-            dt = null;
-            try
-            {
-                conn.Open();
-                DataSet ds = new DataSet();
-                if (startindex == 0 && maxcount == 0)
-                    adapter.Fill(ds, "mytable");
-                else
-                    adapter.Fill(ds, startindex, maxcount, "mytable");
-                dt = ds.Tables["mytable"];
-                ret.SetSuccess();
-            }
-            catch (MySqlException e)
-            {
-                LeopardLog.Error(sql);
-                ret.SetError(e.Message);
-            }
-            finally
-            {
-                conn.Close();
-            }
-            return ret;
+            return m_ReservedFieldNames.Replace(sql, "`$0`");
         }
     }
 }
