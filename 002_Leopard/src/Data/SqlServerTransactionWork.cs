@@ -1,11 +1,14 @@
 using System.Data;
 using System.Data.Common;
-using System.Collections;
 using System.Data.SqlClient;
+using System.Collections;
 using Leopard.Util;
 
 namespace Leopard.Data
 {
+	/// <summary>
+	/// SqlServer事务处理工作者(同MySqlTransactionWork)
+	/// </summary>
 	public class SqlServerTransactionWork : TransactionWork
 	{
 		SqlServerDatabaseManager m_SqlServerDatabaseManager=null;
@@ -13,19 +16,19 @@ namespace Leopard.Data
 		SqlTransaction m_Transaction=null;
 		public SqlServerTransactionWork(SqlServerDatabaseManager DatabaseManager)
 		{
-            m_SqlServerDatabaseManager = DatabaseManager;
+			m_SqlServerDatabaseManager = DatabaseManager;
 		}
 		protected override void Open()
 		{
-            if(m_Connection==null)
-                m_Connection=new SqlConnection(m_SqlServerDatabaseManager.ConnectionString);
-            if(m_Connection.State==ConnectionState.Closed)
-                m_Connection.Open();
+			if(m_Connection==null)
+				m_Connection=new SqlConnection(m_SqlServerDatabaseManager.ConnectionString);
+			if(m_Connection.State==ConnectionState.Closed)
+				m_Connection.Open();
 		}
 		public override void Close()
 		{
-            if(m_Connection!=null)
-                m_Connection.Close();
+			if(m_Connection!=null)
+				m_Connection.Close();
 		}
 		public override void Dispose()
 		{
@@ -60,93 +63,53 @@ namespace Leopard.Data
 				Close();
 			}
 		}
+		/// <summary>
+		/// 生成事务中的带参数命令
+		/// </summary>
+		private SqlCommand CreateCommand(string sql, Hashtable Parameters)
+		{
+			SqlCommand cd=new SqlCommand(sql,m_Connection);
+			cd.Transaction=m_Transaction;
+			cd.CommandType=CommandType.Text;
+			if(Parameters!=null)
+			{
+				foreach(string id in Parameters.Keys)
+				{
+					cd.Parameters.Add(new SqlParameter("@"+id,Parameters[id]));
+				}
+			}
+			return cd;
+		}
+		public override LeopardReturn ExecuteNonQuery(string sql)
+		{
+			return ExecuteNonQuery(sql,null);
+		}
 		public override LeopardReturn ExecuteNonQuery(string sql , Hashtable Parameters )
 		{
 			LeopardReturn lR=new LeopardReturn();
-			SqlCommand cd=new SqlCommand();
 			try
 			{
-				cd.Connection=m_Connection;
-				cd.CommandText=sql;
-				cd.CommandType=CommandType.Text;
-				cd.Transaction=m_Transaction;
-				foreach(string id in Parameters.Keys)
-				{
-					cd.Parameters.Add( new SqlParameter("@"+id,Parameters[id]));
-				}
-				lR.RowCount=cd.ExecuteNonQuery();
+				lR.RowCount=CreateCommand(sql,Parameters).ExecuteNonQuery();
 				lR.SetSuccess();
 			}
 			catch (SqlException se)
 			{
 				LeopardLog.Error(sql);
 				lR.SetError(se.Message);
-			}
-			finally
-			{
-				cd.Parameters.Clear();
-				cd.Dispose();
 			}
 			return lR;
 		}
-
-		public override LeopardReturn ExecuteNonQuery(string sql)
+		public override LeopardReturn GetReader(string sql ,out DbDataReader dr)
 		{
-			LeopardReturn lR=new LeopardReturn();
-			try
-			{
-				SqlCommand cd=new SqlCommand(sql,m_Connection);
-				cd.Transaction=m_Transaction;
-				lR.RowCount=cd.ExecuteNonQuery();
-				lR.SetSuccess();
-			}
-			catch (SqlException se)
-			{
-				LeopardLog.Error(sql);
-				lR.SetError(se.Message);
-			}
-			return lR;
+			return GetReader(sql,null,out dr);
 		}
 		public override LeopardReturn GetReader(string sql , Hashtable Parameters ,out DbDataReader dr)
 		{
 			LeopardReturn lR=new LeopardReturn();
 			dr=null;
-			SqlCommand lCommand=new SqlCommand();
 			try
-			{				
-				lCommand.Connection=m_Connection;
-				lCommand.CommandText=sql;
-				lCommand.CommandType=CommandType.Text;
-				lCommand.Transaction=m_Transaction;
-				foreach(string id in Parameters.Keys)
-				{
-					lCommand.Parameters.Add( new SqlParameter(id,Parameters[id]));
-				}
-				dr=lCommand.ExecuteReader();
-				lR.SetSuccess();
-			}
-			catch (SqlException se)
 			{
-				LeopardLog.Error(sql);
-				lR.SetError(se.Message);
-			}
-			finally
-			{		
-				lCommand.Parameters.Clear();
-				lCommand.Dispose();
-			}
-			return lR;
-		}
-		public override LeopardReturn GetReader(string sql  ,out DbDataReader dr )
-		{
-			LeopardReturn lR=new LeopardReturn();
-			dr=null;
-			try
-			{				
-				SqlCommand lCommand=new SqlCommand(sql,m_Connection);
-				lCommand.Transaction=m_Transaction;
-				lCommand.CommandType=CommandType.Text;
-				dr=lCommand.ExecuteReader();
+				dr=CreateCommand(sql,Parameters).ExecuteReader();
 				lR.SetSuccess();
 			}
 			catch (SqlException se)
@@ -158,65 +121,38 @@ namespace Leopard.Data
 		}
 		public override LeopardReturn ExecuteScalar(string sql)
 		{
-			LeopardReturn lR=new LeopardReturn();
-			try
-			{
-				SqlCommand cd=new SqlCommand(sql,m_Connection);
-				cd.Transaction=m_Transaction;
-				lR.ReturnValue=cd.ExecuteScalar();
-				lR.SetSuccess();
-			}
-			catch (SqlException se)
-			{
-				LeopardLog.Error(sql);
-				lR.SetError(se.Message);
-			}
-			return lR;
+			return ExecuteScalar(sql,null);
 		}
 		public override LeopardReturn ExecuteScalar(string sql , Hashtable Parameters)
 		{
 			LeopardReturn lR=new LeopardReturn();
-			SqlCommand cd=new SqlCommand();
 			try
 			{
-				cd.Connection=m_Connection;
-				cd.CommandText=sql;
-				cd.CommandType=CommandType.Text;
-				cd.Transaction=m_Transaction;
-				foreach(string id in Parameters.Keys)
-				{
-					cd.Parameters.Add( new SqlParameter("@"+id,Parameters[id]));
-				}
-				lR.ReturnValue=cd.ExecuteScalar();
+				lR.ReturnValue=CreateCommand(sql,Parameters).ExecuteScalar();
 				lR.SetSuccess();
 			}
 			catch (SqlException se)
 			{
 				LeopardLog.Error(sql);
 				lR.SetError(se.Message);
-			}
-			finally
-			{
-				cd.Parameters.Clear();
-                cd.Dispose();
 			}
 			return lR;
 		}
 		public override LeopardReturn ExecuteMultiScalar(string sql)
 		{
+			return ExecuteMultiScalar(sql,null);
+		}
+		public override LeopardReturn ExecuteMultiScalar(string sql , Hashtable Parameters)
+		{
 			LeopardReturn lR=new LeopardReturn();
 			SqlDataReader dr=null;
 			try
 			{
-				dr=new SqlCommand(sql,m_Connection){Transaction=m_Transaction,CommandType=CommandType.Text}.ExecuteReader();
-				if(dr==null)
+				dr=CreateCommand(sql,Parameters).ExecuteReader();
+				if(!dr.Read())
 				{
-					return lR.ReturnError("返回数据阅读器为空");
+					return lR.ReturnError("查询无记录");
 				}
-                if(!dr.Read())
-                {
-                    return lR.ReturnError("查询无记录");
-                }
 				for(int i=0;i<dr.FieldCount;i++)
 				{
 					lR.SetValue(dr.GetName(i),dr.GetValue(i));
@@ -230,54 +166,14 @@ namespace Leopard.Data
 			}
 			finally
 			{
-                if(dr!=null)
-                    dr.Close();
+				if(dr!=null)
+					dr.Close();
 			}
 			return lR;
 		}
-        public override LeopardReturn ExecuteMultiScalar(string sql , Hashtable Parameters)
-        {
-            LeopardReturn lR=new LeopardReturn();
-            SqlDataReader dr=null;
-            try
-            {
-                SqlCommand cd=new SqlCommand(sql,m_Connection);
-                cd.Transaction=m_Transaction;
-                cd.CommandType=CommandType.Text;
-                foreach(string id in Parameters.Keys)
-                {
-                    cd.Parameters.Add( new SqlParameter("@"+id,Parameters[id]));
-                }
-                dr=cd.ExecuteReader();
-                if(dr==null)
-                {
-                    return lR.ReturnError("返回数据阅读器为空");
-                }
-                if(!dr.Read())
-                {
-                    return lR.ReturnError("查询无记录");
-                }
-                for(int i=0;i<dr.FieldCount;i++)
-                {
-                    lR.SetValue(dr.GetName(i),dr.GetValue(i));
-                }
-                lR.SetSuccess();
-            }
-            catch (SqlException se)
-            {
-                LeopardLog.Error(sql);
-                lR.SetError(se.Message);
-            }
-            finally
-            {
-                if(dr!=null)
-                    dr.Close();
-            }
-            return lR;
-        }
 		public override LeopardReturn GetDataTable(string sql ,out DataTable dt)
 		{
-			return GetDataTable(sql,null,out dt);
+			return GetDataTable(sql,null,0,0,out dt);
 		}
 		public override LeopardReturn GetDataTable(string sql , Hashtable Parameters,out DataTable dt )
 		{
@@ -291,18 +187,10 @@ namespace Leopard.Data
 		{
 			LeopardReturn lR=new LeopardReturn();
 			dt=null;
-			try 
+			try
 			{
 				DataSet lDataSet=new DataSet();
-				SqlDataAdapter dat=new SqlDataAdapter(sql,m_Connection);
-				dat.SelectCommand.Transaction=m_Transaction;
-				if(Parameters!=null&&Parameters.Count>0)
-				{
-					foreach(string key in Parameters.Keys)
-					{
-						dat.SelectCommand.Parameters.Add( new SqlParameter("@"+key,Parameters[key]));
-					}
-				}
+				SqlDataAdapter dat=new SqlDataAdapter(CreateCommand(sql,Parameters));
 				if(startindex==0&&maxcount==0)
 					dat.Fill(lDataSet,"mytable");
 				else
@@ -313,7 +201,7 @@ namespace Leopard.Data
 			catch (SqlException se)
 			{
 				LeopardLog.Error(sql);
-				lR.SetError( se.Message);
+				lR.SetError(se.Message);
 			}
 			return lR;
 		}
