@@ -63,5 +63,29 @@ namespace SolroTia.Tests
             Assert.Equal("张三", read.OperatorName);
             Assert.True(new LPD_Operator { OperatorID = 999 }.SelectByIdentity().IsUnSuccess());
         }
+
+        [Fact]
+        public void SequenceEnabledEntityTakesItsIdentityFromTheSequence()
+        {
+            TableConfig config = EntityConfigCache.Current.GetTableConfig("LPD_ExpressFee");
+            config.SequenceEnabled = true;
+            try
+            {
+                TestDatabase.Check(new LeopardImpl().SaveSequence(1, new LPD_Sequence { SequenceCode = "ExpressFeeID", SequenceName = "快递费用", CurrentValue = 500, StartValue = 1, MaxValue = 99999999 }));
+                LPD_ExpressFee first = new LPD_ExpressFee { ExpressCompanyCode = "SF" };
+                TestDatabase.Check(first.Insert());
+                LPD_ExpressFee second = new LPD_ExpressFee { ExpressCompanyCode = "YTO" };
+                TestDatabase.Check(second.Insert());
+                Assert.Equal(500, first.ExpressFeeID);
+                Assert.Equal(501, second.ExpressFeeID);
+                LPD_ExpressFee read = new LPD_ExpressFee { ExpressFeeID = 501 };
+                TestDatabase.Check(read.SelectByIdentity());
+                Assert.Equal("YTO", read.ExpressCompanyCode);
+            }
+            finally
+            {
+                config.SequenceEnabled = false;
+            }
+        }
     }
 }
