@@ -29,23 +29,10 @@ namespace Leopard.Remoting
             LeopardReturn ret = new LeopardReturn();
             //网站中先载入bin下的全部程序集
             if (System.Web.Hosting.HostingEnvironment.IsHosted) System.Web.Compilation.BuildManager.GetReferencedAssemblies();
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (Type type in AssemblyUtil.GetLoadedSubclassTypes(typeof(LeopardRemotingService)))
             {
-                Type[] types;
-                try
-                {
-                    types = assembly.GetTypes();
-                }
-                catch (ReflectionTypeLoadException e)
-                {
-                    types = e.Types;
-                }
-                foreach (Type type in types)
-                {
-                    if (type == null || type.IsAbstract || !typeof(LeopardRemotingService).IsAssignableFrom(type)) continue;
-                    if (typeof(BaseEntityEx).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null) continue;
-                    m_ServiceTypes[type.Name] = type;
-                }
+                if (typeof(BaseEntityEx).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null) continue;
+                m_ServiceTypes[type.Name] = type;
             }
             LeopardLog.Info(string.Format("载入远程服务[{0:D}]个", m_ServiceTypes.Count));
             return ret.ReturnSuccess();

@@ -19,6 +19,34 @@ namespace Leopard.Util
         private static Hashtable m_ClassTypes = Hashtable.Synchronized(new Hashtable());
 
         /// <summary>
+        /// 已载入的程序集中某类型的全部非抽象子类(含自身)
+        /// </summary>
+        /// <param name="baseType">基类</param>
+        /// <returns>类型列表</returns>
+        public static ArrayList GetLoadedSubclassTypes(Type baseType)
+        {
+            ArrayList subclassTypes = new ArrayList();
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types;
+                }
+                foreach (Type type in types)
+                {
+                    if (type == null || type.IsAbstract || !baseType.IsAssignableFrom(type)) continue;
+                    subclassTypes.Add(type);
+                }
+            }
+            return subclassTypes;
+        }
+
+        /// <summary>
         /// 获取类的类型:先在已载入的程序集中查找模块名为dllName的程序集,
         /// 找不到时从可执行程序文件夹载入该程序集
         /// </summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 
 using Leopard.Util;
 
@@ -29,22 +28,9 @@ namespace Leopard.WinForms.Base
         private static Type FindType(string TypeName, Type BaseType)
         {
             if (string.IsNullOrEmpty(TypeName)) return null;
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (Type type in AssemblyUtil.GetLoadedSubclassTypes(BaseType))
             {
-                Type[] types;
-                try
-                {
-                    types = assembly.GetTypes();
-                }
-                catch (ReflectionTypeLoadException e)
-                {
-                    types = e.Types;
-                }
-                foreach (Type type in types)
-                {
-                    if (type == null || type.IsAbstract || !BaseType.IsAssignableFrom(type)) continue;
-                    if (type.FullName == TypeName || type.Name == TypeName) return type;
-                }
+                if (type.FullName == TypeName || type.Name == TypeName) return type;
             }
             return null;
         }
