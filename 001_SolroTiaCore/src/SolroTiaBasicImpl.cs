@@ -29,6 +29,7 @@ namespace SolroTia.Core
 			return LeopardRequest.Call();}
 			else{
 			LeopardReturn Return, TargetReturn = new LeopardReturn();
+			TargetReturn.SetValue("Parameter",Parameter);
 			// 获取操作员ID
 			String SqlString;
 			SqlString = "select OperatorID from LPD_Operator where DomainID=@DomainID and OperatorNo=@OperatorNo and Password=@Password";
