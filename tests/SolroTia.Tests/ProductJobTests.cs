@@ -176,7 +176,7 @@ namespace SolroTia.Tests
         public void SpecsAreSavedWithOneDefaultAndUniqueSku()
         {
             BSC_Product product = NewProduct();
-            BSC_ProductSpec second = new BSC_ProductSpec { ProductID = product.ProductID, ProductSkuPairValue = "1:" + NewCode("") };
+            BSC_ProductSpec second = new BSC_ProductSpec { ProductID = product.ProductID, ProductSkuPairValue = "0:" + NewCode("") };
             Check(basic.SaveProductSpec(second));
             Assert.True(basic.SaveProductSpec(new BSC_ProductSpec { ProductID = product.ProductID, ProductSkuPairValue = second.ProductSkuPairValue }).IsUnSuccess());
             DataTable specs = Check(basic.QueryProductSpecList(product.ProductID, null, null)).ReturnTable;
