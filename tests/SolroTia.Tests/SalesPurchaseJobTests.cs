@@ -22,6 +22,7 @@ namespace SolroTia.Tests
 
         // 每个测试各自的仓库、商品、客户、供应商
         readonly LPD_Operator op;
+        readonly BSC_Employee salesman;
         readonly BSC_Warehouse warehouse;
         readonly BSC_ProductCategory category;
         readonly BSC_Product product;
@@ -33,6 +34,9 @@ namespace SolroTia.Tests
         {
             TestServer.Connect();
             op = CoreJobs.Login(CoreJobs.NewOperator(CoreJobs.RootBranch().BranchID));
+            // 业务员、采购员是员工(单据的账户变动记在员工名下)
+            salesman = new BSC_Employee { EmployeeNo = NewCode("E"), EmployeeName = NewCode("业务员") };
+            Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveEmployee(salesman));
             warehouse = new BSC_Warehouse { WarehouseNo = NewCode("W"), WarehouseName = NewCode("仓"), Status = (int)EWarehouseStatus.Normal };
             Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveWarehouse(warehouse));
             category = new BSC_ProductCategory { ProductCategoryName = NewCode("类") };
@@ -72,7 +76,7 @@ namespace SolroTia.Tests
             return new PCS_Bill
             {
                 BillNo = NewCode("PB"), BillType = billType, BillDate = Today, WarehouseID = warehouse.WarehouseID,
-                AccountID = provider.AccountID, ProviderID = provider.AccountID, BuyerID = op.OperatorID, OperatorID = op.OperatorID,
+                AccountID = provider.AccountID, ProviderID = provider.AccountID, BuyerID = salesman.EmployeeID, OperatorID = op.OperatorID,
                 TotalQuantity = quantity, TotalAmount = quantity * price, TotalActualAmount = quantity * price,
             };
         }
@@ -87,7 +91,7 @@ namespace SolroTia.Tests
             return new SLS_Bill
             {
                 BillNo = NewCode("SB"), BillType = billType, BillDate = Today, WarehouseID = warehouse.WarehouseID,
-                AccountID = customer.AccountID, SalesmanID = op.OperatorID, OperatorID = op.OperatorID, StockDirection = billType == (int)BillTypeDefine.SalesRefund ? "StockIn" : "StockOut",
+                AccountID = customer.AccountID, SalesmanID = salesman.EmployeeID, OperatorID = op.OperatorID, StockDirection = billType == (int)BillTypeDefine.SalesRefund ? "StockIn" : "StockOut",
                 TotalQuantity = quantity, TotalAmount = quantity * price, TotalActualAmount = quantity * price, CashPayAmount = quantity * price,
             };
         }
@@ -157,7 +161,7 @@ namespace SolroTia.Tests
         [Fact]
         public void PurchaseOrderIsSavedQueriedReplacedAndDeleted()
         {
-            PCS_Order order = new PCS_Order { OrderNo = NewCode("PO"), OrderDate = Today, AccountID = provider.AccountID, BuyerID = op.OperatorID, WarehouseID = warehouse.WarehouseID, OperatorID = op.OperatorID, TotalQuantity = 3, TotalAmount = 15 };
+            PCS_Order order = new PCS_Order { OrderNo = NewCode("PO"), OrderDate = Today, AccountID = provider.AccountID, BuyerID = salesman.EmployeeID, WarehouseID = warehouse.WarehouseID, OperatorID = op.OperatorID, TotalQuantity = 3, TotalAmount = 15 };
             Check(purchase.SaveOrder(order, new ArrayList { new PCS_OrderItem { ProductID = product.ProductID, ProductSpecID = spec.ProductSpecID } }));
 
             LeopardReturn summary = Check(purchase.QueryOrderSummary(0, order.OrderNo, 0, provider.AccountID, 0, Today, Today, 1));
@@ -282,10 +286,10 @@ namespace SolroTia.Tests
             Assert.Equal(productTotal, Check(sales.QueryProductCategorySummarySummary(0, 0, w, p, Today, Today)).GetDoubleValue("TotalAmount"));
             Assert.Equal(productTotal, D(CoreJobs.Row(sales.QueryProductCategorySummaryReport(0, 0, w, p, Today, Today, 0, 10), "ProductCategoryID", category.ProductCategoryID)["TotalAmount"]));
             // 营业员：销售与退货分列
-            Assert.Equal(1, Check(sales.QuerySalesmanBusinessSummarySummary(0, op.OperatorID, Today, Today)).GetIntValue("TotalCount"));
-            DataRow salesman = CoreJobs.Row(sales.QuerySalesmanBusinessSummaryReport(0, op.OperatorID, Today, Today, 0, 10), "SalesmanID", op.OperatorID);
-            Assert.Equal(60, D(salesman["TotalAmount"]));
-            Assert.Equal(10, D(salesman["TotalRefundAmount"]));
+            Assert.Equal(1, Check(sales.QuerySalesmanBusinessSummarySummary(0, salesman.EmployeeID, Today, Today)).GetIntValue("TotalCount"));
+            DataRow salesmanRow = CoreJobs.Row(sales.QuerySalesmanBusinessSummaryReport(0, salesman.EmployeeID, Today, Today, 0, 10), "SalesmanID", salesman.EmployeeID);
+            Assert.Equal(60, D(salesmanRow["TotalAmount"]));
+            Assert.Equal(10, D(salesmanRow["TotalRefundAmount"]));
         }
 
         [Fact]
