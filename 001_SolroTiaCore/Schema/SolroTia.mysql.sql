@@ -1,6 +1,5 @@
 -- SolroTia.Core 数据表 (MariaDB)
--- 字段与 Leopard/Config/SolroTia.Entity.xml 一致；另含只经 SQL 读取的列/表：
---   BSC_ProductCategoryBrand.ProductCategory (商品品牌查询的过滤条件)、CRM_Company、CRM_Contact (项目查询关联)。
+-- 字段与 Leopard/Config/SolroTia.Entity.xml 一致。
 -- SLS_/PCS_/IVT_/FNC_Receipt/FNC_Payment/BSC_Product 等表属于 PSIF 的脚本。
 
 -- 机构
@@ -79,7 +78,6 @@ CREATE TABLE IF NOT EXISTS BSC_ProductCategoryBrand (
   DomainID INT NOT NULL DEFAULT 0,
   ProductCategoryID INT NOT NULL,
   ProductBrandID INT NOT NULL,
-  ProductCategory VARCHAR(100) NOT NULL DEFAULT '',
   PRIMARY KEY (DomainID, ProductCategoryID, ProductBrandID)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -402,20 +400,4 @@ CREATE TABLE IF NOT EXISTS FNC_SubjectChangeDetail (
   ChangeAmount DOUBLE NOT NULL DEFAULT 0,
   Remark VARCHAR(200) NOT NULL DEFAULT '',
   Status INT NOT NULL DEFAULT 0
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- 往来单位
-CREATE TABLE IF NOT EXISTS CRM_Company (
-  DomainID INT NOT NULL DEFAULT 0,
-  CompanyID INT NOT NULL,
-  CompanyName VARCHAR(100) NOT NULL DEFAULT '',
-  PRIMARY KEY (DomainID, CompanyID)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- 联系人
-CREATE TABLE IF NOT EXISTS CRM_Contact (
-  DomainID INT NOT NULL DEFAULT 0,
-  ContactID INT NOT NULL,
-  ContactName VARCHAR(50) NOT NULL DEFAULT '',
-  PRIMARY KEY (DomainID, ContactID)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;

@@ -53,6 +53,8 @@ namespace SolroTia.Core
             LeopardReturn rt = null;
             LeopardReturn Return = new LeopardReturn();
 
+            m_ProductUnitGroupExList.Clear();
+
             EntityQueryer BEQ = new EntityQueryer("BSC_ProductUnitGroup");
 
             //查询分组

@@ -195,10 +195,10 @@ namespace SolroTia.Core
 			Parameters["DomainID"] = LeopardFactory.GetDomainID();
 			Parameters["ProjectNo"] = ProjectNo + "%";
 			Parameters["ProjectName"] = ProjectName + "%";
-			SqlString = "select a.*,b.EmployeeName as ManagerName,c.CompanyName as CustomerName,d.ContactName from BSC_Project a ";
+			SqlString = "select a.*,b.EmployeeName as ManagerName,c.AccountName as CustomerName,d.AccountName as ContactName from BSC_Project a ";
             SqlString += " left join BSC_Employee b on a.DomainID=b.DomainID and a.ManagerID=b.EmployeeID ";
-            SqlString += " left join CRM_Company c on a.DomainID=c.DomainID and a.CustomerID=c.CompanyID ";
-            SqlString += " left join CRM_Contact d on a.DomainID=d.DomainID and a.ContactID=d.ContactID ";
+            SqlString += " left join CRM_Account c on a.DomainID=c.DomainID and a.CustomerID=c.AccountID ";
+            SqlString += " left join CRM_Account d on a.DomainID=d.DomainID and a.ContactID=d.AccountID ";
             SqlString += " where a.DomainID=@DomainID";
 			if(!String.IsNullOrEmpty(ProjectNo))
 				SqlString += " and a.ProjectNo like @ProjectNo";
@@ -466,7 +466,7 @@ namespace SolroTia.Core
 				return TargetReturn.ReturnError(Return);
 			}
 			// 重置机构序列，将以2*n的形式重置序列
-			Return = this.ResetOrderNo(Transaction, CurrentBranch.ParentID);
+			Return = this.ResetOrderNo(Transaction, ParentBranchID);
 			if(Return.IsUnSuccess()){
 				return TargetReturn.ReturnError(Return, "重置机构序号失败");
 			}
@@ -1249,7 +1249,7 @@ namespace SolroTia.Core
 			if(!String.IsNullOrEmpty(ProductBrandName))
 				Filter += " and ProductBrandName like @ProductBrandName";
 			if(!String.IsNullOrEmpty(ProductCategory))
-				Filter += String.Format(" and ((AppointProductCategoryID='{0:D}') or (ProductBrandID in (select ProductBrandID from BSC_ProductCategoryBrand where DomainID=@DomainID and ProductCategory=@ProductCategory)))", 0);
+				Filter += String.Format(" and ((AppointProductCategoryID='{0:D}') or (ProductBrandID in (select ProductBrandID from BSC_ProductCategoryBrand where DomainID=@DomainID and ProductCategoryID=@ProductCategory)))", 0);
 
             SqlString = "select count(*) from BSC_ProductBrand where {0:S}";
 			SqlString = String.Format(SqlString, Filter);
@@ -1286,7 +1286,7 @@ namespace SolroTia.Core
 			if(!String.IsNullOrEmpty(ProductBrandName))
 				SqlString += " and ProductBrandName like @ProductBrandName";
 			if(!String.IsNullOrEmpty(ProductCategory))
-				SqlString += String.Format(" and ((AppointProductCategoryID='{0:D}') or (ProductBrandID in (select ProductBrandID from BSC_ProductCategoryBrand where DomainID=@DomainID and ProductCategory=@ProductCategory)))", 0);
+				SqlString += String.Format(" and ((AppointProductCategoryID='{0:D}') or (ProductBrandID in (select ProductBrandID from BSC_ProductCategoryBrand where DomainID=@DomainID and ProductCategoryID=@ProductCategory)))", 0);
 
 			// 返回记录集
 			return DatabaseFactory.GetCurrent().GetDataTable(SqlString, Parameters, StartIndex, MaxCount);
@@ -1849,7 +1849,7 @@ namespace SolroTia.Core
                     return TargetReturn.ReturnError(Return);
                 }
                 // 重置商品类型序列，将以2*n的形式重置序列
-                Return = this.ResetProductCategoryOrder(Transaction, ProductCategory.ParentID);
+                Return = this.ResetProductCategoryOrder(Transaction, ParentProductCategoryID);
                 if (Return.IsUnSuccess())
                 {
                     return TargetReturn.ReturnError(Return, "重置商品类型序号失败");

@@ -191,6 +191,14 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetDateTime("LastUpdateTime"); }
 			set { x.SetValue("LastUpdateTime", value); }
 		}
+		/// <summary>
+		/// 商品单位
+		/// </summary>
+		public string ProductUnit
+		{
+			get { return x.GetString("ProductUnit"); }
+			set { x.SetValue("ProductUnit", value); }
+		}
 		#endregion Model
 	}
 }

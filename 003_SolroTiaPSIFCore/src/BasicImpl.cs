@@ -895,7 +895,7 @@ namespace SolroTia.PSIF.Core
             {
                 return returnValue.ReturnError("该商品SKU参数值配置已经被用于商品SKU信息");
             }
-            strSql = string.Format(@"select count(*) from BSC_ProductSpec where DomainID={0:D} and ProductSkuPairValue like '%{1:D};%'", LeopardFactory.GetDomainID(), ProductSkuValueID);
+            strSql = string.Format(@"select count(*) from BSC_ProductSpec where DomainID={0:D} and concat(ProductSkuPairValue,';') like '%{1:D};%'", LeopardFactory.GetDomainID(), ProductSkuValueID);
             factoryReturn = DatabaseFactory.GetCurrent().ExecuteScalar(strSql);
             if (factoryReturn.IsUnSuccess())
             {
@@ -1350,7 +1350,7 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
             ReturnTable=null;
             
             string strSql;
-             strSql = @"select * from BSC_ProductSizeGroup";
+             strSql = @"select * from BSC_ProductSizeGroup where DomainID="+LeopardFactory.GetDomainID().ToString();
  
             return DatabaseFactory.GetCurrent().GetDataTable(strSql,out ReturnTable);
         }
@@ -1480,7 +1480,7 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
             ReturnTable=null;
             
             string strSql;
-             strSql = @"select * from BSC_ProductColorGroup";
+             strSql = @"select * from BSC_ProductColorGroup where DomainID="+LeopardFactory.GetDomainID().ToString();
  
             return DatabaseFactory.GetCurrent().GetDataTable(strSql,out ReturnTable);
         }

@@ -1232,9 +1232,9 @@ namespace SolroTia.PSIF.Core
             if (BuyerID != 0) Filter += " and b.BuyerID=@BuyerID";
             if (!string.IsNullOrEmpty(FromBillDate)) Filter += " and b.BillDate>=@FromBillDate";
             if (!string.IsNullOrEmpty(ToBillDate)) Filter += " and b.BillDate<=@ToBillDate";
-            Sql = "select c.*,d.ProductName,d.Model,d.Unit,e.CompanyName as ProviderName from (select b.ProviderID,a.ProductID,sum(a.Quantity) as Quantity,sum(a.Amount) as Amount from PCS_BillItem a  left join PCS_Bill b on a.DomainID=b.DomainID and a.BillID=b.BillID where " + Filter + " group by b.ProviderID,a.ProductID) c " +
+            Sql = "select c.*,d.ProductName,d.ProductUnit,e.AccountName as ProviderName from (select b.ProviderID,a.ProductID,sum(a.Quantity) as Quantity,sum(a.Amount) as Amount from PCS_BillItem a  left join PCS_Bill b on a.DomainID=b.DomainID and a.BillID=b.BillID where " + Filter + " group by b.ProviderID,a.ProductID) c " +
                     " left join BSC_Product d on d.DomainID=@DomainID and c.ProductID=d.ProductID " +
-                    " left join CRM_Company e on e.DomainID=@DomainID and c.ProviderID=e.CompanyID";
+                    " left join CRM_Account e on e.DomainID=@DomainID and c.ProviderID=e.AccountID";
 
             //返回查询到的结果
             return DatabaseFactory.GetCurrent().GetDataTable(Sql, SqlParameters);

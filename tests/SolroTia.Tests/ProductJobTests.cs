@@ -273,6 +273,30 @@ namespace SolroTia.Tests
             Check(Direct(() => basic.QueryProductSizeGroups(out table)));
             Assert.DoesNotContain(table.Rows.Cast<DataRow>(), r => Int(r["ProductSizeGroupID"]) == sizes.ProductSizeGroupID);
         }
+
+        [Fact]
+        public void SkuValueOfASpecsLastPairIsKeptAndOtherDomainsGroupsAreNotListed()
+        {
+            // 规格的最后(唯一)一对用到的SKU值不能删除
+            BSC_ProductSkuConfig sku = new BSC_ProductSkuConfig { ProductSkuCode = NewCode("K"), ProductSkuName = "尺寸" };
+            Check(basic.SaveProductSkuConfig(sku));
+            BSC_ProductSkuValueConfig big = new BSC_ProductSkuValueConfig { ProductSkuID = sku.ProductSkuID, ProductSkuValueName = "大" };
+            Check(basic.SaveProductSkuValueConfig(big));
+            Check(basic.SaveProductSpec(new BSC_ProductSpec { ProductID = NewProduct().ProductID, ProductSkuPairValue = sku.ProductSkuID + ":" + big.ProductSkuValueID }));
+            Assert.True(basic.DeleteProductSkuValueConfig(big.ProductSkuValueID).IsUnSuccess());
+
+            // 别的域的尺码组、颜色组不列出
+            int other = LeopardFactory.GetDomainID() + 100000;
+            BSC_ProductSizeGroup sizes = new BSC_ProductSizeGroup { DomainID = other, ProductSizeGroupName = NewCode("码") };
+            BSC_ProductColorGroup colors = new BSC_ProductColorGroup { DomainID = other, ProductColorGroupName = NewCode("色") };
+            Check(Direct(() => basic.SaveProductSizeGroup(1, sizes)));
+            Check(Direct(() => basic.SaveProductColorGroup(1, colors)));
+            DataTable table = null;
+            Check(Direct(() => basic.QueryProductSizeGroups(out table)));
+            Assert.DoesNotContain(table.Rows.Cast<DataRow>(), r => Int(r["ProductSizeGroupID"]) == sizes.ProductSizeGroupID);
+            Check(Direct(() => basic.QueryProductColorGroups(out table)));
+            Assert.DoesNotContain(table.Rows.Cast<DataRow>(), r => Int(r["ProductColorGroupID"]) == colors.ProductColorGroupID);
+        }
         #endregion
 
         #region 价格方案、商品范围、促销规则

@@ -41,7 +41,7 @@ namespace SolroTia.Tests
             Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveWarehouse(warehouse));
             category = new BSC_ProductCategory { ProductCategoryName = NewCode("类") };
             Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveProductCategory(category, null));
-            product = new BSC_Product { ProductNo = NewCode("P"), ProductName = NewCode("商品"), ProductCategoryID = category.ProductCategoryID, PurchasePrice = 5, SalesPrice = 10 };
+            product = new BSC_Product { ProductNo = NewCode("P"), ProductName = NewCode("商品"), ProductCategoryID = category.ProductCategoryID, PurchasePrice = 5, SalesPrice = 10, ProductUnit = "件" };
             spec = new BSC_ProductSpec();
             Check(PSIFFactory.GetBasicImpl().SaveProduct(product, spec, null));
             customer = new CRM_Account { AccountNo = NewCode("C"), AccountName = NewCode("客户") };
@@ -193,6 +193,7 @@ namespace SolroTia.Tests
             Assert.Equal(10, D(CoreJobs.Row(purchase.QueryBillItemList(bill.BillID), "ProductID", product.ProductID)["Quantity"]));
             DataRow report = CoreJobs.Row(purchase.GetBillReport(provider.AccountID, 0, Today, Today), "ProductID", product.ProductID);
             Assert.Equal(50, D(report["Amount"]));
+            Assert.Equal(new object[] { provider.AccountName, "件" }, new[] { report["ProviderName"], report["ProductUnit"] });
         }
 
         [Fact]

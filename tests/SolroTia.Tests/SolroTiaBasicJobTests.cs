@@ -149,6 +149,49 @@ namespace SolroTia.Tests
         }
 
         [Fact]
+        public void DeletesRenumberSiblingsBrandsListByLinkUnitCacheReloadsAndProjectNamesAccounts()
+        {
+            // 删除后重排的是同级的序号
+            BSC_Branch parent = NewBranch(CoreJobs.RootBranch().BranchID);
+            BSC_Branch a = NewBranch(parent.BranchID), b = NewBranch(parent.BranchID), c = NewBranch(parent.BranchID);
+            Check(impl.DeleteBranch(b.BranchID));
+            Assert.Equal(4, ReadBranch(c.BranchID).OrderNo);
+            BSC_ProductCategory top = NewCategory(0);
+            BSC_ProductCategory x = NewCategory(top.ProductCategoryID), y = NewCategory(top.ProductCategoryID), z = NewCategory(top.ProductCategoryID);
+            Check(impl.DeleteProductCategory(y.ProductCategoryID));
+            Assert.Equal(4, ReadCategory(z.ProductCategoryID).ProductCategoryOrder);
+
+            // 指定类型的品牌按类型品牌关联列出
+            BSC_ProductBrand brand = new BSC_ProductBrand { ProductBrandCode = NewCode("B"), ProductBrandName = NewCode("牌"), AppointProductCategoryID = 1 };
+            Check(impl.SaveProductBrand((int)EEditMode.Insert, brand));
+            Check(impl.SaveProductCategoryBrand(new BSC_ProductCategoryBrand { ProductCategoryID = x.ProductCategoryID, ProductBrandID = brand.ProductBrandID }));
+            Assert.Equal(1, CoreJobs.Count(impl.QueryProductBrandCount(brand.ProductBrandCode, null, x.ProductCategoryID.ToString())));
+            CoreJobs.Row(impl.QueryProductBrandList(brand.ProductBrandCode, null, x.ProductCategoryID.ToString(), 0, 10), "ProductBrandID", brand.ProductBrandID);
+
+            // 重新载入的单位缓存没有已删除的分组
+            string groupName = NewCode("组");
+            Check(impl.SaveProductUnitGroup(new BSC_ProductUnitGroup { ProductUnitGroupName = groupName }, new ArrayList()));
+            EntityQueryer groups = new EntityQueryer("BSC_ProductUnitGroup");
+            groups.AddFilter("ProductUnitGroupName", groupName);
+            Check(groups.Query());
+            int groupID = ((BSC_ProductUnitGroup)groups.GetEntity(0)).ProductUnitGroupID;
+            ProductUnitCache unitCache = SolroTiaFactory.GetProductUnitCache();
+            Check(unitCache.LoadCache());
+            Check(impl.DeleteProductUnitGroup(groupID));
+            Check(unitCache.LoadCache());
+            Assert.Null(unitCache.GetProductUnitGroupEx(groupID));
+
+            // 项目的客户、联系人是往来账户
+            CRM_Account customer = new CRM_Account { AccountNo = NewCode("C"), AccountName = NewCode("客户") }, contact = new CRM_Account { AccountNo = NewCode("C"), AccountName = NewCode("联系人") };
+            Check(SolroTiaFactory.GetCRMImpl().SaveCustomer((int)EEditMode.Add, customer, new CRM_Customer()));
+            Check(SolroTiaFactory.GetCRMImpl().SaveCustomer((int)EEditMode.Add, contact, new CRM_Customer()));
+            BSC_Project project = new BSC_Project { ProjectNo = NewCode("P"), ProjectName = NewCode("项目"), CustomerID = customer.AccountID, ContactID = contact.AccountID };
+            Check(impl.SaveProject((int)EEditMode.Insert, project));
+            DataRow row = CoreJobs.Row(impl.QueryProjectList(project.ProjectNo, null), "ProjectID", project.ProjectID);
+            Assert.Equal(new object[] { customer.AccountName, contact.AccountName }, new[] { row["CustomerName"], row["ContactName"] });
+        }
+
+        [Fact]
         public void BranchCacheBuildsTreeAndFilterSqlSelectsSubtree()
         {
             BSC_Branch root = CoreJobs.RootBranch();

@@ -60,7 +60,7 @@ namespace Leopard.Cache
         /// </summary>
         /// <param name="transactionWork">事务(可为null，为null时自行开启事务)</param>
         /// <param name="SequenceCode">序列代码</param>
-        /// <returns>取得的序列值，序列不存在时为0</returns>
+        /// <returns>取得的序列值，序列不存在时为-1</returns>
         public int PickCurrentValue(TransactionWork transactionWork, string SequenceCode)
         {
             LeopardReturn r;
@@ -79,7 +79,7 @@ namespace Leopard.Cache
             {
                 if (ownTransaction) work.Rollback();
                 LeopardLog.Error(string.Format("更新自增序列[{0:S}]失败", SequenceCode));
-                return 0;
+                return -1;
             }
 
             r = work.ExecuteScalar("select CurrentValue from LPD_Sequence where DomainID=@DomainID and SequenceCode=@SequenceCode", oHashtable);
@@ -87,7 +87,7 @@ namespace Leopard.Cache
             {
                 if (ownTransaction) work.Rollback();
                 LeopardLog.Error(string.Format("查询自增序列[{0:S}]失败", SequenceCode));
-                return 0;
+                return -1;
             }
 
             if (ownTransaction) work.Commit();

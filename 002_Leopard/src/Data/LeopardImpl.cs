@@ -1630,6 +1630,8 @@ namespace Leopard.Data
             LeopardReturn ret = new LeopardReturn();
 
             ret.ReturnValue = LeopardFactory.GetSequenceCache().PickCurrentValue(transactionWork, SequenceCode);
+            if (ret.GetIntValue() < 0)
+                return ret.ReturnError(string.Format("取自增序列[{0:S}]的值失败", SequenceCode));
 
             return ret.ReturnSuccess();
         }
@@ -2079,7 +2081,7 @@ namespace Leopard.Data
             }
 
             SendRequest.Status = 4;
-            string MailContent = System.Web.HttpUtility.UrlEncode(SendRequest.MobileMessageContent, Encoding.UTF8);
+            string MailContent = SendRequest.MobileMessageContent;
 
             Hashtable oBillingInfo = new Hashtable();
 
