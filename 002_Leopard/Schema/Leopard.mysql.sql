@@ -254,5 +254,5 @@ INSERT IGNORE INTO LPD_WordKey (Word, HeadLetter, Transliterate) VALUES
   ('中', 'Z', 'zhong'), ('国', 'G', 'guo'), ('银', 'Y', 'yin'), ('行', 'X', 'xing'),
   ('银行', 'YH', 'yinhang'), ('张', 'Z', 'zhang'), ('三', 'S', 'san');
 
--- 初始操作员 admin，口令 123456(MD5)
-INSERT IGNORE INTO LPD_Operator (DomainID, OperatorNo, OperatorName, Password, RoleCode) VALUES (1, 'admin', '管理员', UPPER(MD5('123456')), 'admin');
+-- 初始操作员 admin，口令 123456(MD5)，属根机构(总部，BranchID 1，见 SolroTia 的脚本)
+INSERT IGNORE INTO LPD_Operator (DomainID, OperatorNo, OperatorName, Password, RoleCode, BranchID) VALUES (1, 'admin', '管理员', UPPER(MD5('123456')), 'admin', 1);

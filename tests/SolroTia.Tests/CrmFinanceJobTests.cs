@@ -7,6 +7,7 @@ using Leopard.Data;
 using Leopard.Remoting;
 using Leopard.Util;
 using SolroTia.Core;
+using SolroTia.PSIF.Core;
 using Xunit;
 
 namespace SolroTia.Tests
@@ -136,7 +137,7 @@ namespace SolroTia.Tests
             Assert.Equal("13800000000", row["MobilePhone"]);
 
             Check(crm.ChangeMemberStatus(member.MemberID, 2));
-            Assert.True(crm.ChangeMemberStatus(member.MemberID, 2).IsUnSuccess());
+            Assert.Equal("该会员状态已经是停用状态", crm.ChangeMemberStatus(member.MemberID, 2).ReturnMessage);
             Assert.Equal(1, CoreJobs.Count(crm.QueryMemberCount(member.MemberID, null, null, null, 0, null, null, null, null, -1, 2)));
 
             Check(crm.DeleteMember(member.MemberID));
@@ -200,7 +201,7 @@ namespace SolroTia.Tests
             Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveEmployee(employee));
             Assert.Equal(1, Check(crm.QueryAccountTotal(account.AccountID, account.AccountName, null, "1")).GetIntValue("TotalCount"));
             Check(crm.ChangeAccountStatus(account.AccountID, 2));
-            Assert.True(crm.ChangeAccountStatus(account.AccountID, 2).IsUnSuccess());
+            Assert.Equal("该账户状态已经是停用状态", crm.ChangeAccountStatus(account.AccountID, 2).ReturnMessage);
             Assert.Equal(1, Check(crm.QueryAccounts(account.AccountID, null, null, 0, 0, 2, 0, 0)).ReturnTable.Rows.Count);
 
             // 账户变动只在服务端的单据事务中提交、撤销(收款、付款、销售、采购)
@@ -367,14 +368,11 @@ namespace SolroTia.Tests
             return TestDatabase.Check(ret);
         }
 
-        /// <summary>根机构(只能有一个)：没有时建立</summary>
+        /// <summary>根机构(只能有一个)：建表脚本建立的总部</summary>
         public static BSC_Branch RootBranch()
         {
             BSC_Branch root = new BSC_Branch();
-            if (SolroTiaFactory.GetSolroTiaBasicImpl().QueryRootBranch(root).IsSuccess())
-                return root;
-            root = new BSC_Branch { BranchName = "总部" };
-            Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveBranch(root));
+            Check(SolroTiaFactory.GetSolroTiaBasicImpl().QueryRootBranch(root));
             return root;
         }
 
@@ -391,10 +389,10 @@ namespace SolroTia.Tests
             return new SolroTiaLoginParameter { DomainID = LeopardFactory.GetDomainID(), LoginName = op.OperatorNo, LoginPassword = password };
         }
 
-        /// <summary>以 SolroTiaBasicImpl.Login 登录；经服务端时以返回的会话标识继续调用</summary>
+        /// <summary>如 PSIF 客户端以 BasicImpl.Login 登录(服务端另载入域缓存：字典等)；经服务端时以返回的会话标识继续调用</summary>
         public static LPD_Operator Login(LPD_Operator op)
         {
-            LeopardReturn ret = Check(SolroTiaFactory.GetSolroTiaBasicImpl().Login(LoginParameter(op, MD5Util.MD5Encrypt("123456"))));
+            LeopardReturn ret = Check(PSIFFactory.GetBasicImpl().Login(LoginParameter(op, MD5Util.MD5Encrypt("123456"))));
             if (LeopardConfigs.IsRemotingConnectMode)
                 LeopardRemotingServer.GetDefaultInstance().SessionID = ret.GetValue("SessionID").ToString();
             return op;

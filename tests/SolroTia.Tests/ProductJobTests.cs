@@ -90,9 +90,9 @@ namespace SolroTia.Tests
             Assert.True(basic.SaveProduct(new BSC_Product { ProductNo = product.ProductNo, ProductName = "重" }, new BSC_ProductSpec(), null).IsUnSuccess());
 
             // 状态：相同状态不能再改
-            Check(basic.ChangeProductStatus(product.ProductID, 2));
-            Assert.Equal(2, Int(ProductRow(product)["Status"]));
-            Assert.True(basic.ChangeProductStatus(product.ProductID, 2).IsUnSuccess());
+            Check(basic.ChangeProductStatus(product.ProductID, (int)EProductStatus.Disabled));
+            Assert.Equal((int)EProductStatus.Disabled, Int(ProductRow(product)["Status"]));
+            Assert.Equal("该商品状态已经是停用状态", basic.ChangeProductStatus(product.ProductID, (int)EProductStatus.Disabled).ReturnMessage);
 
             Check(basic.DeleteProduct(product.ProductID));
             Assert.Null(ProductRow(product));
@@ -351,6 +351,7 @@ namespace SolroTia.Tests
                 (int)SCPS_PromotionImplementMode.BillItemAgio, scope.ProductScopeID, "0.9");
             DataRow row = Row(Check(basic.QueryPromotionRuleList(0)).ReturnTable, "PromotionRuleID", rule.PromotionRuleID);
             Assert.Equal("包含[(商品:" + a.ProductName + ")]", row["ConditionProductScope"]);
+            Assert.Equal("折扣", row["ImplementModeText"]);
             Assert.Equal(rule.PromotionRuleName, row["PromotionRuleName"]);
             rule.EndDate = Today(1);
             Check(basic.SavePromotionRule(2, rule));

@@ -72,6 +72,8 @@ namespace SolroTia.Tests
             // 操作员的机构不存在时不能建立用户上下文
             LPD_Operator orphan = CoreJobs.NewOperator(999999);
             Assert.True(impl.Login(CoreJobs.LoginParameter(orphan, MD5Util.MD5Encrypt("123456"))).IsUnSuccess());
+            // 建表脚本的 admin 属根机构
+            Check(impl.Login(CoreJobs.LoginParameter(new LPD_Operator { OperatorNo = "admin" }, MD5Util.MD5Encrypt("123456"))));
 
             LPD_Operator op = CoreJobs.NewOperator(branch.BranchID);
             Assert.Equal("0001", impl.Login(CoreJobs.LoginParameter(op, "bad")).ReturnCode);

@@ -18,8 +18,8 @@ namespace SolroTia.Tests
         public void SavedBranchIsInBranchCacheAfterLoad()
         {
             SolroTiaBasicImpl impl = new SolroTiaBasicImpl();
-            BSC_Branch root = new BSC_Branch { BranchName = "总部" };
-            TestDatabase.Check(impl.SaveBranch(root));
+            BSC_Branch root = new BSC_Branch();
+            TestDatabase.Check(impl.QueryRootBranch(root));
             BSC_Branch shop = new BSC_Branch { BranchName = "一号店", ParentID = root.BranchID };
             TestDatabase.Check(impl.SaveBranch(shop));
 
