@@ -11,7 +11,7 @@ using SolroTia.PSIF.Core;
 namespace ClientExample
 {
     /// <summary>
-    /// 客户端示例：以客户端方式启动(远程连接服务端)，登录后查询字典、机构和销售订单。
+    /// 客户端示例：以客户端方式启动(远程连接服务端)，以 PSIF 方式登录后查询字典、机构和销售订单，保存一个商品并列出它。
     /// 参数 tcp 改用TCP协议调用。
     /// </summary>
     class Program
@@ -40,12 +40,19 @@ namespace ClientExample
             if (!Print("载入客户端缓存", SolroTiaCacheManager.Current.LoadCache())) return 1;
             dialogCloser.Stop();
 
-            int operatorID;
-            if (!Print("登录", LeopardFactory.GetLeopardImpl().Login("admin", MD5Util.MD5Encrypt("123456"), out operatorID))) return 1;
-            Console.WriteLine("操作员ID: " + operatorID);
+            //PSIF 登录：服务端建立会话和用户上下文，之后的调用带上返回的会话标识
+            SolroTiaLoginParameter parameter = new SolroTiaLoginParameter { DomainID = LeopardFactory.GetDomainID(), LoginName = "admin", LoginPassword = MD5Util.MD5Encrypt("123456") };
+            LeopardReturn login = new BasicImpl().Login(parameter);
+            if (!Print("登录", login)) return 1;
+            LeopardRemotingServer.GetDefaultInstance().SessionID = login.GetValue("SessionID").ToString();
+            Console.WriteLine("操作员ID: " + login.GetValue("OperatorID"));
             bool ok = Print("字典", LeopardFactory.GetLeopardImpl().QueryDictList(0, null, null, 0, 20));
             ok &= Print("机构", new SolroTiaBasicImpl().QueryBranchList(0, null, 0, 0, 0, 20));
             ok &= Print("销售订单", new SalesImpl().QueryOrderList(0, null, 0, 0, 0, null, null, 0, 0, 20));
+            //保存商品要用服务端会话里的用户上下文(操作员)
+            BSC_Product product = new BSC_Product { ProductNo = "P" + DateTime.Now.ToString("yyyyMMddHHmmss"), ProductName = "示例商品", SalesPrice = 10 };
+            ok &= Print("保存商品", new BasicImpl().SaveProduct(product, new BSC_ProductSpec(), null));
+            ok &= Print("商品", new BasicImpl().QueryProductList(product.ProductNo, null, null, 0, null, -1, 0, 0, 20));
             return ok ? 0 : 1;
         }
 
