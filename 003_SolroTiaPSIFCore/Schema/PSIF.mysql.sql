@@ -60,7 +60,7 @@ CREATE TABLE IF NOT EXISTS BSC_PriceConcessionGroup (
   DomainID INT NOT NULL DEFAULT 0,
   PriceConcessionGroupID INT NOT NULL AUTO_INCREMENT,
   PriceConcessionGroupName VARCHAR(200) NOT NULL DEFAULT '',
-  PRIMARY KEY (PriceConcessionGroupID)
+  PRIMARY KEY (PriceConcessionGroupID, DomainID)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 -- 商品

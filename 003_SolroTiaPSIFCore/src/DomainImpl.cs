@@ -200,7 +200,7 @@ namespace SolroTia.PSIF.Core
             string FieldNameList = string.Empty;
             foreach (FieldConfig fieldConfig in tableConfig.FieldConfigs)
             {
-                if (fieldConfig.FieldName.Equals("DomainID") || (fieldConfig.IsIdentity && !SqlKeyword.IsSqlServer))
+                if (fieldConfig.FieldName.Equals("DomainID"))
                 {
                     continue;
                 }

@@ -503,44 +503,55 @@ namespace SolroTia.Tests
             DomainImpl domains = PSIFFactory.GetDomainImpl();
             int template = LeopardFactory.GetDomainID();
             string requestCode = NewCode("R");
+            BSC_Branch branch = new BSC_Branch { BranchName = NewCode("域店"), ParentID = CoreJobs.RootBranch().BranchID, WarehouseID = wh };
+            Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveBranch(branch));
             CoreJobs.Sql("insert ignore into LPD_Sequence (DomainID,SequenceCode,CurrentValue) values ({0},'DomainID',1000)", template);
             int domainID = Check(Direct(() => domains.CreateDomain(template, NewCode("u"), "pw", requestCode))).GetIntValue("DomainID");
+            Assert.True(domainID > template);
+            Assert.Equal(domainID, Check(Direct(() => domains.CreateDomain(template, NewCode("u"), "pw", requestCode))).GetIntValue("DomainID"));
+            Func<string, int, int> count = (table, domain) => Int(Check(CoreJobs.Direct(tw => tw.ExecuteScalar(string.Format("select count(*) from {0} where DomainID={1}", table, domain)))).ReturnValue);
+            Assert.Equal(count("LPD_Dict", template), count("LPD_Dict", domainID));
+            Assert.Equal(count("LPD_Operator", template), count("LPD_Operator", domainID));
+            Assert.True(Int(Check(Direct(() => DomainImpl.QueryDomainCount())).ReturnValue) >= 1);
+            Row(Check(Direct(() => DomainImpl.QueryDomainList(0, 100000))).ReturnTable, "RequestCode", requestCode);
+
+            // 拷贝的行保留标识：新域中的引用与模板域中一样指向本域的行
+            Func<string, int, int> dangling = (reference, domain) => Int(Check(CoreJobs.Direct(tw => tw.ExecuteScalar(string.Format(
+                "select count(*) from {0} a where a.DomainID={4} and a.{1}>0 and not exists (select 1 from {2} b where b.DomainID={4} and b.{3}=a.{1})",
+                reference.Split('.').Concat(new object[] { domain }).ToArray())))).ReturnValue);
+            foreach (string reference in new[] { "LPD_Operator.BranchID.BSC_Branch.BranchID", "LPD_Operator.WarehouseID.BSC_Warehouse.WarehouseID",
+                "BSC_Branch.ParentID.BSC_Branch.BranchID", "BSC_Branch.WarehouseID.BSC_Warehouse.WarehouseID" })
+                Assert.Equal(dangling(reference, template), dangling(reference, domainID));
+            // 按标识修改、删除只动本域的行
+            string branchName = branch.BranchName;
+            branch.BranchName += "改";
+            Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveBranch(branch));
+            Check(SolroTiaFactory.GetSolroTiaBasicImpl().DeleteBranch(branch.BranchID));
+            Assert.Equal(branchName, Check(CoreJobs.Direct(tw => tw.ExecuteScalar(string.Format(
+                "select BranchName from BSC_Branch where DomainID={0} and BranchID={1} and WarehouseID={2}", domainID, branch.BranchID, wh)))).ReturnValue);
+
+            // 数据清理：在新域中清理业务数据；无效标志不执行
+            CoreJobs.Sql("insert into SLS_Bill (DomainID,BillNo) values ({0},'{1}')", domainID, NewCode("B"));
+            CoreJobs.Sql("insert into BSC_Product (DomainID,ProductNo) values ({0},'{1}')", domainID, NewCode("P"));
+            int saved = LeopardConfigs.DomainID;
+            LeopardConfigs.DomainID = domainID;
             try
             {
-                Assert.True(domainID > template);
-                Assert.Equal(domainID, Check(Direct(() => domains.CreateDomain(template, NewCode("u"), "pw", requestCode))).GetIntValue("DomainID"));
-                Func<string, int, int> count = (table, domain) => Int(Check(CoreJobs.Direct(tw => tw.ExecuteScalar(string.Format("select count(*) from {0} where DomainID={1}", table, domain)))).ReturnValue);
-                Assert.Equal(count("LPD_Dict", template), count("LPD_Dict", domainID));
-                Assert.Equal(count("LPD_Operator", template), count("LPD_Operator", domainID));
-                Assert.True(Int(Check(Direct(() => DomainImpl.QueryDomainCount())).ReturnValue) >= 1);
-                Row(Check(Direct(() => DomainImpl.QueryDomainList(0, 100000))).ReturnTable, "RequestCode", requestCode);
-
-                // 数据清理：在新域中清理业务数据；无效标志不执行
-                CoreJobs.Sql("insert into SLS_Bill (DomainID,BillNo) values ({0},'{1}')", domainID, NewCode("B"));
-                CoreJobs.Sql("insert into BSC_Product (DomainID,ProductNo) values ({0},'{1}')", domainID, NewCode("P"));
-                int saved = LeopardConfigs.DomainID;
-                LeopardConfigs.DomainID = domainID;
-                try
-                {
-                    Assert.True(Direct(() => basic.DataClear("Nothing")).IsUnSuccess());
-                    Check(Direct(() => basic.DataClear("BusinessData")));
-                }
-                finally
-                {
-                    LeopardConfigs.DomainID = saved;
-                }
-                Assert.Equal(0, count("SLS_Bill", domainID));
-                Assert.Equal(1, count("BSC_Product", domainID));
-
-                Assert.True(Direct(() => domains.DeleteDomain(1)).IsUnSuccess());
-                Check(Direct(() => domains.DeleteDomain(domainID)));
-                Assert.Equal(0, count("LPD_Dict", domainID));
-                Assert.Equal(0, count("BSC_Product", domainID));
+                Assert.True(Direct(() => basic.DataClear("Nothing")).IsUnSuccess());
+                Check(Direct(() => basic.DataClear("BusinessData")));
             }
             finally
             {
-                CoreJobs.Sql("delete from LPD_Domain where DomainID={0}", domainID);
+                LeopardConfigs.DomainID = saved;
             }
+            Assert.Equal(0, count("SLS_Bill", domainID));
+            Assert.Equal(1, count("BSC_Product", domainID));
+
+            Assert.True(Direct(() => domains.DeleteDomain(1)).IsUnSuccess());
+            Check(Direct(() => domains.DeleteDomain(domainID)));
+            Assert.Equal(0, count("LPD_Dict", domainID));
+            Assert.Equal(0, count("BSC_Product", domainID));
+            Assert.DoesNotContain(Check(Direct(() => DomainImpl.QueryDomainList(0, 100000))).ReturnTable.Rows.Cast<DataRow>(), r => r["RequestCode"].ToString() == requestCode);
         }
         #endregion
     }
