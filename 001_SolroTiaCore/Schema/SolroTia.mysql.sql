@@ -5,7 +5,7 @@
 -- 机构
 CREATE TABLE IF NOT EXISTS BSC_Branch (
   DomainID INT NOT NULL DEFAULT 0,
-  BranchID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  BranchID INT NOT NULL AUTO_INCREMENT, PRIMARY KEY (BranchID, DomainID),
   BranchName VARCHAR(100) NOT NULL DEFAULT '',
   ParentID INT NOT NULL DEFAULT 0,
   NodeLevel INT NOT NULL DEFAULT 0,
@@ -170,7 +170,7 @@ CREATE TABLE IF NOT EXISTS BSC_TerminalOperator (
 -- 仓库
 CREATE TABLE IF NOT EXISTS BSC_Warehouse (
   DomainID INT NOT NULL DEFAULT 0,
-  WarehouseID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  WarehouseID INT NOT NULL AUTO_INCREMENT, PRIMARY KEY (WarehouseID, DomainID),
   WarehouseNo VARCHAR(50) NOT NULL DEFAULT '',
   WarehouseName VARCHAR(100) NOT NULL DEFAULT '',
   WordKey VARCHAR(100) NOT NULL DEFAULT '',
@@ -270,7 +270,7 @@ CREATE TABLE IF NOT EXISTS CRM_Member (
 -- 会员级别
 CREATE TABLE IF NOT EXISTS CRM_MemberCategory (
   DomainID INT NOT NULL DEFAULT 0,
-  MemberCategoryID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  MemberCategoryID INT NOT NULL AUTO_INCREMENT, PRIMARY KEY (MemberCategoryID, DomainID),
   MemberCategoryName VARCHAR(100) NOT NULL DEFAULT '',
   PriceConcessionGroupID INT NOT NULL DEFAULT 0
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
@@ -318,7 +318,7 @@ CREATE TABLE IF NOT EXISTS FNC_BankAccount (
 -- 财务账户
 CREATE TABLE IF NOT EXISTS FNC_FinanceAccount (
   DomainID INT NOT NULL DEFAULT 0,
-  FinanceAccountID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  FinanceAccountID INT NOT NULL AUTO_INCREMENT, PRIMARY KEY (FinanceAccountID, DomainID),
   FinanceAccountName VARCHAR(100) NOT NULL DEFAULT '',
   FinanceAccountCategory INT NOT NULL DEFAULT 0,
   BankAccountID INT NOT NULL DEFAULT 0,
@@ -401,3 +401,12 @@ CREATE TABLE IF NOT EXISTS FNC_SubjectChangeDetail (
   Remark VARCHAR(200) NOT NULL DEFAULT '',
   Status INT NOT NULL DEFAULT 0
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- 根机构(总部)：登录创建用户上下文要取操作员的机构，QueryRootBranch 要求恰有一个
+INSERT IGNORE INTO BSC_Branch (DomainID, BranchID, BranchName, ParentID, NodeLevel, IsLeaf, OrderNo, FullPath) VALUES (1, 1, '总部', 0, 1, 1, 2, '#1');
+
+-- 代码按编码取名称的字典(CRMImpl 的状态提示)
+INSERT IGNORE INTO LPD_Dict (DomainID, DictCode, DictName, DataType) VALUES (1, 'EMemberStatus', '会员状态', 1), (1, 'EAccountStatus', '账户状态', 1);
+INSERT IGNORE INTO LPD_DictItem (DomainID, DictCode, DictItemKey, DictItemValue, DictItemOrder) VALUES
+  (1, 'EMemberStatus', '1', '正常', 1), (1, 'EMemberStatus', '2', '停用', 2),
+  (1, 'EAccountStatus', '1', '正常', 1), (1, 'EAccountStatus', '2', '停用', 2);

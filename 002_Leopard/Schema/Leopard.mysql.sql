@@ -1,5 +1,5 @@
 -- Leopard 平台数据表 (MariaDB)
--- 字段与 Leopard/Config/Leopard.Entity.xml 一致；另含只经 SQL 使用的表 LPD_AssemblyClass、LPD_Right、LPD_Domain
+-- 字段与 Leopard/Config/Leopard.Entity.xml 一致；另含只经 SQL 使用的表 LPD_AssemblyClass、LPD_Right
 
 CREATE TABLE IF NOT EXISTS LPD_AreaInfo (
   DomainID INT NOT NULL DEFAULT 0,
@@ -123,7 +123,7 @@ CREATE TABLE IF NOT EXISTS LPD_OperationLog (
 
 -- UserName 只由 SolroTia.PSIF.Core 的 DomainImpl.CreateDomain 写入
 CREATE TABLE IF NOT EXISTS LPD_Operator (
-  OperatorID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  OperatorID INT NOT NULL AUTO_INCREMENT, PRIMARY KEY (OperatorID, DomainID),
   DomainID INT NOT NULL DEFAULT 0,
   OperatorNo VARCHAR(50) NOT NULL,
   OperatorName VARCHAR(50) NOT NULL DEFAULT '',
@@ -188,7 +188,7 @@ CREATE TABLE IF NOT EXISTS LPD_Sequence (
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS LPD_Tree (
-  TreeID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  TreeID INT NOT NULL AUTO_INCREMENT, PRIMARY KEY (TreeID, DomainID),
   DomainID INT NOT NULL DEFAULT 0,
   TreeCode VARCHAR(50) NOT NULL,
   TreeName VARCHAR(100) NOT NULL DEFAULT '',
@@ -202,7 +202,7 @@ CREATE TABLE IF NOT EXISTS LPD_Tree (
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS LPD_TreeItem (
-  TreeItemID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  TreeItemID INT NOT NULL AUTO_INCREMENT, PRIMARY KEY (TreeItemID, DomainID),
   DomainID INT NOT NULL DEFAULT 0,
   TreeID INT NOT NULL DEFAULT 0,
   TreeItemKey VARCHAR(50) NOT NULL DEFAULT '',
@@ -254,5 +254,5 @@ INSERT IGNORE INTO LPD_WordKey (Word, HeadLetter, Transliterate) VALUES
   ('中', 'Z', 'zhong'), ('国', 'G', 'guo'), ('银', 'Y', 'yin'), ('行', 'X', 'xing'),
   ('银行', 'YH', 'yinhang'), ('张', 'Z', 'zhang'), ('三', 'S', 'san');
 
--- 初始操作员 admin，口令 123456(MD5)
-INSERT IGNORE INTO LPD_Operator (DomainID, OperatorNo, OperatorName, Password, RoleCode) VALUES (1, 'admin', '管理员', UPPER(MD5('123456')), 'admin');
+-- 初始操作员 admin，口令 123456(MD5)，属根机构(总部，BranchID 1，见 SolroTia 的脚本)
+INSERT IGNORE INTO LPD_Operator (DomainID, OperatorNo, OperatorName, Password, RoleCode, BranchID) VALUES (1, 'admin', '管理员', UPPER(MD5('123456')), 'admin', 1);
