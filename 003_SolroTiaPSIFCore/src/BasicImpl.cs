@@ -801,7 +801,7 @@ namespace SolroTia.PSIF.Core
             {
                 return returnValue.ReturnError("该商品SKU配置已经被用于商品SKU信息");
             }
-            strSql = string.Format(@"select count(*) from BSC_ProductSpec where DomainID={0:D} and ProductSkuPairValue like '%{1:D}:%'", LeopardFactory.GetDomainID(), ProductSkuID);
+            strSql = string.Format(@"select count(*) from BSC_ProductSpec where DomainID={0:D} and concat(';',ProductSkuPairValue) like '%;{1:D}:%'", LeopardFactory.GetDomainID(), ProductSkuID);
             factoryReturn = DatabaseFactory.GetCurrent().ExecuteScalar(strSql);
             if (factoryReturn.IsUnSuccess())
             {
@@ -895,7 +895,7 @@ namespace SolroTia.PSIF.Core
             {
                 return returnValue.ReturnError("该商品SKU参数值配置已经被用于商品SKU信息");
             }
-            strSql = string.Format(@"select count(*) from BSC_ProductSpec where DomainID={0:D} and concat(ProductSkuPairValue,';') like '%{1:D};%'", LeopardFactory.GetDomainID(), ProductSkuValueID);
+            strSql = string.Format(@"select count(*) from BSC_ProductSpec where DomainID={0:D} and concat(ProductSkuPairValue,';') like '%:{1:D};%'", LeopardFactory.GetDomainID(), ProductSkuValueID);
             factoryReturn = DatabaseFactory.GetCurrent().ExecuteScalar(strSql);
             if (factoryReturn.IsUnSuccess())
             {
