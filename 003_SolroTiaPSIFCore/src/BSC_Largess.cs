@@ -39,6 +39,14 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetInt32("ProductSpecID"); }
 			set { x.SetValue("ProductSpecID", value); }
 		}
+		/// <summary>
+		/// 积分值
+		/// </summary>
+		public double PointValue
+		{
+			get { return x.GetDouble("PointValue"); }
+			set { x.SetValue("PointValue", value); }
+		}
 		#endregion Model
 	}
 }

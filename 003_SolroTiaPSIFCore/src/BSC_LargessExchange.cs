@@ -63,6 +63,46 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetInt32("OperatorID"); }
 			set { x.SetValue("OperatorID", value); }
 		}
+		/// <summary>
+		/// 兑换日期
+		/// </summary>
+		public string ExchangeDate
+		{
+			get { return x.GetString("ExchangeDate"); }
+			set { x.SetValue("ExchangeDate", value); }
+		}
+		/// <summary>
+		/// 操作时间
+		/// </summary>
+		public DateTime OperatorTime
+		{
+			get { return x.GetDateTime("OperatorTime"); }
+			set { x.SetValue("OperatorTime", value); }
+		}
+		/// <summary>
+		/// 仓库ID
+		/// </summary>
+		public int WarehouseID
+		{
+			get { return x.GetInt32("WarehouseID"); }
+			set { x.SetValue("WarehouseID", value); }
+		}
+		/// <summary>
+		/// 商品ID
+		/// </summary>
+		public int ProductID
+		{
+			get { return x.GetInt32("ProductID"); }
+			set { x.SetValue("ProductID", value); }
+		}
+		/// <summary>
+		/// 商品规格ID
+		/// </summary>
+		public int ProductSpecID
+		{
+			get { return x.GetInt32("ProductSpecID"); }
+			set { x.SetValue("ProductSpecID", value); }
+		}
 		#endregion Model
 	}
 }

@@ -47,6 +47,14 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetDouble("Quantity"); }
 			set { x.SetValue("Quantity", value); }
 		}
+		/// <summary>
+		/// 商品ID
+		/// </summary>
+		public int ProductID
+		{
+			get { return x.GetInt32("ProductID"); }
+			set { x.SetValue("ProductID", value); }
+		}
 		#endregion Model
 	}
 }

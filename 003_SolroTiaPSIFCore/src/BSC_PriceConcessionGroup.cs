@@ -31,6 +31,14 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetInt32("PriceConcessionGroupID"); }
 			set { x.SetValue("PriceConcessionGroupID", value); }
 		}
+		/// <summary>
+		/// 价格方案名称
+		/// </summary>
+		public string PriceConcessionGroupName
+		{
+			get { return x.GetString("PriceConcessionGroupName"); }
+			set { x.SetValue("PriceConcessionGroupName", value); }
+		}
 		#endregion Model
 	}
 }

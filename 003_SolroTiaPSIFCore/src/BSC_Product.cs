@@ -191,6 +191,46 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetDateTime("LastUpdateTime"); }
 			set { x.SetValue("LastUpdateTime", value); }
 		}
+		/// <summary>
+		/// 商品单位
+		/// </summary>
+		public string ProductUnit
+		{
+			get { return x.GetString("ProductUnit"); }
+			set { x.SetValue("ProductUnit", value); }
+		}
+		/// <summary>
+		/// 条码
+		/// </summary>
+		public string BarCode
+		{
+			get { return x.GetString("BarCode"); }
+			set { x.SetValue("BarCode", value); }
+		}
+		/// <summary>
+		/// 常用标志
+		/// </summary>
+		public int CommonFlag
+		{
+			get { return x.GetInt32("CommonFlag"); }
+			set { x.SetValue("CommonFlag", value); }
+		}
+		/// <summary>
+		/// 商品颜色组ID
+		/// </summary>
+		public int ProductColorGroupID
+		{
+			get { return x.GetInt32("ProductColorGroupID"); }
+			set { x.SetValue("ProductColorGroupID", value); }
+		}
+		/// <summary>
+		/// 商品尺码组ID
+		/// </summary>
+		public int ProductSizeGroupID
+		{
+			get { return x.GetInt32("ProductSizeGroupID"); }
+			set { x.SetValue("ProductSizeGroupID", value); }
+		}
 		#endregion Model
 	}
 }

@@ -47,6 +47,22 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetString("FileName"); }
 			set { x.SetValue("FileName", value); }
 		}
+		/// <summary>
+		/// 操作员ID
+		/// </summary>
+		public int OperatorID
+		{
+			get { return x.GetInt32("OperatorID"); }
+			set { x.SetValue("OperatorID", value); }
+		}
+		/// <summary>
+		/// 标题
+		/// </summary>
+		public string PriceGroup
+		{
+			get { return x.GetString("PriceGroup"); }
+			set { x.SetValue("PriceGroup", value); }
+		}
 		#endregion Model
 	}
 }

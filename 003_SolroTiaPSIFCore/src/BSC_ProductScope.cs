@@ -39,6 +39,14 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetString("ProductScopeName"); }
 			set { x.SetValue("ProductScopeName", value); }
 		}
+		/// <summary>
+		/// 操作员ID
+		/// </summary>
+		public int OperatorID
+		{
+			get { return x.GetInt32("OperatorID"); }
+			set { x.SetValue("OperatorID", value); }
+		}
 		#endregion Model
 	}
 }

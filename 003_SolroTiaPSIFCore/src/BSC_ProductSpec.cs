@@ -71,6 +71,38 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetDouble("StockInitQuantity"); }
 			set { x.SetValue("StockInitQuantity", value); }
 		}
+		/// <summary>
+		/// 商品规格描述文本
+		/// </summary>
+		public string ProductSpecText
+		{
+			get { return x.GetString("ProductSpecText"); }
+			set { x.SetValue("ProductSpecText", value); }
+		}
+		/// <summary>
+		/// 商品单位
+		/// </summary>
+		public string ProductUnit
+		{
+			get { return x.GetString("ProductUnit"); }
+			set { x.SetValue("ProductUnit", value); }
+		}
+		/// <summary>
+		/// 库存下限
+		/// </summary>
+		public double StockLowerLimit
+		{
+			get { return x.GetDouble("StockLowerLimit"); }
+			set { x.SetValue("StockLowerLimit", value); }
+		}
+		/// <summary>
+		/// 库存上限
+		/// </summary>
+		public double StockUpperLimit
+		{
+			get { return x.GetDouble("StockUpperLimit"); }
+			set { x.SetValue("StockUpperLimit", value); }
+		}
 		#endregion Model
 	}
 }

@@ -127,6 +127,30 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetInt32("ImplementMaxQuantity"); }
 			set { x.SetValue("ImplementMaxQuantity", value); }
 		}
+		/// <summary>
+		/// 优先级
+		/// </summary>
+		public int Priority
+		{
+			get { return x.GetInt32("Priority"); }
+			set { x.SetValue("Priority", value); }
+		}
+		/// <summary>
+		/// 价格方案ID
+		/// </summary>
+		public int PriceConcessionGroupID
+		{
+			get { return x.GetInt32("PriceConcessionGroupID"); }
+			set { x.SetValue("PriceConcessionGroupID", value); }
+		}
+		/// <summary>
+		/// 操作员ID
+		/// </summary>
+		public int OperatorID
+		{
+			get { return x.GetInt32("OperatorID"); }
+			set { x.SetValue("OperatorID", value); }
+		}
 		#endregion Model
 	}
 }

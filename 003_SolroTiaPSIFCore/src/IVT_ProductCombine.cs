@@ -103,6 +103,22 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetDateTime("AuditTime"); }
 			set { x.SetValue("AuditTime", value); }
 		}
+		/// <summary>
+		/// 商品ID
+		/// </summary>
+		public int ProductID
+		{
+			get { return x.GetInt32("ProductID"); }
+			set { x.SetValue("ProductID", value); }
+		}
+		/// <summary>
+		/// 组装日期
+		/// </summary>
+		public string ProductCombineDate
+		{
+			get { return x.GetString("ProductCombineDate"); }
+			set { x.SetValue("ProductCombineDate", value); }
+		}
 		#endregion Model
 	}
 }

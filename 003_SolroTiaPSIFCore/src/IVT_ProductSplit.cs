@@ -103,6 +103,22 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetDateTime("AuditTime"); }
 			set { x.SetValue("AuditTime", value); }
 		}
+		/// <summary>
+		/// 商品ID
+		/// </summary>
+		public int ProductID
+		{
+			get { return x.GetInt32("ProductID"); }
+			set { x.SetValue("ProductID", value); }
+		}
+		/// <summary>
+		/// 拆分日期
+		/// </summary>
+		public string ProductSplitDate
+		{
+			get { return x.GetString("ProductSplitDate"); }
+			set { x.SetValue("ProductSplitDate", value); }
+		}
 		#endregion Model
 	}
 }

@@ -87,6 +87,54 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetDateTime("AuditTime"); }
 			set { x.SetValue("AuditTime", value); }
 		}
+		/// <summary>
+		/// 入库日期
+		/// </summary>
+		public string StockInDate
+		{
+			get { return x.GetString("StockInDate"); }
+			set { x.SetValue("StockInDate", value); }
+		}
+		/// <summary>
+		/// 创建时间
+		/// </summary>
+		public DateTime CreateTime
+		{
+			get { return x.GetDateTime("CreateTime"); }
+			set { x.SetValue("CreateTime", value); }
+		}
+		/// <summary>
+		/// 采购员ID
+		/// </summary>
+		public int BuyerID
+		{
+			get { return x.GetInt32("BuyerID"); }
+			set { x.SetValue("BuyerID", value); }
+		}
+		/// <summary>
+		/// 供应商ID
+		/// </summary>
+		public int ProviderID
+		{
+			get { return x.GetInt32("ProviderID"); }
+			set { x.SetValue("ProviderID", value); }
+		}
+		/// <summary>
+		/// 总数量
+		/// </summary>
+		public double TotalQuantity
+		{
+			get { return x.GetDouble("TotalQuantity"); }
+			set { x.SetValue("TotalQuantity", value); }
+		}
+		/// <summary>
+		/// 总金额
+		/// </summary>
+		public double TotalAmount
+		{
+			get { return x.GetDouble("TotalAmount"); }
+			set { x.SetValue("TotalAmount", value); }
+		}
 		#endregion Model
 	}
 }

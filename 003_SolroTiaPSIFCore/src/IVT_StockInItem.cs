@@ -71,6 +71,14 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetInt32("Status"); }
 			set { x.SetValue("Status", value); }
 		}
+		/// <summary>
+		/// 商品ID
+		/// </summary>
+		public int ProductID
+		{
+			get { return x.GetInt32("ProductID"); }
+			set { x.SetValue("ProductID", value); }
+		}
 		#endregion Model
 	}
 }

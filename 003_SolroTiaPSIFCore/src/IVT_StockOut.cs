@@ -87,6 +87,46 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetDateTime("AuditTime"); }
 			set { x.SetValue("AuditTime", value); }
 		}
+		/// <summary>
+		/// 出库日期
+		/// </summary>
+		public string StockOutDate
+		{
+			get { return x.GetString("StockOutDate"); }
+			set { x.SetValue("StockOutDate", value); }
+		}
+		/// <summary>
+		/// 创建时间
+		/// </summary>
+		public DateTime CreateTime
+		{
+			get { return x.GetDateTime("CreateTime"); }
+			set { x.SetValue("CreateTime", value); }
+		}
+		/// <summary>
+		/// 业务员ID
+		/// </summary>
+		public int SalesmanID
+		{
+			get { return x.GetInt32("SalesmanID"); }
+			set { x.SetValue("SalesmanID", value); }
+		}
+		/// <summary>
+		/// 总数量
+		/// </summary>
+		public double TotalQuantity
+		{
+			get { return x.GetDouble("TotalQuantity"); }
+			set { x.SetValue("TotalQuantity", value); }
+		}
+		/// <summary>
+		/// 总金额
+		/// </summary>
+		public double TotalAmount
+		{
+			get { return x.GetDouble("TotalAmount"); }
+			set { x.SetValue("TotalAmount", value); }
+		}
 		#endregion Model
 	}
 }

@@ -95,6 +95,14 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetDateTime("AuditTime"); }
 			set { x.SetValue("AuditTime", value); }
 		}
+		/// <summary>
+		/// 移库日期
+		/// </summary>
+		public string StockShiftDate
+		{
+			get { return x.GetString("StockShiftDate"); }
+			set { x.SetValue("StockShiftDate", value); }
+		}
 		#endregion Model
 	}
 }

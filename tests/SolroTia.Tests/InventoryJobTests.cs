@@ -67,17 +67,23 @@ namespace SolroTia.Tests
         public void StockInIsSubmittedSavedAuditedQueriedAndCancelled()
         {
             BSC_ProductSpec a = NewSpec(), b = NewSpec();
-            string no = NewCode("SI");
-            Check(impl.SubmitStockIn(new IVT_StockIn { StockInNo = no, WarehouseID = wh, OperatorID = operatorID },
-                List(new IVT_StockInItem { ProductSpecID = a.ProductSpecID, Price = 5, Quantity = 4 },
-                     new IVT_StockInItem { ProductSpecID = b.ProductSpecID, Price = 5, Quantity = 2 })));
+            string no = NewCode("SI"), today = DateTime.Today.ToString("yyyy-MM-dd");
+            Check(impl.SubmitStockIn(new IVT_StockIn { StockInNo = no, StockInDate = today, WarehouseID = wh, OperatorID = operatorID, TotalQuantity = 6, TotalAmount = 30, CreateTime = DateTime.Now },
+                List(new IVT_StockInItem { ProductID = a.ProductID, ProductSpecID = a.ProductSpecID, Price = 5, Quantity = 4 },
+                     new IVT_StockInItem { ProductID = b.ProductID, ProductSpecID = b.ProductSpecID, Price = 5, Quantity = 2 })));
             Assert.Equal(4, Stock(wh, a.ProductSpecID));
             Assert.Equal(2, Stock(wh, b.ProductSpecID));
-            DataRow row = CoreJobs.Row(impl.QueryStockInList(0, no, wh, 0, 0, null, null, 0, 0, 10), "StockInNo", no);
+            DataRow row = CoreJobs.Row(impl.QueryStockInList(0, no, wh, 0, 0, today, today, 0, 0, 10), "StockInNo", no);
             Assert.Equal(6, Int(row, "Status"));
             int id = Int(row, "StockInID");
-            Assert.Equal(2, Rows(impl.QueryStockInItemList(id)));
-            Assert.Equal(1, Check(impl.QueryStockInSummary(0, no, wh, 0, 0, null, null, 6)).GetIntValue("TotalCount"));
+            // 明细带商品(编号、名称由商品关联得来)；入库日期过滤与汇总合计
+            DataTable items = Check(impl.QueryStockInItemList(id)).ReturnTable;
+            Assert.Equal(new[] { a.ProductID, b.ProductID }, items.Rows.Cast<DataRow>().Select(r => Int(r, "ProductID")).OrderBy(i => i));
+            Assert.All(items.Rows.Cast<DataRow>(), r => Assert.StartsWith("P", (string)r["ProductNo"]));
+            LeopardReturn summary = Check(impl.QueryStockInSummary(0, no, wh, 0, 0, today, today, 6));
+            Assert.Equal(1, summary.GetIntValue("TotalCount"));
+            Assert.Equal(30, summary.GetDoubleValue("TotalAmount"));
+            Assert.Equal(0, Rows(impl.QueryStockInList(0, no, 0, 0, 0, DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"), null, 0, 0, 10)));
 
             // 待审核的单据不动库存，审核通过才入库
             string saved = NewCode("SI");
@@ -314,7 +320,8 @@ namespace SolroTia.Tests
             Assert.Equal(new[] { 6.0, 2, 4 }, new[] { "StockInQuantity", "StockOutQuantity", "StockQuantity" }.Select(c => Convert.ToDouble(report[c])));
 
             // 库存预警按全部仓库合计与规格上下限比较
-            CoreJobs.Sql("update BSC_ProductSpec set StockLowerLimit=10 where ProductSpecID={0}", a.ProductSpecID);
+            a.StockLowerLimit = 10;
+            Check(PSIFFactory.GetBasicImpl().SaveProductSpec(a));
             Assert.Equal(1, CoreJobs.Count(impl.QueryStockAlarmCount(0, a.ProductID, 1)));
             Assert.Equal(0, CoreJobs.Count(impl.QueryStockAlarmCount(0, a.ProductID, 3)));
             DataRow alarm = Check(impl.QueryStockAlarmReport(0, a.ProductID, 0, 0, 10)).ReturnTable.Rows.Cast<DataRow>().Single();

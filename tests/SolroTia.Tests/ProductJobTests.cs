@@ -79,14 +79,14 @@ namespace SolroTia.Tests
             Assert.Equal(product.DefaultProductSpecID, Int(row["ProductSpecID"]));
             Assert.Equal(1, CoreJobs.Count(basic.QueryProductCount(product.ProductNo, null, null, 0, null, -1, 0)));
             Row(Check(basic.QueryProductList(product.ProductNo, null, null, 0, null, -1, 0, 0, 10)).ReturnTable, "ProductName", product.ProductName);
-            string barCode = NewCode("69");
-            CoreJobs.Sql("update BSC_Product set BarCode='{0}' where ProductID={1}", barCode, product.ProductID);
-            Assert.Equal(product.ProductID, Int(Check(basic.QueryProductsByBarCode(barCode)).ReturnTable.Rows.Cast<DataRow>().Single()["ProductID"]));
 
-            // 修改：同编号的新商品不能保存
+            // 修改(随商品保存的条码查得到商品)：同编号的新商品不能保存
+            string barCode = NewCode("69");
             product.SalesPrice = 15;
+            product.BarCode = barCode;
             Check(basic.SaveProduct(product, new BSC_ProductSpec { ProductSpecID = product.DefaultProductSpecID, ProductID = product.ProductID, DefaultFlag = 1 }, null));
             Assert.Equal(15, Convert.ToDouble(ProductRow(product)["SalesPrice"]));
+            Assert.Equal(product.ProductID, Int(Check(basic.QueryProductsByBarCode(barCode)).ReturnTable.Rows.Cast<DataRow>().Single()["ProductID"]));
             Assert.True(basic.SaveProduct(new BSC_Product { ProductNo = product.ProductNo, ProductName = "重" }, new BSC_ProductSpec(), null).IsUnSuccess());
 
             // 状态：相同状态不能再改
@@ -120,14 +120,13 @@ namespace SolroTia.Tests
             Assert.Equal(8, Convert.ToDouble(row["LastCostPrice"]));
 
             // 入库的采购单(状态6)按数量加权平均；数量为0不改最近进价
-            int billID = 900000 + new Random().Next(90000);
-            CoreJobs.Sql("insert into PCS_Bill (DomainID,BillID,Status) values ({0},{1},6)", LeopardFactory.GetDomainID(), billID);
-            CoreJobs.Sql("insert into PCS_BillItem (DomainID,BillID,ProductID,Price,Quantity) values ({0},{1},{2},4,1),({0},{1},{2},7,2)", LeopardFactory.GetDomainID(), billID, product.ProductID);
+            Check(PSIFFactory.GetPurchaseImpl().SubmitBill(new PCS_Bill { BillNo = NewCode("PB"), BillType = (int)BillType.Buy, WarehouseID = wh, OperatorID = operatorID },
+                new ArrayList { new PCS_BillItem { ProductID = product.ProductID, ProductSpecID = product.DefaultProductSpecID, Price = 4, Quantity = 1, Amount = 4 },
+                                new PCS_BillItem { ProductID = product.ProductID, ProductSpecID = product.DefaultProductSpecID, Price = 7, Quantity = 2, Amount = 14 } }));
             Check(CoreJobs.Direct(tw => basic.UpdateProductPurchasePrice(tw, product.ProductID, 9, 0)));
             row = ProductRow(product);
             Assert.Equal(6, Convert.ToDouble(row["AverageCostPrice"]));
-            Assert.Equal(8, Convert.ToDouble(row["LastCostPrice"]));
-            CoreJobs.Sql("delete from PCS_BillItem where BillID={0}; delete from PCS_Bill where BillID={0}", billID);
+            Assert.Equal(7, Convert.ToDouble(row["LastCostPrice"]));
 
             string wordKey = (string)row["WordKey"];
             Assert.NotEmpty(wordKey);
@@ -259,8 +258,8 @@ namespace SolroTia.Tests
             Assert.Equal("G", table.Rows.Cast<DataRow>().Single()["ProductColorCode"]);
 
             // 商品使用的组不能删除；删除组连同其尺码/颜色
-            BSC_Product product = NewProduct();
-            CoreJobs.Sql("update BSC_Product set ProductSizeGroupID={0},ProductColorGroupID={1} where ProductID={2}", sizes.ProductSizeGroupID, colors.ProductColorGroupID, product.ProductID);
+            BSC_Product product = new BSC_Product { ProductNo = NewCode("P"), ProductName = NewCode("品"), ProductSizeGroupID = sizes.ProductSizeGroupID, ProductColorGroupID = colors.ProductColorGroupID };
+            Check(basic.SaveProduct(product, new BSC_ProductSpec(), null));
             Assert.True(Direct(() => basic.DeleteProductSizeGroup(sizes.ProductSizeGroupID)).IsUnSuccess());
             Assert.True(Direct(() => basic.DeleteProductColorGroup(colors.ProductColorGroupID)).IsUnSuccess());
             Check(basic.DeleteProduct(product.ProductID));
@@ -279,14 +278,15 @@ namespace SolroTia.Tests
         [Fact]
         public void PriceConcessionGroupIsKeptWhileAMemberCategoryUsesIt()
         {
-            BSC_PriceConcessionGroup group = new BSC_PriceConcessionGroup();
+            BSC_PriceConcessionGroup group = new BSC_PriceConcessionGroup { PriceConcessionGroupName = NewCode("价") };
             Check(basic.SavePriceConcessionGroup(1, group));
-            Assert.True(CoreJobs.Count(basic.QueryPriceConcessionGroupCount(null)) >= 1);
-            Row(Check(basic.QueryPriceConcessionGroupList(null, 0, 10000)).ReturnTable, "PriceConcessionGroupID", group.PriceConcessionGroupID);
+            Assert.Equal(1, CoreJobs.Count(basic.QueryPriceConcessionGroupCount(group.PriceConcessionGroupName)));
+            Row(Check(basic.QueryPriceConcessionGroupList(group.PriceConcessionGroupName, 0, 10)).ReturnTable, "PriceConcessionGroupID", group.PriceConcessionGroupID);
             CRM_MemberCategory category = new CRM_MemberCategory { MemberCategoryName = NewCode("类"), PriceConcessionGroupID = group.PriceConcessionGroupID };
-            Check(CoreJobs.Direct(tw => category.x.Insert(tw)));
+            Check(SolroTiaFactory.GetCRMImpl().SaveMemberCategory(1, category));
             Assert.True(basic.DeletePriceConcessionGroup(group.PriceConcessionGroupID).IsUnSuccess());
-            CoreJobs.Sql("update CRM_MemberCategory set PriceConcessionGroupID=0 where MemberCategoryID={0}", category.MemberCategoryID);
+            category.PriceConcessionGroupID = 0;
+            Check(SolroTiaFactory.GetCRMImpl().SaveMemberCategory(2, category));
             Check(basic.DeletePriceConcessionGroup(group.PriceConcessionGroupID));
             Assert.Equal(0, Check(basic.QueryPriceConcessionGroupList(null, 0, 10000)).ReturnTable.Rows.Cast<DataRow>().Count(r => Int(r["PriceConcessionGroupID"]) == group.PriceConcessionGroupID));
         }
@@ -352,10 +352,17 @@ namespace SolroTia.Tests
             DataRow row = Row(Check(basic.QueryPromotionRuleList(0)).ReturnTable, "PromotionRuleID", rule.PromotionRuleID);
             Assert.Equal("包含[(商品:" + a.ProductName + ")]", row["ConditionProductScope"]);
             Assert.Equal(rule.PromotionRuleName, row["PromotionRuleName"]);
+            // 修改：放入价格方案后按方案查得到
+            BSC_PriceConcessionGroup group = new BSC_PriceConcessionGroup { PriceConcessionGroupName = NewCode("价") };
+            Check(basic.SavePriceConcessionGroup(1, group));
             rule.EndDate = Today(1);
+            rule.PriceConcessionGroupID = group.PriceConcessionGroupID;
             Check(basic.SavePromotionRule(2, rule));
-            Assert.Equal(Today(1), Row(Check(basic.QueryPromotionRuleList(0)).ReturnTable, "PromotionRuleID", rule.PromotionRuleID)["EndDate"]);
+            row = Check(basic.QueryPromotionRuleList(group.PriceConcessionGroupID)).ReturnTable.Rows.Cast<DataRow>().Single();
+            Assert.Equal(Today(1), row["EndDate"]);
+            Assert.Equal(group.PriceConcessionGroupName, row["PriceConcessionGroupName"]);
             Check(basic.DeletePromotionRule(rule.PromotionRuleID));
+            Check(basic.DeletePriceConcessionGroup(group.PriceConcessionGroupID));
             Assert.DoesNotContain(Check(basic.QueryPromotionRuleList(0)).ReturnTable.Rows.Cast<DataRow>(), r => Int(r["PromotionRuleID"]) == rule.PromotionRuleID);
         }
 
@@ -427,12 +434,13 @@ namespace SolroTia.Tests
         public void LargessIsSavedOnceQueriedAndDeleted()
         {
             BSC_Product product = NewProduct();
-            BSC_Largess largess = new BSC_Largess { ProductID = product.ProductID, ProductSpecID = product.DefaultProductSpecID };
+            BSC_Largess largess = new BSC_Largess { ProductID = product.ProductID, ProductSpecID = product.DefaultProductSpecID, PointValue = 5 };
             Check(basic.SaveLargess(1, largess));
             Assert.True(basic.SaveLargess(1, largess).IsUnSuccess());
             Assert.Equal(1, CoreJobs.Count(basic.QueryLargessCount(product.ProductID, 0, product.ProductNo, null, null, 0, 0)));
-            DataRow row = Check(basic.QueryLargessList(product.ProductID, 0, null, null, null, 0, 0, 0, 10)).ReturnTable.Rows.Cast<DataRow>().Single();
+            DataRow row = Check(basic.QueryLargessList(product.ProductID, 0, null, null, null, 5, 5, 0, 10)).ReturnTable.Rows.Cast<DataRow>().Single();
             Assert.Equal(product.ProductName, row["ProductName"]);
+            Assert.Equal(0, Rows(basic.QueryLargessList(product.ProductID, 0, null, null, null, 6, 0, 0, 10)));
             Assert.True(basic.DeleteProduct(product.ProductID).IsUnSuccess());
             Check(basic.DeleteLargess(product.ProductID, product.DefaultProductSpecID));
             Assert.Equal(0, CoreJobs.Count(basic.QueryLargessCount(product.ProductID, 0, null, null, null, 0, 0)));
@@ -443,17 +451,20 @@ namespace SolroTia.Tests
         {
             BSC_Product product = NewProduct();
             BSC_ProductSpec spec = new BSC_ProductSpec { ProductSpecID = product.DefaultProductSpecID };
-            CRM_Member member = new CRM_Member { MemberNo = NewCode("M"), PointValue = 100, EnabledFlag = 1 };
-            Check(CoreJobs.Direct(tw => member.x.Insert(tw)));
+            CRM_Member member = new CRM_Member { MemberNo = NewCode("M"), PointValue = 100 };
+            Check(SolroTiaFactory.GetCRMImpl().SaveMember((int)EEditMode.Add, new CRM_Account { AccountNo = member.MemberNo, AccountName = NewCode("会员") }, member));
             InventoryImpl inventory = PSIFFactory.GetInventoryImpl();
             Check(inventory.SubmitStockIn(new IVT_StockIn { StockInNo = NewCode("SI"), WarehouseID = wh, OperatorID = operatorID },
                 new ArrayList { new IVT_StockInItem { ProductSpecID = spec.ProductSpecID, Price = 5, Quantity = 5 } }));
 
-            BSC_LargessExchange exchange = new BSC_LargessExchange { LargessExchangeNo = NewCode("LE"), MemberID = member.MemberID, TotalPointValue = 30, OperatorID = operatorID };
-            Check(basic.SaveLargessExchanges(exchange, new ArrayList { new BSC_LargessExchangeItem { ProductSpecID = spec.ProductSpecID, Quantity = 2 } }));
-            DataRow row = Check(basic.QueryLargessExchanges(member.MemberID, 0, 0, 0, null, null, 0, 10)).ReturnTable.Rows.Cast<DataRow>().Single();
+            BSC_LargessExchange exchange = new BSC_LargessExchange { LargessExchangeNo = NewCode("LE"), MemberID = member.MemberID, TotalPointValue = 30, OperatorID = operatorID,
+                ExchangeDate = Today(), OperatorTime = DateTime.Now, WarehouseID = wh };
+            Check(basic.SaveLargessExchanges(exchange, new ArrayList { new BSC_LargessExchangeItem { ProductID = product.ProductID, ProductSpecID = spec.ProductSpecID, Quantity = 2 } }));
+            DataRow row = Check(basic.QueryLargessExchanges(member.MemberID, 0, 0, 0, Today(), Today(), 0, 10)).ReturnTable.Rows.Cast<DataRow>().Single();
             Assert.Equal(exchange.LargessExchangeNo, row["LargessExchangeNo"]);
-            Assert.Equal(2, Convert.ToDouble(Check(basic.QueryLargessExchangeItems(exchange.LargessExchangeID)).ReturnTable.Rows.Cast<DataRow>().Single()["Quantity"]));
+            DataRow item = Check(basic.QueryLargessExchangeItems(exchange.LargessExchangeID)).ReturnTable.Rows.Cast<DataRow>().Single();
+            Assert.Equal(2, Convert.ToDouble(item["Quantity"]));
+            Assert.Equal(product.ProductName, item["ProductName"]);
             Assert.Equal(3, Convert.ToDouble(Check(inventory.QueryProductStockQuantity(wh, 0, spec.ProductSpecID)).ReturnValue));
             Check(CoreJobs.Direct(tw => member.x.Select(tw)));
             Assert.Equal(70, member.PointValue);
