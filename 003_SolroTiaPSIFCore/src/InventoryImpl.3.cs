@@ -61,6 +61,7 @@ namespace SolroTia.PSIF.Core
 
                 #endregion
 
+                if (StockShift.BranchID == 0) StockShift.BranchID = SolroTiaFactory.GetSolroTiaUserContext().Branch.BranchID;
                 rt = StockShift.x.Insert(tw);
                 if (rt.IsUnSuccess())
                 {

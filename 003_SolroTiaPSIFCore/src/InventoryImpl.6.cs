@@ -117,6 +117,7 @@ namespace SolroTia.PSIF.Core
 
 	        //增加商品库存变动记录
             StockChange.ProductStockID = ProductStock.ProductStockID;
+            StockChange.CostPriceMode = CostPriceMode;
             if (StockChange.ChangeDate == string.Empty)
             {
                 StockChange.ChangeDate = DateTimeUtil.GetDateString();
@@ -282,7 +283,6 @@ namespace SolroTia.PSIF.Core
                     ProductStockDetail.CreateTime = DateTime.Now;
                     ProductStockDetail.Status = ProductStock.Status;
                     IVT_ProductStockChangeDetail ProductStockChangeDetail = new IVT_ProductStockChangeDetail();
-                    ProductStockChangeDetail.ProductStockDetailID = ProductStockDetail.ProductStockDetailID;
                     ProductStockChangeDetail.ProductStockChangeID = StockChange.ProductStockChangeID;
                     ProductStockChangeDetail.ChangeQuantity = ProductStockDetail.Quantity;
                     ProductStockChangeDetail.BeforeQuantity = 0;
@@ -293,16 +293,22 @@ namespace SolroTia.PSIF.Core
                     {
                         return Return.ReturnError(ret, "插入商品库存明细失败");
                     }
+                    ProductStockChangeDetail.ProductStockDetailID = ProductStockDetail.ProductStockDetailID;
                     ret = ProductStockChangeDetail.x.Insert(transactionWork);
                     if (ret.IsUnSuccess())
                     {
                         return Return.ReturnError(ret, "插入商品库存变动明细失败");
                     }
-                    ProductStock.CostAmount += (double)PSIFUtil.CutToAmount(ProductStockDetail.CostPrice * ProductStockChangeDetail.ChangeQuantity);
+                    CostAmountAdd = (double)PSIFUtil.CutToAmount(ProductStockDetail.CostPrice * ProductStockChangeDetail.ChangeQuantity);
+                    StockChange.CostPrice = StockChange.ChangePrice;
+                    StockChange.CostAmount = CostAmountAdd;
+                    ProductStock.CostAmount += CostAmountAdd;
                 }
                 else if (CostPriceMode == (int)ECostPriceMode.ShiftAverageCostPrice)
                 {
                     CostAmountAdd = (double)StockChange.ChangePrice * (double)StockChange.ChangeQuantity;
+                    StockChange.CostPrice = StockChange.ChangePrice;
+                    StockChange.CostAmount = CostAmountAdd;
                     ProductStock.CostAmount += CostAmountAdd;
                     if (ProductStock.Quantity == 0)
                     {
@@ -417,11 +423,6 @@ namespace SolroTia.PSIF.Core
                 //更新库存
                 double StockAddQuantity = StockChange.ChangeType == (int)EProductStockChangeType.StockOut ? StockChange.ChangeQuantity : -StockChange.ChangeQuantity;
                 ProductStock.Quantity += StockAddQuantity;
-                ret = ProductStock.x.UpdateByIdentity(transactionWork);
-                if (ret.IsUnSuccess())
-                {
-                    return Return.ReturnError("更新商品库存数量失败");
-                }
 
                 int CostPriceMode = StockChange.CostPriceMode;
                 ArrayList ChangeDetailList = null;
@@ -457,16 +458,22 @@ namespace SolroTia.PSIF.Core
                             }
                             if (StockChange.ChangeType == (int)EProductStockChangeType.StockOut)
                             {
-                                ProductStockDetail.Quantity += StockAddQuantity;
+                                ProductStockDetail.Quantity += ChangeDetail.ChangeQuantity;
                             }
                             else
                             {
-                                ProductStockDetail.Quantity -= StockAddQuantity;
+                                ProductStockDetail.Quantity -= ChangeDetail.ChangeQuantity;
                             }
                             if (ProductStockDetail.Quantity < 0)
                             {
                                 string ErrorMsg = string.Format("库存批次[{0:S}]剩余数量不足", ProductStockDetail.BatchNo);
                                 return Return.ReturnError(ErrorMsg);
+                            }
+                            ProductStockDetail.CostAmount = ProductStockDetail.CostPrice * ProductStockDetail.Quantity;
+                            ret = ProductStockDetail.x.UpdateByIdentity(transactionWork);
+                            if (ret.IsUnSuccess())
+                            {
+                                return Return.ReturnError(ret, "更新商品库存明细失败");
                             }
                             ChangeDetail.Status = StockChange.Status;
                             ret = ChangeDetail.x.UpdateByIdentity(transactionWork);
@@ -518,7 +525,7 @@ namespace SolroTia.PSIF.Core
                     {
                         //移动平均法
                         ProductStock.CostAmount -= StockChange.CostAmount;
-                        ProductStock.ShiftAverageCostPrice = PSIFUtil.CutToPrice(ProductStock.CostAmount / ProductStock.Quantity);
+                        ProductStock.ShiftAverageCostPrice = ProductStock.Quantity == 0 ? 0 : PSIFUtil.CutToPrice(ProductStock.CostAmount / ProductStock.Quantity);
                     }
                     else
                     {
@@ -534,6 +541,11 @@ namespace SolroTia.PSIF.Core
                         }
                         ProductStock.CostAmount = CostPrice * ProductStock.Quantity;
                     }
+                }
+                ret = ProductStock.x.UpdateByIdentity(transactionWork);
+                if (ret.IsUnSuccess())
+                {
+                    return Return.ReturnError("更新商品库存数量失败");
                 }
             }
             return Return.ReturnSuccess();

@@ -5,9 +5,9 @@ namespace SolroTia.PSIF.Core
     /// </summary>
     public enum ProductSplitChangeType
     {
-        /// <summary>拆分所得入库</summary>
-        SplitTarget = 2,
-        /// <summary>拆分源出库</summary>
-        SplitSource = 3,
+        /// <summary>拆分的单据商品出库</summary>
+        SplitTarget = 3,
+        /// <summary>拆分所得的明细商品入库</summary>
+        SplitSource = 2,
     }
 }

@@ -18,6 +18,7 @@ namespace SolroTia.Tests
         readonly InventoryImpl impl = PSIFFactory.GetInventoryImpl();
         readonly int operatorID;
         readonly int wh;
+        readonly int branchID;
 
         public InventoryJobTests()
         {
@@ -25,6 +26,7 @@ namespace SolroTia.Tests
             wh = NewWarehouse();
             BSC_Branch branch = new BSC_Branch { BranchName = NewCode("库店"), ParentID = CoreJobs.RootBranch().BranchID, WarehouseID = wh };
             Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveBranch(branch));
+            branchID = branch.BranchID;
             operatorID = CoreJobs.Login(CoreJobs.NewOperator(branch.BranchID)).OperatorID;
         }
 
@@ -139,7 +141,8 @@ namespace SolroTia.Tests
             Assert.Equal(2, Stock(wh, a.ProductSpecID));
             Assert.Equal(3, Stock(target, a.ProductSpecID));
             Assert.Equal(5, Stock(0, a.ProductSpecID));
-            int id = Int(CoreJobs.Row(impl.QueryStockShiftList(0, no, 0, target, wh, null, null, 6, 0, 10), "StockShiftNo", no), "StockShiftID");
+            // 直接提交的移库单记在操作员的机构下
+            int id = Int(CoreJobs.Row(impl.QueryStockShiftList(0, no, branchID, target, wh, null, null, 6, 0, 10), "StockShiftNo", no), "StockShiftID");
             Assert.Equal(1, Rows(impl.QueryStockShiftItemList(id)));
             Assert.Equal(1, Check(impl.QueryStockShiftSummary(0, no, 0, target, 0, null, null, 0)).GetIntValue("TotalCount"));
 
@@ -247,10 +250,8 @@ namespace SolroTia.Tests
             int id = Int(CoreJobs.Row(impl.QueryProductCombineList(0, no, 0, wh, 0, null, null, 6, 0, 10), "ProductCombineNo", no), "ProductCombineID");
             Assert.Equal(2, Rows(impl.QueryProductCombineItemList(id)));
             Assert.Equal(1, Check(impl.QueryProductCombineSummary(0, no, 0, wh, 0, null, null, 0)).GetIntValue("TotalCount"));
-            Check(impl.CancelProductCombine(id));
-            Assert.Equal(new[] { 0.0, 5, 5 }, new[] { target, a, b }.Select(s => Stock(wh, s.ProductSpecID)));
 
-            // 拆分单审核后与组装同样变动：单据商品入库，明细商品出库
+            // 拆分单审核后与组装相反：单据商品出库，明细商品入库
             string split = NewCode("PS");
             Check(impl.SaveProductSplit(new IVT_ProductSplit { ProductSplitNo = split, WarehouseID = wh, ProductSpecID = target.ProductSpecID, Quantity = 1, Status = 3 },
                 List(new IVT_ProductSplitItem { ProductSpecID = a.ProductSpecID, Quantity = 2 },
@@ -259,8 +260,10 @@ namespace SolroTia.Tests
             Assert.Equal(2, Rows(impl.QueryProductSplitItemList(splitID)));
             Assert.Equal(1, Check(impl.QueryProductSplitSummary(0, split, 0, 0, 0, null, null, 3)).GetIntValue("TotalCount"));
             Check(impl.AuditProductSplit(splitID, operatorID, true));
-            Assert.Equal(new[] { 1.0, 3, 4 }, new[] { target, a, b }.Select(s => Stock(wh, s.ProductSpecID)));
+            Assert.Equal(new[] { 0.0, 5, 5 }, new[] { target, a, b }.Select(s => Stock(wh, s.ProductSpecID)));
             Check(impl.CancelProductSplit(splitID));
+            Assert.Equal(new[] { 1.0, 3, 4 }, new[] { target, a, b }.Select(s => Stock(wh, s.ProductSpecID)));
+            Check(impl.CancelProductCombine(id));
             Assert.Equal(new[] { 0.0, 5, 5 }, new[] { target, a, b }.Select(s => Stock(wh, s.ProductSpecID)));
         }
 
@@ -291,6 +294,67 @@ namespace SolroTia.Tests
             Check(impl.CancelProductStockChange(31, no, 2));
             Assert.Equal(4, Stock(wh, a.ProductSpecID));
             Assert.Equal(0, Check(impl.QueryProductStockChangeSummary(wh, a.ProductID, 3, null, null, 1)).GetIntValue("TotalCount"));
+        }
+
+        /// <summary>库存数量、金额与移动平均价</summary>
+        string Value(int productID)
+        {
+            DataRow row = Check(impl.QueryProductStockList(wh, productID, 0, 10)).ReturnTable.Rows.Cast<DataRow>().Single();
+            return string.Join("/", new[] { "Quantity", "CostAmount", "ShiftAverageCostPrice" }.Select(c => Convert.ToDouble(row[c])));
+        }
+
+        /// <summary>有剩余数量的批次(数量@进价)</summary>
+        string Batches(int productID)
+        {
+            return string.Join(",", Check(impl.QueryProductStockDetailList(wh, productID, 0, null, null, 0, 100)).ReturnTable.Rows.Cast<DataRow>()
+                .Where(r => Convert.ToDouble(r["Quantity"]) > 0).OrderBy(r => Int(r, "ProductStockDetailID")).Select(r => r["Quantity"] + "@" + r["CostPrice"]));
+        }
+
+        [Fact]
+        public void CancelRestoresStockValueAndFifoBatches()
+        {
+            BSC_ProductSpec average = NewSpec(3), fifo = NewSpec(5);
+            Func<double, double, string> stockIn = (price, quantity) =>
+            {
+                string code = NewCode("SI");
+                Check(impl.SubmitStockIn(new IVT_StockIn { StockInNo = code, WarehouseID = wh, OperatorID = operatorID },
+                    List(new IVT_StockInItem { ProductSpecID = average.ProductSpecID, Price = price, Quantity = quantity },
+                         new IVT_StockInItem { ProductSpecID = fifo.ProductSpecID, Price = price, Quantity = quantity })));
+                return code;
+            };
+            Action<string> cancelStockIn = code => Check(impl.CancelStockIn(Int(CoreJobs.Row(impl.QueryStockInList(0, code, 0, 0, 0, null, null, 0, 0, 10), "StockInNo", code), "StockInID")));
+
+            // 零库存时入库后作废：回到零
+            cancelStockIn(stockIn(10, 6));
+            Assert.Equal("0/0/0", Value(average.ProductID));
+            Assert.Equal("0/0/0", Value(fifo.ProductID));
+            stockIn(7, 4);
+            stockIn(10, 2);
+            Assert.Equal("6/48/8", Value(average.ProductID));
+            Assert.Equal("6/48/0", Value(fifo.ProductID));
+            Assert.Equal("4@7,2@10", Batches(fifo.ProductID));
+
+            // 入库6@10后作废
+            string no = stockIn(10, 6);
+            Assert.Equal("12/108/9", Value(average.ProductID));
+            Assert.Equal("4@7,2@10,6@10", Batches(fifo.ProductID));
+            cancelStockIn(no);
+            Assert.Equal("6/48/8", Value(average.ProductID));
+            Assert.Equal("6/48/0", Value(fifo.ProductID));
+            Assert.Equal("4@7,2@10", Batches(fifo.ProductID));
+
+            // 出库5(先进先出跨两个批次)后作废
+            no = NewCode("SO");
+            Check(impl.SubmitStockOut(new IVT_StockOut { StockOutNo = no, WarehouseID = wh, OperatorID = operatorID },
+                List(new IVT_StockOutItem { ProductSpecID = average.ProductSpecID, Quantity = 5 },
+                     new IVT_StockOutItem { ProductSpecID = fifo.ProductSpecID, Quantity = 5 })));
+            Assert.Equal("1/8/8", Value(average.ProductID));
+            Assert.Equal("1/10/0", Value(fifo.ProductID));
+            Assert.Equal("1@10", Batches(fifo.ProductID));
+            Check(impl.CancelStockOut(Int(CoreJobs.Row(impl.QueryStockOutList(0, no, 0, 0, 0, null, null, 0, 0, 10), "StockOutNo", no), "StockOutID")));
+            Assert.Equal("6/48/8", Value(average.ProductID));
+            Assert.Equal("6/48/0", Value(fifo.ProductID));
+            Assert.Equal("4@7,2@10", Batches(fifo.ProductID));
         }
 
         [Fact]
