@@ -18,6 +18,7 @@ namespace SolroTia.Tests
         readonly InventoryImpl impl = PSIFFactory.GetInventoryImpl();
         readonly int operatorID;
         readonly int wh;
+        readonly int branchID;
 
         public InventoryJobTests()
         {
@@ -25,6 +26,7 @@ namespace SolroTia.Tests
             wh = NewWarehouse();
             BSC_Branch branch = new BSC_Branch { BranchName = NewCode("库店"), ParentID = CoreJobs.RootBranch().BranchID, WarehouseID = wh };
             Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveBranch(branch));
+            branchID = branch.BranchID;
             operatorID = CoreJobs.Login(CoreJobs.NewOperator(branch.BranchID)).OperatorID;
         }
 
@@ -67,17 +69,23 @@ namespace SolroTia.Tests
         public void StockInIsSubmittedSavedAuditedQueriedAndCancelled()
         {
             BSC_ProductSpec a = NewSpec(), b = NewSpec();
-            string no = NewCode("SI");
-            Check(impl.SubmitStockIn(new IVT_StockIn { StockInNo = no, WarehouseID = wh, OperatorID = operatorID },
-                List(new IVT_StockInItem { ProductSpecID = a.ProductSpecID, Price = 5, Quantity = 4 },
-                     new IVT_StockInItem { ProductSpecID = b.ProductSpecID, Price = 5, Quantity = 2 })));
+            string no = NewCode("SI"), today = DateTime.Today.ToString("yyyy-MM-dd");
+            Check(impl.SubmitStockIn(new IVT_StockIn { StockInNo = no, StockInDate = today, WarehouseID = wh, OperatorID = operatorID, TotalQuantity = 6, TotalAmount = 30, CreateTime = DateTime.Now },
+                List(new IVT_StockInItem { ProductID = a.ProductID, ProductSpecID = a.ProductSpecID, Price = 5, Quantity = 4 },
+                     new IVT_StockInItem { ProductID = b.ProductID, ProductSpecID = b.ProductSpecID, Price = 5, Quantity = 2 })));
             Assert.Equal(4, Stock(wh, a.ProductSpecID));
             Assert.Equal(2, Stock(wh, b.ProductSpecID));
-            DataRow row = CoreJobs.Row(impl.QueryStockInList(0, no, wh, 0, 0, null, null, 0, 0, 10), "StockInNo", no);
+            DataRow row = CoreJobs.Row(impl.QueryStockInList(0, no, wh, 0, 0, today, today, 0, 0, 10), "StockInNo", no);
             Assert.Equal(6, Int(row, "Status"));
             int id = Int(row, "StockInID");
-            Assert.Equal(2, Rows(impl.QueryStockInItemList(id)));
-            Assert.Equal(1, Check(impl.QueryStockInSummary(0, no, wh, 0, 0, null, null, 6)).GetIntValue("TotalCount"));
+            // 明细带商品(编号、名称由商品关联得来)；入库日期过滤与汇总合计
+            DataTable items = Check(impl.QueryStockInItemList(id)).ReturnTable;
+            Assert.Equal(new[] { a.ProductID, b.ProductID }, items.Rows.Cast<DataRow>().Select(r => Int(r, "ProductID")).OrderBy(i => i));
+            Assert.All(items.Rows.Cast<DataRow>(), r => Assert.StartsWith("P", (string)r["ProductNo"]));
+            LeopardReturn summary = Check(impl.QueryStockInSummary(0, no, wh, 0, 0, today, today, 6));
+            Assert.Equal(1, summary.GetIntValue("TotalCount"));
+            Assert.Equal(30, summary.GetDoubleValue("TotalAmount"));
+            Assert.Equal(0, Rows(impl.QueryStockInList(0, no, 0, 0, 0, DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"), null, 0, 0, 10)));
 
             // 待审核的单据不动库存，审核通过才入库
             string saved = NewCode("SI");
@@ -133,7 +141,8 @@ namespace SolroTia.Tests
             Assert.Equal(2, Stock(wh, a.ProductSpecID));
             Assert.Equal(3, Stock(target, a.ProductSpecID));
             Assert.Equal(5, Stock(0, a.ProductSpecID));
-            int id = Int(CoreJobs.Row(impl.QueryStockShiftList(0, no, 0, target, wh, null, null, 6, 0, 10), "StockShiftNo", no), "StockShiftID");
+            // 直接提交的移库单记在操作员的机构下
+            int id = Int(CoreJobs.Row(impl.QueryStockShiftList(0, no, branchID, target, wh, null, null, 6, 0, 10), "StockShiftNo", no), "StockShiftID");
             Assert.Equal(1, Rows(impl.QueryStockShiftItemList(id)));
             Assert.Equal(1, Check(impl.QueryStockShiftSummary(0, no, 0, target, 0, null, null, 0)).GetIntValue("TotalCount"));
 
@@ -241,10 +250,8 @@ namespace SolroTia.Tests
             int id = Int(CoreJobs.Row(impl.QueryProductCombineList(0, no, 0, wh, 0, null, null, 6, 0, 10), "ProductCombineNo", no), "ProductCombineID");
             Assert.Equal(2, Rows(impl.QueryProductCombineItemList(id)));
             Assert.Equal(1, Check(impl.QueryProductCombineSummary(0, no, 0, wh, 0, null, null, 0)).GetIntValue("TotalCount"));
-            Check(impl.CancelProductCombine(id));
-            Assert.Equal(new[] { 0.0, 5, 5 }, new[] { target, a, b }.Select(s => Stock(wh, s.ProductSpecID)));
 
-            // 拆分单审核后与组装同样变动：单据商品入库，明细商品出库
+            // 拆分单审核后与组装相反：单据商品出库，明细商品入库
             string split = NewCode("PS");
             Check(impl.SaveProductSplit(new IVT_ProductSplit { ProductSplitNo = split, WarehouseID = wh, ProductSpecID = target.ProductSpecID, Quantity = 1, Status = 3 },
                 List(new IVT_ProductSplitItem { ProductSpecID = a.ProductSpecID, Quantity = 2 },
@@ -253,8 +260,10 @@ namespace SolroTia.Tests
             Assert.Equal(2, Rows(impl.QueryProductSplitItemList(splitID)));
             Assert.Equal(1, Check(impl.QueryProductSplitSummary(0, split, 0, 0, 0, null, null, 3)).GetIntValue("TotalCount"));
             Check(impl.AuditProductSplit(splitID, operatorID, true));
-            Assert.Equal(new[] { 1.0, 3, 4 }, new[] { target, a, b }.Select(s => Stock(wh, s.ProductSpecID)));
+            Assert.Equal(new[] { 0.0, 5, 5 }, new[] { target, a, b }.Select(s => Stock(wh, s.ProductSpecID)));
             Check(impl.CancelProductSplit(splitID));
+            Assert.Equal(new[] { 1.0, 3, 4 }, new[] { target, a, b }.Select(s => Stock(wh, s.ProductSpecID)));
+            Check(impl.CancelProductCombine(id));
             Assert.Equal(new[] { 0.0, 5, 5 }, new[] { target, a, b }.Select(s => Stock(wh, s.ProductSpecID)));
         }
 
@@ -287,6 +296,67 @@ namespace SolroTia.Tests
             Assert.Equal(0, Check(impl.QueryProductStockChangeSummary(wh, a.ProductID, 3, null, null, 1)).GetIntValue("TotalCount"));
         }
 
+        /// <summary>库存数量、金额与移动平均价</summary>
+        string Value(int productID)
+        {
+            DataRow row = Check(impl.QueryProductStockList(wh, productID, 0, 10)).ReturnTable.Rows.Cast<DataRow>().Single();
+            return string.Join("/", new[] { "Quantity", "CostAmount", "ShiftAverageCostPrice" }.Select(c => Convert.ToDouble(row[c])));
+        }
+
+        /// <summary>有剩余数量的批次(数量@进价)</summary>
+        string Batches(int productID)
+        {
+            return string.Join(",", Check(impl.QueryProductStockDetailList(wh, productID, 0, null, null, 0, 100)).ReturnTable.Rows.Cast<DataRow>()
+                .Where(r => Convert.ToDouble(r["Quantity"]) > 0).OrderBy(r => Int(r, "ProductStockDetailID")).Select(r => r["Quantity"] + "@" + r["CostPrice"]));
+        }
+
+        [Fact]
+        public void CancelRestoresStockValueAndFifoBatches()
+        {
+            BSC_ProductSpec average = NewSpec(3), fifo = NewSpec(5);
+            Func<double, double, string> stockIn = (price, quantity) =>
+            {
+                string code = NewCode("SI");
+                Check(impl.SubmitStockIn(new IVT_StockIn { StockInNo = code, WarehouseID = wh, OperatorID = operatorID },
+                    List(new IVT_StockInItem { ProductSpecID = average.ProductSpecID, Price = price, Quantity = quantity },
+                         new IVT_StockInItem { ProductSpecID = fifo.ProductSpecID, Price = price, Quantity = quantity })));
+                return code;
+            };
+            Action<string> cancelStockIn = code => Check(impl.CancelStockIn(Int(CoreJobs.Row(impl.QueryStockInList(0, code, 0, 0, 0, null, null, 0, 0, 10), "StockInNo", code), "StockInID")));
+
+            // 零库存时入库后作废：回到零
+            cancelStockIn(stockIn(10, 6));
+            Assert.Equal("0/0/0", Value(average.ProductID));
+            Assert.Equal("0/0/0", Value(fifo.ProductID));
+            stockIn(7, 4);
+            stockIn(10, 2);
+            Assert.Equal("6/48/8", Value(average.ProductID));
+            Assert.Equal("6/48/0", Value(fifo.ProductID));
+            Assert.Equal("4@7,2@10", Batches(fifo.ProductID));
+
+            // 入库6@10后作废
+            string no = stockIn(10, 6);
+            Assert.Equal("12/108/9", Value(average.ProductID));
+            Assert.Equal("4@7,2@10,6@10", Batches(fifo.ProductID));
+            cancelStockIn(no);
+            Assert.Equal("6/48/8", Value(average.ProductID));
+            Assert.Equal("6/48/0", Value(fifo.ProductID));
+            Assert.Equal("4@7,2@10", Batches(fifo.ProductID));
+
+            // 出库5(先进先出跨两个批次)后作废
+            no = NewCode("SO");
+            Check(impl.SubmitStockOut(new IVT_StockOut { StockOutNo = no, WarehouseID = wh, OperatorID = operatorID },
+                List(new IVT_StockOutItem { ProductSpecID = average.ProductSpecID, Quantity = 5 },
+                     new IVT_StockOutItem { ProductSpecID = fifo.ProductSpecID, Quantity = 5 })));
+            Assert.Equal("1/8/8", Value(average.ProductID));
+            Assert.Equal("1/10/0", Value(fifo.ProductID));
+            Assert.Equal("1@10", Batches(fifo.ProductID));
+            Check(impl.CancelStockOut(Int(CoreJobs.Row(impl.QueryStockOutList(0, no, 0, 0, 0, null, null, 0, 0, 10), "StockOutNo", no), "StockOutID")));
+            Assert.Equal("6/48/8", Value(average.ProductID));
+            Assert.Equal("6/48/0", Value(fifo.ProductID));
+            Assert.Equal("4@7,2@10", Batches(fifo.ProductID));
+        }
+
         [Fact]
         public void StockQueriesAndReportsAnswerPerWarehouse()
         {
@@ -314,7 +384,8 @@ namespace SolroTia.Tests
             Assert.Equal(new[] { 6.0, 2, 4 }, new[] { "StockInQuantity", "StockOutQuantity", "StockQuantity" }.Select(c => Convert.ToDouble(report[c])));
 
             // 库存预警按全部仓库合计与规格上下限比较
-            CoreJobs.Sql("update BSC_ProductSpec set StockLowerLimit=10 where ProductSpecID={0}", a.ProductSpecID);
+            a.StockLowerLimit = 10;
+            Check(PSIFFactory.GetBasicImpl().SaveProductSpec(a));
             Assert.Equal(1, CoreJobs.Count(impl.QueryStockAlarmCount(0, a.ProductID, 1)));
             Assert.Equal(0, CoreJobs.Count(impl.QueryStockAlarmCount(0, a.ProductID, 3)));
             DataRow alarm = Check(impl.QueryStockAlarmReport(0, a.ProductID, 0, 0, 10)).ReturnTable.Rows.Cast<DataRow>().Single();
