@@ -256,3 +256,6 @@ INSERT IGNORE INTO LPD_WordKey (Word, HeadLetter, Transliterate) VALUES
 
 -- 初始操作员 admin，口令 123456(MD5)，属根机构(总部，BranchID 1，见 SolroTia 的脚本)
 INSERT IGNORE INTO LPD_Operator (DomainID, OperatorNo, OperatorName, Password, RoleCode, BranchID) VALUES (1, 'admin', '管理员', UPPER(MD5('123456')), 'admin', 1);
+
+-- 域ID序列(DomainImpl.CreateDomain 取 CurrentValue 作新域的ID后加1)
+INSERT IGNORE INTO LPD_Sequence (DomainID, SequenceCode, SequenceName, CurrentValue, StartValue, `MaxValue`) VALUES (1, 'DomainID', '域ID', 2, 1, 99999999);

@@ -540,7 +540,6 @@ namespace SolroTia.Tests
             string requestCode = NewCode("R");
             BSC_Branch branch = new BSC_Branch { BranchName = NewCode("域店"), ParentID = CoreJobs.RootBranch().BranchID, WarehouseID = wh };
             Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveBranch(branch));
-            CoreJobs.Sql("insert ignore into LPD_Sequence (DomainID,SequenceCode,CurrentValue) values ({0},'DomainID',1000)", template);
             int domainID = Check(Direct(() => domains.CreateDomain(template, NewCode("u"), "pw", requestCode))).GetIntValue("DomainID");
             Assert.True(domainID > template);
             Assert.Equal(domainID, Check(Direct(() => domains.CreateDomain(template, NewCode("u"), "pw", requestCode))).GetIntValue("DomainID"));
