@@ -41,6 +41,12 @@ namespace SolroTia.PSIF.Core
             set { x.SetValue("ImageUrl", value); }
         }
         
+        public string WeiXinImageName
+        {
+            get { return x.GetString("WeiXinImageName"); }
+            set { x.SetValue("WeiXinImageName", value); }
+        }
+        
         public WX_Image()
         {
             x.Init("WX_Image");

@@ -55,6 +55,14 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetString("FullPath"); }
 			set { x.SetValue("FullPath", value); }
 		}
+		/// <summary>
+		/// 层级
+		/// </summary>
+		public int NodeLevel
+		{
+			get { return x.GetInt32("NodeLevel"); }
+			set { x.SetValue("NodeLevel", value); }
+		}
 		#endregion Model
 	}
 }

@@ -151,6 +151,38 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetInt32("IsSupportReplace"); }
 			set { x.SetValue("IsSupportReplace", value); }
 		}
+		/// <summary>
+		/// 微信商品编号
+		/// </summary>
+		public string WeiXinProductNo
+		{
+			get { return x.GetString("WeiXinProductNo"); }
+			set { x.SetValue("WeiXinProductNo", value); }
+		}
+		/// <summary>
+		/// 条形码
+		/// </summary>
+		public string BarCode
+		{
+			get { return x.GetString("BarCode"); }
+			set { x.SetValue("BarCode", value); }
+		}
+		/// <summary>
+		/// 常用标志
+		/// </summary>
+		public int CommonFlag
+		{
+			get { return x.GetInt32("CommonFlag"); }
+			set { x.SetValue("CommonFlag", value); }
+		}
+		/// <summary>
+		/// 助记码
+		/// </summary>
+		public string WordKey
+		{
+			get { return x.GetString("WordKey"); }
+			set { x.SetValue("WordKey", value); }
+		}
 		#endregion Model
 	}
 }

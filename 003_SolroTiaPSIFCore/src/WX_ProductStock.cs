@@ -55,6 +55,22 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetDouble("FrozenQuantity"); }
 			set { x.SetValue("FrozenQuantity", value); }
 		}
+		/// <summary>
+		/// 商品规格ID
+		/// </summary>
+		public int ProductSpecID
+		{
+			get { return x.GetInt32("ProductSpecID"); }
+			set { x.SetValue("ProductSpecID", value); }
+		}
+		/// <summary>
+		/// 仓库ID
+		/// </summary>
+		public int WarehouseID
+		{
+			get { return x.GetInt32("WarehouseID"); }
+			set { x.SetValue("WarehouseID", value); }
+		}
 		#endregion Model
 	}
 }

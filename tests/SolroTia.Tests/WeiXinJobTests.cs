@@ -122,7 +122,8 @@ namespace SolroTia.Tests
         /// <summary>保存商品(一个SKU)，按名称查回商品ID</summary>
         int SaveProduct(string categoryID, string pair, string weiXinProductID, double stock)
         {
-            WX_Product product = new WX_Product { WeiXinProductName = NewCode("商品"), WeiXinProductCategoryID = categoryID, WeiXinProductID = weiXinProductID };
+            WX_Product product = new WX_Product { WeiXinProductName = NewCode("商品"), WeiXinProductCategoryID = categoryID, WeiXinProductID = weiXinProductID,
+                BarCode = NewCode("69"), WordKey = NewCode("SP"), CommonFlag = 1 };
             WX_ProductSku sku = new WX_ProductSku { WeiXinProductSkuPairValue = pair, WeiXinProductSkuCode = NewCode("K"), Price = 12.5, OriPrice = 15, StockQuantity = stock };
             Check(basic.SaveProduct(product, new ArrayList(), new ArrayList(), new ArrayList { sku }, new ArrayList(), new ArrayList()));
             return Convert.ToInt32(Rows(basic.QueryProductList("", product.WeiXinProductName, "", "", "", 0, 0, 10)).Single()["ProductID"]);
@@ -213,6 +214,11 @@ namespace SolroTia.Tests
             DataRow row = Rows(basic.QueryProductList("", "", "", ids[0], "", 0, 0, 10)).Single(r => Convert.ToInt32(r["ProductID"]) == productID);
             Assert.Equal("镜头" + ids[2], row["WeiXinProductCategoryName"]);
             Assert.Equal(1, Count(basic.QueryProductCount("", (string)row["WeiXinProductName"], "", ids[2], "", 0)));
+            //按 SaveProduct 生成的微信商品编号及客户端给的条码、助记码、常用标志查到它
+            string productNo = (string)row["WeiXinProductNo"];
+            Assert.StartsWith("WX", productNo);
+            Assert.Equal(productID, Convert.ToInt32(Rows(basic.QueryProductList(productNo, "", (string)row["WordKey"], "", (string)row["BarCode"], 1, 0, 10)).Single()["ProductID"]));
+            Assert.Equal(1, Count(basic.QueryProductCount(productNo, "", (string)row["WordKey"], "", (string)row["BarCode"], 1)));
             Assert.Equal(pair, Rows(basic.QueryProductSkuList(productID, "")).Single()["WeiXinProductSkuPairValue"]);
             Assert.Equal(5.0, Convert.ToDouble(Check(inventory.QueryProductStockQuantity(productID, "", pair)).GetValue("Quantity")));
         }
@@ -319,15 +325,17 @@ namespace SolroTia.Tests
 
             Check(inventory.SubmitProductStockChange(Stock(productID, pair), Change(2, 10, inNo)));
             Check(inventory.SubmitProductStockChange(Stock(productID, pair), Change((int)EnumProductStockChangeType.StockOut, 4, outNo)));
-            Assert.Equal(6.0, Convert.ToDouble(Check(inventory.QueryProductStockQuantity(productID, "", pair)).GetValue("Quantity")));
             Assert.Equal(6.0, WeiXinStock(weiXinID, pair));
 
-            LeopardReturn summary = Check(inventory.QueryProductStockSummary(productID, ""));
+            //按微信商品ID(存于 WX_Product)查询
+            Assert.Equal(6.0, Convert.ToDouble(Check(inventory.QueryProductStockQuantity(0, weiXinID, pair)).GetValue("Quantity")));
+            LeopardReturn summary = Check(inventory.QueryProductStockSummary(0, weiXinID));
             Assert.Equal(1, Convert.ToInt32(summary.GetValue("TotalCount")));
             Assert.Equal(6.0, Convert.ToDouble(summary.GetValue("TotalQuantity")));
-            Assert.Equal(pair, Rows(inventory.QueryProductStockList(productID, "", 0, 10)).Single()["WeiXinProductSkuPairValue"]);
-            Assert.Equal(2, Rows(inventory.QueryProductStockChangeList(productID, "", 0, "", "", 0, 0, 10)).Length);
-            Assert.Equal(2, Convert.ToInt32(Check(inventory.QueryProductStockChangeSummary(productID, "", "", "", "", "")).GetValue("TotalCount")));
+            Assert.Equal(pair, Rows(inventory.QueryProductStockList(0, weiXinID, 0, 10)).Single()["WeiXinProductSkuPairValue"]);
+            Assert.Equal(2, Rows(inventory.QueryProductStockChangeList(0, weiXinID, 0, "", "", 0, 0, 10)).Length);
+            Assert.Equal(2, Convert.ToInt32(Check(inventory.QueryProductStockChangeSummary(0, weiXinID, "", "", "", "")).GetValue("TotalCount")));
+            Assert.Equal(pair, Rows(basic.QueryProductSkuList(0, weiXinID)).Single()["WeiXinProductSkuPairValue"]);
 
             Check(inventory.CancelProductStockChange(1, outNo, 7));
             Assert.Equal(10.0, Convert.ToDouble(Check(inventory.QueryProductStockQuantity(productID, "", pair)).GetValue("Quantity")));

@@ -170,6 +170,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 }
 
                 objBSC_Product.ProductNo = objLRTmp.GetStringValue();
+                Product.WeiXinProductNo = objBSC_Product.ProductNo;
                 objBSC_Product.ProductName = Product.WeiXinProductName;
                 objLRTmp = objBSC_Product.x.Insert(transactionWork);
                 if (objLRTmp.IsUnSuccess())
@@ -470,7 +471,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             if (ProductID != 0)
                 strSQL += string.Format(" and b.ProductID={0:D}", ProductID);
             if (WeiXinProductID != string.Empty)
-                strSQL += string.Format(" and a.WeiXinProductID='{0:S}'", EscapeSqlValue(WeiXinProductID));
+                strSQL += string.Format(" and b.WeiXinProductID='{0:S}'", EscapeSqlValue(WeiXinProductID));
 
             LeopardReturn objLRTmp = DatabaseFactory.GetCurrent().GetDataTable(strSQL, out dtProductSku);
             if (objLRTmp.IsUnSuccess())

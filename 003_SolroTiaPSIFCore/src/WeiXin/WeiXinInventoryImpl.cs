@@ -37,7 +37,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 				if (ProductID > 0)
 					sqlCondition += string.Format(" and ProductID={0:D}", ProductID);
 				if (!string.IsNullOrEmpty(WeiXinProductID))
-					sqlCondition += string.Format(" and WeiXinProductID='{0:S}'", EscapeSqlText(WeiXinProductID));
+					sqlCondition += string.Format(" and ProductID in (select ProductID from WX_Product where WeiXinProductID='{0:S}')", EscapeSqlText(WeiXinProductID));
 				if (!string.IsNullOrEmpty(ProductSkuID))
 					sqlCondition += string.Format(" and WeiXinProductSkuPairValue='{0:S}'", EscapeSqlText(ProductSkuID));
 				commandText = "select {0:S}(sum(Quantity),0) as Quantity,{0:S}(sum(FrozenQuantity),0) as FrozenQuantity " +
@@ -72,7 +72,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 if (ProductID > 0)
                     commandText = commandText + " and a.ProductID=" + ProductID.ToString();
                 if (!string.IsNullOrEmpty(WeiXinProductID))
-                    commandText += string.Format(" and a.WeiXinProductID='{0:S}'", EscapeSqlText(WeiXinProductID));
+                    commandText += string.Format(" and a.ProductID in (select ProductID from WX_Product where WeiXinProductID='{0:S}')", EscapeSqlText(WeiXinProductID));
                 commandText = string.Format(commandText, SqlKeyword.IsNull);
 
                 return DatabaseFactory.GetCurrent().ExecuteMultiScalar(commandText);
@@ -104,7 +104,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 				if (ProductID > 0)
 					commandText += " and a.ProductID=" + ProductID.ToString();
 				if (!string.IsNullOrEmpty(WeiXinProductID))
-					commandText += string.Format(" and a.WeiXinProductID='{0:S}'", EscapeSqlText(WeiXinProductID));
+					commandText += string.Format(" and b.WeiXinProductID='{0:S}'", EscapeSqlText(WeiXinProductID));
 				LeopardReturn dbRet = DatabaseFactory.GetCurrent().GetDataTable(commandText, StartIndex, MaxCount, out dataTable);
 				if (dbRet.IsUnSuccess())
 					return leopardReturn.ReturnError(dbRet, "查询商品库存失败");
@@ -148,7 +148,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 				if (ProductID > 0)
 					commandText += string.Format(" and c.ProductID={0:D}", ProductID);
 				if (!string.IsNullOrEmpty(WeiXinProductID))
-					commandText += string.Format(" and a.WeiXinProductID='{0:S}'", EscapeSqlText(WeiXinProductID));
+					commandText += string.Format(" and c.WeiXinProductID='{0:S}'", EscapeSqlText(WeiXinProductID));
 				if (ChangeType != string.Empty)
 					commandText += " and a.ChangeType='" + EscapeSqlText(ChangeType) + "'";
 				if (FromChangeDate != string.Empty)
@@ -190,7 +190,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 				if (ProductID > 0)
 					sqlCondition += string.Format(" and c.ProductID={0:D}", ProductID);
 				if (!string.IsNullOrEmpty(WeiXinProductID))
-					sqlCondition += string.Format(" and a.WeiXinProductID='{0:S}'", EscapeSqlText(WeiXinProductID));
+					sqlCondition += string.Format(" and c.WeiXinProductID='{0:S}'", EscapeSqlText(WeiXinProductID));
 				if (ChangeType != 0)
 					commandText += string.Format(" and a.ChangeType={0:D}", ChangeType);
 				if (FromChangeDate != string.Empty)
