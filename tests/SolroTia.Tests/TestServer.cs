@@ -35,7 +35,7 @@ namespace SolroTia.Tests
         }
 
         /// <summary>
-        /// 以远程客户端方式连接服务端，载入全部实体配置
+        /// 以远程客户端方式连接服务端，载入客户端启动时(SolroTiaCacheManager)载入的实体配置
         /// </summary>
         public static void Connect(ERemotingProtocol protocol = ERemotingProtocol.Http,
             ELeopardRemotingCallFormatType format = ELeopardRemotingCallFormatType.Json)
@@ -47,7 +47,7 @@ namespace SolroTia.Tests
                 start.WaitForExit();
             }
             TestDatabase.Check(LeopardConfigs.LoadConfigs());
-            foreach (string config in new[] { "Leopard.Entity", "SolroTia.Entity", "PSIF.Entity", "WeiXin.Entity" })
+            foreach (string config in new[] { "Leopard.Entity", "SolroTia.Entity", "PSIF.Entity" })
                 TestDatabase.Check(LeopardResourceConfigs.LoadEntityConfig(config));
             LeopardConfigs.DataConnectMode = EDataConnectMode.Remoting;
             LeopardConfigs.RemotingProtocol = protocol;
