@@ -1,4 +1,5 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Collections;
 using System.Data;
 using System.Diagnostics;
@@ -13,6 +14,7 @@ using Leopard.Data;
 using Leopard.Remoting;
 using Leopard.Util;
 using Leopard.WinForms.Base;
+using Microsoft.CSharp;
 using Newtonsoft.Json.Linq;
 using SolroTia.PSIF.Core;
 using SolroTia.PSIF.Core.WeiXin;
@@ -438,6 +440,20 @@ namespace SolroTia.Tests
 
                 client.CloseClient();
                 Assert.True(WaitClients(0));
+            }
+
+            //关闭后客户端进程照常运行：测试宿主(legacyUnhandledExceptionPolicy)不因线程中未处理的异常退出，故在编译出的客户端进程中关闭
+            string dir = AppDomain.CurrentDomain.BaseDirectory, exe = Path.Combine(dir, "MessageClient.exe");
+            CompilerResults compiled = new CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters(new[] { "System.dll", "System.Windows.Forms.dll",
+                Path.Combine(dir, "Leopard.dll"), Path.Combine(dir, "SolroTia.PSIF.Core.dll") }, exe) { GenerateExecutable = true },
+                "class P { static int Main() { Leopard.Cache.LeopardConfigs.LoadConfigs(); var c = new SolroTia.PSIF.Core.WeiXin.WeiXinMessageReceiveClient(); c.StartClient(); "
+                + "System.Threading.Thread.Sleep(2000); c.CloseClient(); System.Threading.Thread.Sleep(1000); return 0; } }");
+            Assert.Empty(compiled.Errors);
+            using (Process process = Process.Start(new ProcessStartInfo("mono", exe) { UseShellExecute = false }))
+            {
+                Assert.True(WaitClients(1));
+                Assert.True(process.WaitForExit(10000));
+                Assert.Equal(0, process.ExitCode);
             }
         }
     }

@@ -108,37 +108,46 @@ namespace SolroTia.PSIF.Core.WeiXin
         /// </summary>
         public void TcpDataReadThread()
         {
-            while (true)
+            try
             {
-                // 接收报文头
-                char[] readBuffer = new char[4];
-                int readLen = m_WeiXinMessageStreamReader.ReadBlock(readBuffer , 0, 4);
-                if (readLen != 4)
+                while (true)
                 {
-                    LeopardLog.Error(string.Format("接受报文头的长度不正确，期望接受长度[4],实际接受长度[{0:D}]", readLen));
-                    break;
+                    // 接收报文头
+                    char[] readBuffer = new char[4];
+                    int readLen = m_WeiXinMessageStreamReader.ReadBlock(readBuffer , 0, 4);
+                    if (readLen != 4)
+                    {
+                        LeopardLog.Error(string.Format("接受报文头的长度不正确，期望接受长度[4],实际接受长度[{0:D}]", readLen));
+                        break;
+                    }
+                    string headData = new string(readBuffer, 0, 4);
+                    // 检查报文长度是否与真实的报文长度一致                
+                    int messageLen;
+                    ConvertUtil.SafeToInt32(headData, out messageLen, 0);
+                    if (messageLen == 0) 
+                    {
+                        LeopardLog.Error(string.Format("接受报文头[{0:S}]错误", headData));
+                        break;
+                    }
+                    //读取报文体
+                    readBuffer = new char[messageLen + 1];
+                    readLen = m_WeiXinMessageStreamReader.ReadBlock(readBuffer, 0, messageLen);
+                    if (readLen != messageLen)
+                    {
+                        LeopardLog.Error(string.Format("接受内容的长度不正确，期望接受长度[{0:D}],实际接受长度[{1:D}]", messageLen,readLen));
+                        break;
+                    }
+                    string message = new string(readBuffer, 0, messageLen);
+                    LeopardLog.Info("接收到TCP数据:" + message);
+                    // 消息处理
+                    ProcessMessage(message);
                 }
-                string headData = new string(readBuffer, 0, 4);
-                // 检查报文长度是否与真实的报文长度一致                
-                int messageLen;
-                ConvertUtil.SafeToInt32(headData, out messageLen, 0);
-                if (messageLen == 0) 
-                {
-                    LeopardLog.Error(string.Format("接受报文头[{0:S}]错误", headData));
-                    break;
-                }
-                //读取报文体
-                readBuffer = new char[messageLen + 1];
-                readLen = m_WeiXinMessageStreamReader.ReadBlock(readBuffer, 0, messageLen);
-                if (readLen != messageLen)
-                {
-                    LeopardLog.Error(string.Format("接受内容的长度不正确，期望接受长度[{0:D}],实际接受长度[{1:D}]", messageLen,readLen));
-                    break;
-                }
-                string message = new string(readBuffer, 0, messageLen);
-                LeopardLog.Info("接收到TCP数据:" + message);
-                // 消息处理
-                ProcessMessage(message);
+            }
+            catch (IOException exception)
+            {
+                // 关闭客户端时读线程被中止，读操作抛出异常
+                LeopardLog.Info(exception.Message);
+                return;
             }
             // 关闭客户端
             CloseClient();
