@@ -468,8 +468,8 @@ namespace SolroTia.PSIF.Core.WeiXin
 					" left join WX_ProductStock d on c.WeiXinProductStockID=d.WeiXinProductStockID " +
 					" left join BSC_Product e on c.ProductID=e.ProductID " +
 					" left join BSC_ProductSpec f on c.ProductSpecID=f.ProductSpecID " +
-					" left join BSC_Warehouse g on c.WarehouseID=g.WarehouseID";
-				commandText = string.Format(commandText, sqlCondition, (int)EnumProductStockChangeType.StockOut);
+					" left join BSC_Warehouse g on g.DomainID={2:D} and c.WarehouseID=g.WarehouseID";
+				commandText = string.Format(commandText, sqlCondition, (int)EnumProductStockChangeType.StockOut, LeopardFactory.GetDomainID());
                 return DatabaseFactory.GetCurrent().GetDataTable(commandText, StartIndex, MaxCount);
             }
 		}
