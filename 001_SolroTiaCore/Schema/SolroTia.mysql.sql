@@ -405,8 +405,8 @@ CREATE TABLE IF NOT EXISTS FNC_SubjectChangeDetail (
 -- 根机构(总部)：登录创建用户上下文要取操作员的机构，QueryRootBranch 要求恰有一个
 INSERT IGNORE INTO BSC_Branch (DomainID, BranchID, BranchName, ParentID, NodeLevel, IsLeaf, OrderNo, FullPath) VALUES (1, 1, '总部', 0, 1, 1, 2, '#1');
 
--- 代码按编码取名称的字典(CRMImpl 的状态提示)
-INSERT IGNORE INTO LPD_Dict (DomainID, DictCode, DictName, DataType) VALUES (1, 'EMemberStatus', '会员状态', 1), (1, 'EAccountStatus', '账户状态', 1);
+-- 代码按编码取名称的字典(CRMImpl 的状态提示)；键即代码的枚举值，锁定(LockFlag 1)不能修改、删除
+INSERT IGNORE INTO LPD_Dict (DomainID, DictCode, DictName, DataType, LockFlag) VALUES (1, 'EMemberStatus', '会员状态', 1, 1), (1, 'EAccountStatus', '账户状态', 1, 1);
 INSERT IGNORE INTO LPD_DictItem (DomainID, DictCode, DictItemKey, DictItemValue, DictItemOrder) VALUES
   (1, 'EMemberStatus', '1', '正常', 1), (1, 'EMemberStatus', '2', '停用', 2),
   (1, 'EAccountStatus', '1', '正常', 1), (1, 'EAccountStatus', '2', '停用', 2);

@@ -1069,9 +1069,9 @@ INSERT IGNORE INTO LPD_Sequence (DomainID, SequenceCode, SequenceName, CurrentVa
 INSERT IGNORE INTO LPD_VoucherNumber (DomainID, VoucherNumberCode, VoucherNumberName) VALUES (1, 'WeiXinProductNo', '微信商品编号');
 INSERT IGNORE INTO LPD_VoucherNumberItem (DomainID, VoucherNumberCode, VoucherNumberItemCode, VoucherNumberItemType, Length, OrderNo, SequenceCode, Text) VALUES (1, 'WeiXinProductNo', '1', 'FIX', 0, 1, '', 'WX'), (1, 'WeiXinProductNo', '2', 'SEQUENCE', 8, 2, 'WeiXinProductNo', '');
 
--- 代码按编码取名称的字典(EProductStatus、促销执行方式 EPromotionImplementBillMode/BillItemMode，取值同 Constants.cs 的枚举)
-INSERT IGNORE INTO LPD_Dict (DomainID, DictCode, DictName, DataType) VALUES
-  (1, 'EProductStatus', '商品状态', 1), (1, 'EPromotionImplementBillMode', '订单促销方式', 1), (1, 'EPromotionImplementBillItemMode', '明细促销方式', 1);
+-- 代码按编码取名称的字典(EProductStatus、促销执行方式 EPromotionImplementBillMode/BillItemMode，取值同 Constants.cs 的枚举)，锁定
+INSERT IGNORE INTO LPD_Dict (DomainID, DictCode, DictName, DataType, LockFlag) VALUES
+  (1, 'EProductStatus', '商品状态', 1, 1), (1, 'EPromotionImplementBillMode', '订单促销方式', 1, 1), (1, 'EPromotionImplementBillItemMode', '明细促销方式', 1, 1);
 INSERT IGNORE INTO LPD_DictItem (DomainID, DictCode, DictItemKey, DictItemValue, DictItemOrder) VALUES
   (1, 'EProductStatus', '1', '启用', 1), (1, 'EProductStatus', '9', '停用', 2),
   (1, 'EPromotionImplementBillMode', '1', '减金额', 1), (1, 'EPromotionImplementBillMode', '2', '折扣', 2),
@@ -1080,3 +1080,6 @@ INSERT IGNORE INTO LPD_DictItem (DomainID, DictCode, DictItemKey, DictItemValue,
   (1, 'EPromotionImplementBillItemMode', '3', '特价', 3), (1, 'EPromotionImplementBillItemMode', '4', '超过数量部分折扣', 4),
   (1, 'EPromotionImplementBillItemMode', '5', '超过数量部分减价', 5), (1, 'EPromotionImplementBillItemMode', '6', '超过数量部分特价', 6),
   (1, 'EPromotionImplementBillItemMode', '7', '买N送M', 7), (1, 'EPromotionImplementBillItemMode', '8', '赠品', 8);
+
+-- 系统参数：启用商品SKU(BasicImpl.SaveProduct 随多规格商品保存其SKU信息，尺码颜色矩阵读取它)
+INSERT IGNORE INTO LPD_Parameter (DomainID, ParameterCategory, ParameterName, ParameterValue, DataType, DefaultValue) VALUES (1, 'Product', 'EnableProductSku', '1', 'int', '0');

@@ -575,6 +575,14 @@ namespace SolroTia.PSIF.Core
             {
                 return baseReturn.ReturnError(factoryReturn, "删除商品规格失败");
             }
+
+            //删除商品SKU信息
+            strSql = string.Format(@"delete from BSC_ProductSkuInfo where DomainID={0:D} and ProductID={1:D}", LeopardFactory.GetDomainID(), ProductID);
+            factoryReturn = transaction.ExecuteNonQuery(strSql);
+            if (factoryReturn.IsUnSuccess())
+            {
+                return baseReturn.ReturnError(factoryReturn, "删除商品SKU信息失败");
+            }
             
             //删除商品图片
             strSql = string.Format(@"delete from BSC_ProductPicture where DomainID={0:D} and ProductID={1:D}", LeopardFactory.GetDomainID(), ProductID);

@@ -417,11 +417,11 @@ namespace SolroTia.Tests
         {
             BSC_ProductSkuConfigEx size = SkuConfig("Size"), color = SkuConfig("Color");
             int s1 = SkuValue(size), s2 = SkuValue(size), red = SkuValue(color);
-            BSC_ProductSpec main = NewSpec();
-            foreach (BSC_ProductSkuInfo info in new[] {
-                new BSC_ProductSkuInfo { ProductID = main.ProductID, ProductSkuID = size.ProductSkuConfig.ProductSkuID, ProductSkuValueList = s1 + "," + s2 },
-                new BSC_ProductSkuInfo { ProductID = main.ProductID, ProductSkuID = color.ProductSkuConfig.ProductSkuID, ProductSkuValueList = red.ToString() } })
-                Check(CoreJobs.Direct(tw => info.x.Insert(tw)));
+            // 多规格商品随商品保存其尺码、颜色SKU信息
+            BSC_Product main = new BSC_Product { ProductNo = NewCode("P"), ProductName = NewCode("品"), PurchasePrice = 10, MultiSpecFlag = 1 };
+            Check(PSIFFactory.GetBasicImpl().SaveProduct(main, new BSC_ProductSpec(), List(
+                new BSC_ProductSkuInfo { ProductSkuID = size.ProductSkuConfig.ProductSkuID, ProductSkuValueList = s1 + "," + s2 },
+                new BSC_ProductSkuInfo { ProductSkuID = color.ProductSkuConfig.ProductSkuID, ProductSkuValueList = red.ToString() })));
             int[] specs = new[] { s1, s2 }.Select(s =>
             {
                 BSC_ProductSpec spec = new BSC_ProductSpec { ProductID = main.ProductID,
@@ -432,8 +432,9 @@ namespace SolroTia.Tests
             StockIn(wh, specs[0], 3);
             StockIn(wh, specs[1], 7);
 
-            ProductSizeColorMatrix matrix;
-            Check(impl.QueryProductSizeColorMatrixStock(wh, main.ProductID, 0, out matrix));
+            // 矩阵查询没有远程入口：按服务端方式直连
+            ProductSizeColorMatrix matrix = null;
+            Check(CoreJobs.Direct(tw => impl.QueryProductSizeColorMatrixStock(wh, main.ProductID, 0, out matrix)));
             Hashtable values = (Hashtable)typeof(ProductSizeColorMatrix).GetField("m_Values", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(matrix);
             Assert.Equal(3m, values[s1 + "_" + red]);
             Assert.Equal(7m, values[s2 + "_" + red]);

@@ -181,16 +181,14 @@ namespace SolroTia.Tests
         [Fact]
         public void LockedDictIsRefused()
         {
-            string code = TestServer.NewCode("D");
-            Assert.True(m_Impl.SaveDict(1, new LPD_Dict { DictCode = code, LockFlag = 1 }).IsUnSuccess());
-            Check(m_Impl.SaveDict(1, new LPD_Dict { DictCode = code, DictName = "单据状态" }));
-            Check(m_Impl.SaveDictItem(1, new LPD_DictItem { DictCode = code, DictItemKey = "1", DictItemValue = "新建" }));
-            Sql("update LPD_Dict set LockFlag=1 where DomainID=@D and DictCode='" + code + "'");
+            Assert.True(m_Impl.SaveDict(1, new LPD_Dict { DictCode = TestServer.NewCode("D"), LockFlag = 1 }).IsUnSuccess());
 
+            // 建库脚本锁定的字典(键即代码的枚举值)
+            string code = "EProductStatus";
             Assert.True(m_Impl.SaveDictItem(1, new LPD_DictItem { DictCode = code, DictItemKey = "2", DictItemValue = "审核" }).IsUnSuccess());
             Assert.True(m_Impl.DeleteDictItem(code, "1").IsUnSuccess());
             Assert.True(m_Impl.DeleteDict(code).IsUnSuccess());
-            Assert.Equal(1, Check(m_Impl.QueryDictItemCount(code, null, null)).GetIntValue());
+            Assert.Equal(2, Check(m_Impl.QueryDictItemCount(code, null, null)).GetIntValue());
         }
 
         [Fact]
@@ -341,17 +339,15 @@ namespace SolroTia.Tests
         }
 
         [Fact]
-        public void ParameterCacheReadsValuesAndDefaults()
+        public void ParameterCacheReadsSeededParameter()
         {
-            string category = TestServer.NewCode("P");
-            Sql(string.Format("insert into LPD_Parameter (DomainID,ParameterCategory,ParameterName,ParameterValue,DataType,DefaultValue) values " +
-                "(@D,'{0}','MaxDiscount','0.85','float',''),(@D,'{0}','AllowNegative','','int','1'),(@D,'{0}','PageSize','20','int','')", category));
+            // 建库脚本的参数：启用商品SKU
             ParameterCache cache = LeopardFactory.GetParameterCache();
             Check(cache.LoadCache());
-            Assert.Equal(0.85, cache.GetParameterDoubleValue(category, "MaxDiscount"));
-            Assert.True(cache.GetParameterBooleanValue(category, "AllowNegative"));
-            Assert.Equal(20, cache.GetParameterIntValue(category, "PageSize"));
-            Assert.Equal(0, cache.GetParameterIntValue(category, "Missing"));
+            Assert.Equal(1, cache.GetParameterIntValue("Product", "EnableProductSku"));
+            Assert.True(cache.GetParameterBooleanValue("Product", "EnableProductSku"));
+            Assert.Equal(1.0, cache.GetParameterDoubleValue("Product", "EnableProductSku"));
+            Assert.Equal(0, cache.GetParameterIntValue("Product", "Missing"));
         }
 
         [Fact]

@@ -8,6 +8,7 @@ using Leopard.Data;
 using Leopard.Util;
 using SolroTia.Core;
 using SolroTia.PSIF.Core;
+using SolroTia.PSIF.Core.WeiXin;
 using SolroTia.PSIF.Entity;
 using Xunit;
 
@@ -128,11 +129,14 @@ namespace SolroTia.Tests
             Assert.Equal(6, Convert.ToDouble(row["AverageCostPrice"]));
             Assert.Equal(7, Convert.ToDouble(row["LastCostPrice"]));
 
+            // 微信小店保存的商品没有词索引：重建时按名称补上
             string wordKey = (string)row["WordKey"];
             Assert.NotEmpty(wordKey);
-            CoreJobs.Sql("update BSC_Product set WordKey='' where ProductID={0}", product.ProductID);
+            Check(WeiXinFactory.GetWeiXinBasicImpl().SaveProduct(new WX_Product { WeiXinProductName = product.ProductName }, new ArrayList(), new ArrayList(), new ArrayList(), new ArrayList(), new ArrayList()));
+            Func<string> wordKeys = () => string.Join(",", Check(basic.QueryProductList(null, product.ProductName, null, 0, null, -1, 0, 0, 10)).ReturnTable.Rows.Cast<DataRow>().Select(r => (string)r["WordKey"]).OrderBy(k => k));
+            Assert.Equal("," + wordKey, wordKeys());
             Check(basic.UpdateAllProductWordKey());
-            Assert.Equal(wordKey, ProductRow(product)["WordKey"]);
+            Assert.Equal(wordKey + "," + wordKey, wordKeys());
         }
         #endregion
 
@@ -154,17 +158,14 @@ namespace SolroTia.Tests
             Assert.Equal("红", cache.GetProductSkuValueName(sku.ProductSkuCode, red.ProductSkuValueID));
             Assert.True(cache.ConvertProductSkuPairValueToText(sku.ProductSkuID + ":0", out text, true).IsUnSuccess());
 
-            // 被商品规格、商品SKU信息使用的配置不能删除
-            BSC_Product product = NewProduct();
-            BSC_ProductSpec spec = new BSC_ProductSpec { ProductID = product.ProductID, ProductSkuPairValue = pair };
-            Check(basic.SaveProductSpec(spec));
-            Assert.True(basic.DeleteProductSkuConfig(sku.ProductSkuID).IsUnSuccess());
-            BSC_ProductSkuInfo info = new BSC_ProductSkuInfo { ProductID = product.ProductID, ProductSkuID = sku.ProductSkuID, ProductSkuValueList = red.ProductSkuValueID + "," };
-            Check(CoreJobs.Direct(tw => info.x.Insert(tw)));
+            // 被商品SKU信息(随多规格商品保存)、商品规格使用的配置不能删除；删除商品后可以删除
+            BSC_Product product = new BSC_Product { ProductNo = NewCode("P"), ProductName = NewCode("品"), MultiSpecFlag = 1 };
+            Check(basic.SaveProduct(product, new BSC_ProductSpec(), new ArrayList { new BSC_ProductSkuInfo { ProductSkuID = sku.ProductSkuID, ProductSkuValueList = red.ProductSkuValueID + "," } }));
+            Check(basic.SaveProductSpec(new BSC_ProductSpec { ProductID = product.ProductID, ProductSkuPairValue = pair }));
+            Assert.Equal("该商品SKU配置已经被用于商品SKU信息", basic.DeleteProductSkuConfig(sku.ProductSkuID).ReturnMessage);
             Assert.True(basic.DeleteProductSkuValueConfig(red.ProductSkuValueID).IsUnSuccess());
 
-            CoreJobs.Sql("delete from BSC_ProductSkuInfo where ProductID={0}", product.ProductID);
-            Check(basic.DeleteProductSpec(spec.ProductSpecID));
+            Check(basic.DeleteProduct(product.ProductID));
             Check(basic.DeleteProductSkuValueConfig(red.ProductSkuValueID));
             Check(basic.DeleteProductSkuConfig(sku.ProductSkuID));
             Check(Direct(() => cache.LoadCache()));

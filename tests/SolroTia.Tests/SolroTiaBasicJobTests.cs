@@ -7,6 +7,7 @@ using Leopard.Data;
 using Leopard.Remoting;
 using Leopard.Util;
 using SolroTia.Core;
+using SolroTia.PSIF.Core;
 using Xunit;
 
 namespace SolroTia.Tests
@@ -52,6 +53,14 @@ namespace SolroTia.Tests
             BSC_ProductCategory category = new BSC_ProductCategory { ProductCategoryID = categoryID };
             Check(category.x.SelectByIdentity());
             return category;
+        }
+
+        /// <summary>进销存的商品(登录的操作员保存)</summary>
+        static void NewProduct(BSC_Product product)
+        {
+            CoreJobs.Login(CoreJobs.NewOperator(CoreJobs.RootBranch().BranchID));
+            product.ProductNo = NewCode("P");
+            Check(PSIFFactory.GetBasicImpl().SaveProduct(product, new BSC_ProductSpec(), null));
         }
 
         BSC_ProductBrand NewBrand()
@@ -132,7 +141,7 @@ namespace SolroTia.Tests
             Check(impl.MoveBranchPosition(c.BranchID, -3));
             Assert.Equal(string.Format("{0}:2,{1}:4,{2}:6", a.BranchName, c.BranchName, b.BranchName), order());
 
-            CoreJobs.Sql("update BSC_Branch set OrderNo=100 where BranchID={0}", a.BranchID);
+            Check(impl.MoveBranchPosition(a.BranchID, 100));
             Check(impl.ResetOrderNo(parent.BranchID));
             Assert.Equal(string.Format("{0}:2,{1}:4,{2}:6", c.BranchName, b.BranchName, a.BranchName), order());
         }
@@ -273,7 +282,8 @@ namespace SolroTia.Tests
             LPD_Operator op = new LPD_Operator { OperatorNo = NewCode("O"), WarehouseID = warehouse.WarehouseID, EmployeeID = employee.EmployeeID };
             Check(LeopardFactory.GetLeopardImpl().SaveOperator((int)EEditMode.Add, op));
             // 进销存的入库单用到的仓库
-            CoreJobs.Sql("insert into IVT_StockIn(DomainID,WarehouseID) values({0},{1})", LeopardFactory.GetDomainID(), stockWarehouse.WarehouseID);
+            CoreJobs.Login(CoreJobs.NewOperator(CoreJobs.RootBranch().BranchID));
+            Check(PSIFFactory.GetInventoryImpl().SaveStockIn(new IVT_StockIn { StockInNo = NewCode("SI"), WarehouseID = stockWarehouse.WarehouseID, Status = 1 }, new ArrayList()));
 
             Assert.Contains("不能删除", impl.DeleteDepartment(department.DepartmentID).ReturnMessage);
             Assert.Contains("不能删除", impl.DeleteEmployee(employee.EmployeeID).ReturnMessage);
@@ -378,7 +388,7 @@ namespace SolroTia.Tests
 
             // 商品用到的品牌不能删除
             BSC_ProductBrand used = NewBrand();
-            CoreJobs.Sql("insert into BSC_Product(DomainID,ProductNo,ProductBrandID) values({0},'{1}',{2})", LeopardFactory.GetDomainID(), NewCode("P"), used.ProductBrandID);
+            NewProduct(new BSC_Product { ProductBrandID = used.ProductBrandID });
             Assert.Contains("不能删除", impl.DeleteProductBrand(used.ProductBrandID).ReturnMessage);
             Assert.Equal(1, CoreJobs.Count(impl.QueryProductBrandCount(used.ProductBrandCode, null, null)));
         }
@@ -403,7 +413,7 @@ namespace SolroTia.Tests
             Assert.Equal("2,4", order());
             Check(impl.MoveProductCategoryPosition(b.ProductCategoryID, -3));
             Assert.Equal("4,2", order());
-            CoreJobs.Sql("update BSC_ProductCategory set ProductCategoryOrder=100 where ProductCategoryID={0}", b.ProductCategoryID);
+            Check(impl.MoveProductCategoryPosition(b.ProductCategoryID, 100));
             Check(impl.ResetProductCategoryOrder(top.ProductCategoryID));
             Assert.Equal("2,4", order());
 
@@ -470,7 +480,7 @@ namespace SolroTia.Tests
         {
             BSC_ProductCategory linked = NewCategory(0), used = NewCategory(0);
             Check(impl.SaveProductCategoryBrand(new BSC_ProductCategoryBrand { ProductCategoryID = linked.ProductCategoryID, ProductBrandID = NewBrand().ProductBrandID }));
-            CoreJobs.Sql("insert into BSC_Product(DomainID,ProductNo,ProductCategoryID) values({0},'{1}',{2})", LeopardFactory.GetDomainID(), NewCode("P"), used.ProductCategoryID);
+            NewProduct(new BSC_Product { ProductCategoryID = used.ProductCategoryID });
 
             Assert.Contains("不能删除", impl.DeleteProductCategory(linked.ProductCategoryID).ReturnMessage);
             Assert.Contains("不能删除", impl.DeleteProductCategory(used.ProductCategoryID).ReturnMessage);
