@@ -1078,5 +1078,8 @@ INSERT IGNORE INTO LPD_DictItem (DomainID, DictCode, DictItemKey, DictItemValue,
   (1, 'EPromotionImplementBillItemMode', '5', '超过数量部分减价', 5), (1, 'EPromotionImplementBillItemMode', '6', '超过数量部分特价', 6),
   (1, 'EPromotionImplementBillItemMode', '7', '买N送M', 7), (1, 'EPromotionImplementBillItemMode', '8', '赠品', 8);
 
--- 系统参数：启用商品SKU(BasicImpl.SaveProduct 随多规格商品保存其SKU信息，尺码颜色矩阵读取它)
-INSERT IGNORE INTO LPD_Parameter (DomainID, ParameterCategory, ParameterName, ParameterValue, DataType, DefaultValue) VALUES (1, 'Product', 'EnableProductSku', '1', 'int', '0');
+-- 系统参数：启用商品SKU(BasicImpl.SaveProduct 随多规格商品保存其SKU信息，尺码颜色矩阵读取它)；
+-- 金额、单价、数量的小数位数(PSIFUtil 按它舍入)；每积分对应的金额(BasicImpl.CalculatePointValue 以它为除数)
+INSERT IGNORE INTO LPD_Parameter (DomainID, ParameterCategory, ParameterName, ParameterValue, DataType, DefaultValue) VALUES (1, 'Product', 'EnableProductSku', '1', 'int', '0'),
+  (1, 'System', 'AmountDecimalDigits', '2', 'int', '2'), (1, 'System', 'PriceDecimalDigits', '2', 'int', '2'), (1, 'System', 'QuantityDecimalDigits', '2', 'int', '2'),
+  (1, 'Point', 'AmountEveryPoint', '1', 'float', '1');
