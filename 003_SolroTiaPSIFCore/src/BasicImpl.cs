@@ -893,7 +893,7 @@ namespace SolroTia.PSIF.Core
             LeopardReturn returnValue=new LeopardReturn();
             string strSql;
             LeopardReturn factoryReturn;
-            strSql = string.Format(@"select count(*) from BSC_ProductSkuInfo where DomainID={0:D} and ProductSkuValueList like '%{1:D},%'", LeopardFactory.GetDomainID(), ProductSkuValueID);
+            strSql = string.Format(@"select count(*) from BSC_ProductSkuInfo where DomainID={0:D} and concat(',',ProductSkuValueList,',') like '%,{1:D},%'", LeopardFactory.GetDomainID(), ProductSkuValueID);
             factoryReturn = DatabaseFactory.GetCurrent().ExecuteScalar(strSql);
             if (factoryReturn.IsUnSuccess())
             {

@@ -160,10 +160,10 @@ namespace SolroTia.Tests
 
             // 被商品SKU信息(随多规格商品保存)、商品规格使用的配置不能删除；删除商品后可以删除
             BSC_Product product = new BSC_Product { ProductNo = NewCode("P"), ProductName = NewCode("品"), MultiSpecFlag = 1 };
-            Check(basic.SaveProduct(product, new BSC_ProductSpec(), new ArrayList { new BSC_ProductSkuInfo { ProductSkuID = sku.ProductSkuID, ProductSkuValueList = red.ProductSkuValueID + "," } }));
+            Check(basic.SaveProduct(product, new BSC_ProductSpec(), new ArrayList { new BSC_ProductSkuInfo { ProductSkuID = sku.ProductSkuID, ProductSkuValueList = red.ProductSkuValueID.ToString() } }));
             Check(basic.SaveProductSpec(new BSC_ProductSpec { ProductID = product.ProductID, ProductSkuPairValue = pair }));
             Assert.Equal("该商品SKU配置已经被用于商品SKU信息", basic.DeleteProductSkuConfig(sku.ProductSkuID).ReturnMessage);
-            Assert.True(basic.DeleteProductSkuValueConfig(red.ProductSkuValueID).IsUnSuccess());
+            Assert.Equal("该商品SKU参数值配置已经被用于商品SKU信息", basic.DeleteProductSkuValueConfig(red.ProductSkuValueID).ReturnMessage);
 
             Check(basic.DeleteProduct(product.ProductID));
             Check(basic.DeleteProductSkuValueConfig(red.ProductSkuValueID));
