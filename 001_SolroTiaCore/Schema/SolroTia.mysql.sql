@@ -1,6 +1,6 @@
 -- SolroTia.Core 数据表 (MariaDB)
 -- 字段与 Leopard/Config/SolroTia.Entity.xml 一致；另含只经 SQL 读取的列/表：
---   BSC_ProductCategoryBrand.ProductCategory (商品品牌查询的过滤条件)、CRM_Company、CRM_Contact (项目查询关联)。
+--   CRM_Company、CRM_Contact (项目查询关联)。
 -- SLS_/PCS_/IVT_/FNC_Receipt/FNC_Payment/BSC_Product 等表属于 PSIF 的脚本。
 
 -- 机构

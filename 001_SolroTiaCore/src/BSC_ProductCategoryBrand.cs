@@ -39,6 +39,14 @@ namespace SolroTia.Core {
 			set { x.SetValue("ProductBrandID", value); }
 		}
 
+		/// <summary>
+		/// 商品类型(品牌查询的过滤条件)。
+		/// </summary>
+		public string ProductCategory {
+			get { return x.GetString("ProductCategory"); }
+			set { x.SetValue("ProductCategory", value); }
+		}
+
 	}
 
 }

@@ -151,6 +151,30 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetInt32("AuditStatus"); }
 			set { x.SetValue("AuditStatus", value); }
 		}
+		/// <summary>
+		/// 部门ID
+		/// </summary>
+		public int DepartmentID
+		{
+			get { return x.GetInt32("DepartmentID"); }
+			set { x.SetValue("DepartmentID", value); }
+		}
+		/// <summary>
+		/// 创建时间
+		/// </summary>
+		public DateTime CreateTime
+		{
+			get { return x.GetDateTime("CreateTime"); }
+			set { x.SetValue("CreateTime", value); }
+		}
+		/// <summary>
+		/// 备注
+		/// </summary>
+		public string Remark
+		{
+			get { return x.GetString("Remark"); }
+			set { x.SetValue("Remark", value); }
+		}
 		#endregion Model
 	}
 }

@@ -239,6 +239,70 @@ namespace SolroTia.PSIF.Core
 			get { return x.GetString("StockDirection"); }
 			set { x.SetValue("StockDirection", value); }
 		}
+		/// <summary>
+		/// 单据时间
+		/// </summary>
+		public string BillTime
+		{
+			get { return x.GetString("BillTime"); }
+			set { x.SetValue("BillTime", value); }
+		}
+		/// <summary>
+		/// 单据金额
+		/// </summary>
+		public double BillAmount
+		{
+			get { return x.GetDouble("BillAmount"); }
+			set { x.SetValue("BillAmount", value); }
+		}
+		/// <summary>
+		/// 结算到期日
+		/// </summary>
+		public string ClearExpireDate
+		{
+			get { return x.GetString("ClearExpireDate"); }
+			set { x.SetValue("ClearExpireDate", value); }
+		}
+		/// <summary>
+		/// 扣减金额
+		/// </summary>
+		public double ReductionAmount
+		{
+			get { return x.GetDouble("ReductionAmount"); }
+			set { x.SetValue("ReductionAmount", value); }
+		}
+		/// <summary>
+		/// 礼券支付金额
+		/// </summary>
+		public double CouponPayAmount
+		{
+			get { return x.GetDouble("CouponPayAmount"); }
+			set { x.SetValue("CouponPayAmount", value); }
+		}
+		/// <summary>
+		/// POS支付金额
+		/// </summary>
+		public double PosPayAmount
+		{
+			get { return x.GetDouble("PosPayAmount"); }
+			set { x.SetValue("PosPayAmount", value); }
+		}
+		/// <summary>
+		/// 班次ID
+		/// </summary>
+		public int WorkTermID
+		{
+			get { return x.GetInt32("WorkTermID"); }
+			set { x.SetValue("WorkTermID", value); }
+		}
+		/// <summary>
+		/// 备注
+		/// </summary>
+		public string Remark
+		{
+			get { return x.GetString("Remark"); }
+			set { x.SetValue("Remark", value); }
+		}
 		#endregion Model
 	}
 }

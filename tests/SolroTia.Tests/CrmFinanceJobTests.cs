@@ -391,10 +391,12 @@ namespace SolroTia.Tests
             return new SolroTiaLoginParameter { DomainID = LeopardFactory.GetDomainID(), LoginName = op.OperatorNo, LoginPassword = password };
         }
 
-        /// <summary>以 SolroTiaBasicImpl.Login 登录；经服务端时以返回的会话标识继续调用</summary>
-        public static LPD_Operator Login(LPD_Operator op)
+        /// <summary>以 SolroTiaBasicImpl.Login 登录(可在某终端)；经服务端时以返回的会话标识继续调用</summary>
+        public static LPD_Operator Login(LPD_Operator op, string terminalCode = null)
         {
-            LeopardReturn ret = Check(SolroTiaFactory.GetSolroTiaBasicImpl().Login(LoginParameter(op, MD5Util.MD5Encrypt("123456"))));
+            SolroTiaLoginParameter parameter = LoginParameter(op, MD5Util.MD5Encrypt("123456"));
+            if (terminalCode != null) parameter.TerminalCode = terminalCode;
+            LeopardReturn ret = Check(SolroTiaFactory.GetSolroTiaBasicImpl().Login(parameter));
             if (LeopardConfigs.IsRemotingConnectMode)
                 LeopardRemotingServer.GetDefaultInstance().SessionID = ret.GetValue("SessionID").ToString();
             return op;

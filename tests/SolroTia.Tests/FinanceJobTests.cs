@@ -12,14 +12,18 @@ namespace SolroTia.Tests
 {
     /// <summary>
     /// PSIF 财务作业(issue 12)：收款单、付款单(提交/保存/审核/撤销/查询)与往来报表。
-    /// 销售单、采购单测试数据按实体直接写入(状态6有效)，SLS_Bill 实体没有的单据金额 BillAmount 用 SQL 补上
+    /// 销售单、采购单经销售、采购作业提交(状态6有效)或暂存
     /// </summary>
     public class FinanceJobTests
     {
         readonly FinanceImpl impl = PSIFFactory.GetFinanceImpl();
         static readonly string Today = DateTimeUtil.GetDateString();
+        static readonly DateTime Created = DateTime.Today.AddHours(9);
         readonly LPD_Operator op;
         readonly FNC_FinanceAccount cash;
+        readonly BSC_Warehouse warehouse;
+        readonly BSC_Product product;
+        readonly BSC_ProductSpec spec;
 
         public FinanceJobTests()
         {
@@ -29,6 +33,14 @@ namespace SolroTia.Tests
             op = CoreJobs.Login(CoreJobs.NewOperator(branch.BranchID));
             cash = new FNC_FinanceAccount { FinanceAccountName = NewCode("现金"), FinanceAccountCategory = 1 };
             Check(SolroTiaFactory.GetSolroTiaFinanceImpl().SaveFinanceAccount(cash));
+            // 单据的仓库与商品，先进货以供销售出库
+            warehouse = new BSC_Warehouse { WarehouseNo = NewCode("W"), WarehouseName = NewCode("仓"), Status = (int)EWarehouseStatus.Normal };
+            Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveWarehouse(warehouse));
+            product = new BSC_Product { ProductNo = NewCode("P"), ProductName = NewCode("商品") };
+            spec = new BSC_ProductSpec();
+            Check(PSIFFactory.GetBasicImpl().SaveProduct(product, spec, null));
+            Check(PSIFFactory.GetPurchaseImpl().SubmitBill(new PCS_Bill { BillNo = NewCode("CG"), BillType = 2, BillDate = Today, WarehouseID = warehouse.WarehouseID, OperatorID = op.OperatorID, TotalQuantity = 100 },
+                new ArrayList { new PCS_BillItem { ProductID = product.ProductID, ProductSpecID = spec.ProductSpecID, Quantity = 100, Price = 1, Amount = 100 } }));
         }
 
         static LeopardReturn Check(LeopardReturn ret) { return CoreJobs.Check(ret); }
@@ -58,31 +70,24 @@ namespace SolroTia.Tests
             return account.Balance;
         }
 
-        /// <summary>销售出库单(一行明细)，金额 amount，未收 amount</summary>
-        static SLS_Bill NewSalesBill(int customerID, double amount, int status = LeopardConstant.BILL_STATUS_EFFECTIVE)
+        /// <summary>销售出库单(一行明细)，金额 amount，未收 amount：提交生效(应收款记入客户)或暂存</summary>
+        SLS_Bill NewSalesBill(int customerID, double amount, int status = LeopardConstant.BILL_STATUS_EFFECTIVE)
         {
-            SLS_Bill bill = new SLS_Bill { BillNo = NewCode("XS"), BillType = 3, BillDate = Today, AccountID = customerID, TotalQuantity = 1, TotalAmount = amount, TotalActualAmount = amount, RemainClearAmount = amount, Status = status };
-            Check(CoreJobs.Direct(tw =>
-            {
-                LeopardReturn ret = bill.x.Insert(tw);
-                if (ret.IsSuccess()) ret = new SLS_BillItem { BillID = bill.BillID, Quantity = 1, SalesPrice = amount, ActualPrice = amount, Amount = amount }.x.Insert(tw);
-                if (ret.IsSuccess()) ret = tw.ExecuteNonQuery(string.Format("update SLS_Bill set BillAmount={0} where BillID={1}", amount, bill.BillID));
-                return ret;
-            }));
-            return bill;
+            SLS_Bill bill = new SLS_Bill { BillNo = NewCode("XS"), BillType = 3, BillDate = Today, WarehouseID = warehouse.WarehouseID, AccountID = customerID, OperatorID = op.OperatorID, StockDirection = "StockOut",
+                TotalQuantity = 1, TotalAmount = amount, TotalActualAmount = amount, BillAmount = amount, RemainClearAmount = amount, ClearExpireDate = Today, Status = status };
+            ArrayList items = new ArrayList { new SLS_BillItem { ProductID = product.ProductID, ProductSpecID = spec.ProductSpecID, Quantity = 1, SalesPrice = amount, ActualPrice = amount, Amount = amount } };
+            Check(status == LeopardConstant.BILL_STATUS_EFFECTIVE ? PSIFFactory.GetSalesImpl().SubmitBill(bill, items) : PSIFFactory.GetSalesImpl().SaveBill(bill, items));
+            return ReadSalesBill(bill.BillNo);
         }
 
-        /// <summary>采购入库单(一行明细)，金额 amount，未付 amount</summary>
-        static PCS_Bill NewPurchaseBill(int providerID, double amount, int status = LeopardConstant.BILL_STATUS_EFFECTIVE)
+        /// <summary>采购入库单(一行明细)，金额 amount，未付 amount：提交生效(应付款记入供应商)或暂存</summary>
+        PCS_Bill NewPurchaseBill(int providerID, double amount, int status = LeopardConstant.BILL_STATUS_EFFECTIVE)
         {
-            PCS_Bill bill = new PCS_Bill { BillNo = NewCode("CG"), BillType = 2, BillDate = Today, AccountID = providerID, TotalQuantity = 1, TotalAmount = amount, TotalActualAmount = amount, BillAmount = amount, RemainClearAmount = amount, Status = status };
-            Check(CoreJobs.Direct(tw =>
-            {
-                LeopardReturn ret = bill.x.Insert(tw);
-                if (ret.IsSuccess()) ret = new PCS_BillItem { BillID = bill.BillID, Quantity = 1, Price = amount }.x.Insert(tw);
-                return ret;
-            }));
-            return bill;
+            PCS_Bill bill = new PCS_Bill { BillNo = NewCode("CG"), BillType = 2, BillDate = Today, WarehouseID = warehouse.WarehouseID, AccountID = providerID, OperatorID = op.OperatorID,
+                TotalQuantity = 1, TotalAmount = amount, TotalActualAmount = amount, BillAmount = amount, RemainClearAmount = amount, Status = status };
+            ArrayList items = new ArrayList { new PCS_BillItem { ProductID = product.ProductID, ProductSpecID = spec.ProductSpecID, Quantity = 1, Price = amount, Amount = amount } };
+            Check(status == LeopardConstant.BILL_STATUS_EFFECTIVE ? PSIFFactory.GetPurchaseImpl().SubmitBill(bill, items) : PSIFFactory.GetPurchaseImpl().SaveBill(bill, items));
+            return ReadPurchaseBill(bill.BillNo);
         }
 
         static SLS_Bill ReadSalesBill(int billID)
@@ -92,6 +97,15 @@ namespace SolroTia.Tests
             return bill;
         }
 
+        /// <summary>经服务端保存的单据取不回标识：按单号查回</summary>
+        static SLS_Bill ReadSalesBill(string billNo)
+        {
+            EntityQueryer queryer = new EntityQueryer("SLS_Bill");
+            queryer.AddFilter("BillNo", billNo);
+            Check(queryer.Query());
+            return (SLS_Bill)queryer.GetEntity(0);
+        }
+
         static PCS_Bill ReadPurchaseBill(int billID)
         {
             PCS_Bill bill = new PCS_Bill { BillID = billID };
@@ -99,11 +113,19 @@ namespace SolroTia.Tests
             return bill;
         }
 
+        static PCS_Bill ReadPurchaseBill(string billNo)
+        {
+            EntityQueryer queryer = new EntityQueryer("PCS_Bill");
+            queryer.AddFilter("BillNo", billNo);
+            Check(queryer.Query());
+            return (PCS_Bill)queryer.GetEntity(0);
+        }
+
         /// <summary>收款单：有明细时为按单收款(类型3)，否则预收(类型1)，余额为未分到单据的金额</summary>
         FNC_Receipt NewReceipt(CRM_Account customer, double amount, ArrayList items, int status = 0)
         {
             double assigned = items.Cast<FNC_ReceiptItem>().Sum(i => i.Amount);
-            return new FNC_Receipt { ReceiptNo = NewCode("SK"), ReceiptDate = Today, ReceiptType = items.Count > 0 ? 3 : 1, AccountID = customer.AccountID, FinanceAccountID = cash.FinanceAccountID, Amount = amount, Balance = amount - assigned, OperatorID = op.OperatorID, Status = status };
+            return new FNC_Receipt { ReceiptNo = NewCode("SK"), ReceiptDate = Today, ReceiptType = items.Count > 0 ? 3 : 1, AccountID = customer.AccountID, FinanceAccountID = cash.FinanceAccountID, Amount = amount, Balance = amount - assigned, OperatorID = op.OperatorID, Status = status, CreateTime = Created };
         }
 
         static ArrayList ReceiptItems(SLS_Bill bill, double amount)
@@ -114,7 +136,7 @@ namespace SolroTia.Tests
         FNC_Payment NewPayment(CRM_Account provider, double amount, ArrayList items, int status = 0)
         {
             double assigned = items.Cast<FNC_PaymentItem>().Sum(i => i.Amount);
-            return new FNC_Payment { PaymentNo = NewCode("FK"), PaymentDate = Today, PaymentType = items.Count > 0 ? 3 : 1, AccountID = provider.AccountID, FinanceAccountID = cash.FinanceAccountID, Amount = amount, Balance = amount - assigned, OperatorID = op.OperatorID, Status = status };
+            return new FNC_Payment { PaymentNo = NewCode("FK"), PaymentDate = Today, PaymentType = items.Count > 0 ? 3 : 1, AccountID = provider.AccountID, FinanceAccountID = cash.FinanceAccountID, Amount = amount, Balance = amount - assigned, OperatorID = op.OperatorID, Status = status, CreateTime = Created };
         }
 
         static ArrayList PaymentItems(PCS_Bill bill, double amount)
@@ -152,6 +174,7 @@ namespace SolroTia.Tests
             Assert.Equal(customer.AccountName, row["AccountName"]);
             Assert.Equal(cash.FinanceAccountName, row["FinanceAccountName"]);
             Assert.Equal(op.OperatorName, row["OperatorName"]);
+            Assert.Equal(Created, Convert.ToDateTime(row["CreateTime"]));
             Assert.Equal(1, Check(impl.QueryReceiptSummary(0, receipt.ReceiptNo, 0, customer.AccountID, cash.FinanceAccountID, 0, Today, Today, LeopardConstant.BILL_STATUS_EFFECTIVE)).GetIntValue("TotalCount"));
             DataRow item = Check(impl.QueryReceiptItemList(receiptID)).ReturnTable.Rows.Cast<DataRow>().Single();
             Assert.Equal(bill.BillNo, item["BillNo"]);
@@ -161,7 +184,7 @@ namespace SolroTia.Tests
             Assert.Equal(0.0, settled.RemainClearAmount);
             Assert.Equal(100.0, settled.OtherClearAmount);
             Assert.Equal(LeopardConstant.BILL_STATUS_FULLEND, settled.Status);
-            Assert.Equal(-100.0, ReadAccount(customer.AccountID).AccountReceivableBalance);
+            Assert.Equal(0.0, ReadAccount(customer.AccountID).AccountReceivableBalance);
             Assert.Equal(100.0, FinanceBalance(cash.FinanceAccountID));
         }
 
@@ -179,7 +202,7 @@ namespace SolroTia.Tests
             SLS_Bill restored = ReadSalesBill(bill.BillID);
             Assert.Equal(new[] { 100.0, 0.0 }, new[] { restored.RemainClearAmount, restored.OtherClearAmount });
             Assert.Equal(LeopardConstant.BILL_STATUS_EFFECTIVE, restored.Status);
-            Assert.Equal(0.0, ReadAccount(customer.AccountID).AccountReceivableBalance);
+            Assert.Equal(100.0, ReadAccount(customer.AccountID).AccountReceivableBalance);
             Assert.Equal(0.0, FinanceBalance(cash.FinanceAccountID));
 
             // 再撤销：账户变动已撤销，整单回滚，单据不再加回
@@ -221,7 +244,7 @@ namespace SolroTia.Tests
             SLS_Bill partly = ReadSalesBill(bill.BillID);
             Assert.Equal(new[] { 40.0, 60.0 }, new[] { partly.RemainClearAmount, partly.OtherClearAmount });
             Assert.Equal(LeopardConstant.BILL_STATUS_EFFECTIVE, partly.Status);
-            Assert.Equal(-60.0, ReadAccount(customer.AccountID).AccountReceivableBalance);
+            Assert.Equal(40.0, ReadAccount(customer.AccountID).AccountReceivableBalance);
             Assert.True(impl.AuditReceipt(receiptID, op.OperatorID, true).IsUnSuccess());
         }
 
@@ -238,7 +261,7 @@ namespace SolroTia.Tests
             Assert.True(impl.SubmitReceipt(tooMuch, ReceiptItems(bill, 80)).IsUnSuccess());
             Assert.Equal(0, Check(impl.QueryReceiptSummary(0, tooMuch.ReceiptNo, 0, 0, 0, 0, null, null, 0)).GetIntValue("TotalCount"));
             Assert.Equal(50.0, ReadSalesBill(bill.BillID).RemainClearAmount);
-            Assert.Equal(0.0, ReadAccount(customer.AccountID).AccountReceivableBalance);
+            Assert.Equal(50.0, ReadAccount(customer.AccountID).AccountReceivableBalance);
             Assert.Equal(0.0, FinanceBalance(cash.FinanceAccountID));
         }
 
@@ -254,12 +277,13 @@ namespace SolroTia.Tests
             int paymentID = CoreJobs.Int(row["PaymentID"]);
             Assert.Equal(provider.AccountName, row["AccountName"]);
             Assert.Equal(LeopardConstant.BILL_STATUS_EFFECTIVE, CoreJobs.Int(row["Status"]));
+            Assert.Equal(Created, Convert.ToDateTime(row["CreateTime"]));
             Assert.Equal(1, Check(impl.QueryPaymentSummary(0, payment.PaymentNo, 0, provider.AccountID, cash.FinanceAccountID, 0, Today, Today, LeopardConstant.BILL_STATUS_EFFECTIVE)).GetIntValue("TotalCount"));
             Assert.Equal(bill.BillNo, Check(impl.QueryPaymentItemList(paymentID)).ReturnTable.Rows.Cast<DataRow>().Single()["BillNo"]);
             PCS_Bill settled = ReadPurchaseBill(bill.BillID);
             Assert.Equal(new[] { 0.0, 80.0 }, new[] { settled.RemainClearAmount, settled.OtherClearAmount });
             Assert.Equal(LeopardConstant.BILL_STATUS_FULLEND, settled.Status);
-            Assert.Equal(-80.0, ReadAccount(provider.AccountID).AccountPayableBalance);
+            Assert.Equal(0.0, ReadAccount(provider.AccountID).AccountPayableBalance);
             Assert.Equal(-80.0, FinanceBalance(cash.FinanceAccountID));
 
             Check(impl.CancelPayment(paymentID));
@@ -267,7 +291,7 @@ namespace SolroTia.Tests
             PCS_Bill restored = ReadPurchaseBill(bill.BillID);
             Assert.Equal(new[] { 80.0, 0.0 }, new[] { restored.RemainClearAmount, restored.OtherClearAmount });
             Assert.Equal(LeopardConstant.BILL_STATUS_EFFECTIVE, restored.Status);
-            Assert.Equal(0.0, ReadAccount(provider.AccountID).AccountPayableBalance);
+            Assert.Equal(80.0, ReadAccount(provider.AccountID).AccountPayableBalance);
             Assert.Equal(0.0, FinanceBalance(cash.FinanceAccountID));
             Assert.True(impl.CancelPayment(paymentID).IsUnSuccess());
             Assert.Equal(80.0, ReadPurchaseBill(bill.BillID).RemainClearAmount);
@@ -305,7 +329,7 @@ namespace SolroTia.Tests
             Assert.Equal(LeopardConstant.BILL_STATUS_EFFECTIVE, CoreJobs.Int(PaymentRow(payment.PaymentNo)["Status"]));
             Assert.Equal(waiting, WaitAudit("WaitAuditPaymentCount"));
             Assert.Equal(50.0, ReadPurchaseBill(bill.BillID).RemainClearAmount);
-            Assert.Equal(-30.0, ReadAccount(provider.AccountID).AccountPayableBalance);
+            Assert.Equal(50.0, ReadAccount(provider.AccountID).AccountPayableBalance);
         }
 
         [Fact]
@@ -346,7 +370,7 @@ namespace SolroTia.Tests
             Assert.Equal(250.0, Convert.ToDouble(row["TotalBillAmount"]));
             Assert.Equal(130.0, Convert.ToDouble(row["TotalRecvAmount"]));
             Assert.Equal(120.0, Convert.ToDouble(row["TotalRemainClearAmount"]));
-            Assert.Equal(-130.0, ReadAccount(customer.AccountID).AccountReceivableBalance);
+            Assert.Equal(120.0, ReadAccount(customer.AccountID).AccountReceivableBalance);
 
             Assert.Equal(6, CoreJobs.Count(impl.QueryCustomerAccountDealingCount(customer.AccountID, Today, Today)));
             DataTable dealings = Check(impl.QueryCustomerAccountDealingList(customer.AccountID, Today, Today, 0, 0)).ReturnTable;

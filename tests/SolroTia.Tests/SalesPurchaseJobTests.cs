@@ -19,6 +19,7 @@ namespace SolroTia.Tests
         readonly SalesImpl sales = PSIFFactory.GetSalesImpl();
         readonly PurchaseImpl purchase = PSIFFactory.GetPurchaseImpl();
         static readonly string Today = DateTimeUtil.GetDateString();
+        static readonly string Tomorrow = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
 
         // 每个测试各自的仓库、商品、客户、供应商
         readonly LPD_Operator op;
@@ -93,6 +94,7 @@ namespace SolroTia.Tests
                 BillNo = NewCode("SB"), BillType = billType, BillDate = Today, WarehouseID = warehouse.WarehouseID,
                 AccountID = customer.AccountID, SalesmanID = salesman.EmployeeID, OperatorID = op.OperatorID, StockDirection = billType == (int)BillTypeDefine.SalesRefund ? "StockIn" : "StockOut",
                 TotalQuantity = quantity, TotalAmount = quantity * price, TotalActualAmount = quantity * price, CashPayAmount = quantity * price,
+                BillAmount = quantity * price, ClearExpireDate = Tomorrow,
             };
         }
 
@@ -198,10 +200,13 @@ namespace SolroTia.Tests
         [Fact]
         public void SalesBillSubmitTakesStockOutAndChargesCustomer()
         {
+            int overdue = Check(sales.QuerySalesSummary(0)).GetIntValue("ExpireClearSalesCount");
             StockIn(10, 5);
             SLS_Bill bill = SellOut(4, 10);
 
             Assert.Equal((int)BillStatusDefine.WaitClear, bill.Status);
+            Assert.Equal(40, bill.BillAmount);
+            Assert.Equal(Tomorrow, bill.ClearExpireDate);
             Assert.Equal(6, Stock());
             Assert.Equal(40, Account(customer.AccountID).AccountReceivableBalance);
 
@@ -214,6 +219,13 @@ namespace SolroTia.Tests
             Assert.Equal(product.ProductNo, item["ProductNo"]);
             Assert.Equal(4, D(item["Quantity"]));
             Assert.Equal(warehouse.WarehouseName, CoreJobs.Row(sales.QueryBillItemListEx(bill.BillID), "ProductID", product.ProductID)["WarehouseName"]);
+
+            // 结算到期日已过的待结算单才算逾期
+            Assert.Equal(overdue, Check(sales.QuerySalesSummary(0)).GetIntValue("ExpireClearSalesCount"));
+            SLS_Bill late = NewSalesBill((int)BillTypeDefine.SalesBatch, 1, 10);
+            late.ClearExpireDate = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
+            Check(sales.SubmitBill(late, SalesItems(1, 10)));
+            Assert.Equal(overdue + 1, Check(sales.QuerySalesSummary(0)).GetIntValue("ExpireClearSalesCount"));
         }
 
         [Fact]

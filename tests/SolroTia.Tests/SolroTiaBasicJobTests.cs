@@ -7,6 +7,7 @@ using Leopard.Data;
 using Leopard.Remoting;
 using Leopard.Util;
 using SolroTia.Core;
+using SolroTia.PSIF.Core;
 using Xunit;
 
 namespace SolroTia.Tests
@@ -228,7 +229,8 @@ namespace SolroTia.Tests
             LPD_Operator op = new LPD_Operator { OperatorNo = NewCode("O"), WarehouseID = warehouse.WarehouseID, EmployeeID = employee.EmployeeID };
             Check(LeopardFactory.GetLeopardImpl().SaveOperator((int)EEditMode.Add, op));
             // 进销存的入库单用到的仓库
-            CoreJobs.Sql("insert into IVT_StockIn(DomainID,WarehouseID) values({0},{1})", LeopardFactory.GetDomainID(), stockWarehouse.WarehouseID);
+            CoreJobs.Login(CoreJobs.NewOperator(CoreJobs.RootBranch().BranchID));
+            Check(PSIFFactory.GetInventoryImpl().SaveStockIn(new IVT_StockIn { StockInNo = NewCode("SI"), WarehouseID = stockWarehouse.WarehouseID }, new ArrayList()));
 
             Assert.Contains("不能删除", impl.DeleteDepartment(department.DepartmentID).ReturnMessage);
             Assert.Contains("不能删除", impl.DeleteEmployee(employee.EmployeeID).ReturnMessage);
@@ -273,7 +275,9 @@ namespace SolroTia.Tests
         public void WorkTermCreateUpdateFromBillsExchangeAndQuery()
         {
             BSC_Branch root = CoreJobs.RootBranch();
-            BSC_Terminal terminal = new BSC_Terminal { TerminalCode = NewCode("T"), TerminalName = NewCode("收银台"), TerminalType = 1, BranchID = root.BranchID };
+            FNC_FinanceAccount till = new FNC_FinanceAccount { FinanceAccountName = NewCode("钱箱"), FinanceAccountCategory = 1 };
+            Check(SolroTiaFactory.GetSolroTiaFinanceImpl().SaveFinanceAccount(till));
+            BSC_Terminal terminal = new BSC_Terminal { TerminalCode = NewCode("T"), TerminalName = NewCode("收银台"), TerminalType = 1, BranchID = root.BranchID, FinanceAccountID = till.FinanceAccountID };
             Check(impl.SaveTerminal(terminal));
             LPD_Operator first = CoreJobs.NewOperator(root.BranchID), second = CoreJobs.NewOperator(root.BranchID);
             BSC_WorkTerm created = new BSC_WorkTerm { TerminalID = terminal.TerminalID, OperatorID = first.OperatorID };
@@ -282,15 +286,27 @@ namespace SolroTia.Tests
             Check(impl.QueryCurrentWorkTerm(terminal.TerminalID, current));
             Assert.Equal(created.WorkTermID, current.WorkTermID);
 
-            // 本班的销售单与采购单，只算已审核和已出入库的
-            string sls = "insert into SLS_Bill(DomainID,WorkTermID,OperatorID,BillType,Status,TotalQuantity,TotalActualAmount,CashPayAmount,PosPayAmount,CouponPayAmount) values({0},{1},{2},{3},{4},{5})";
-            string pcs = "insert into PCS_Bill(DomainID,WorkTermID,OperatorID,BillType,Status,TotalQuantity,TotalAmount) values({0},{1},{2},{3},{4},{5})";
-            int domainID = LeopardFactory.GetDomainID(), termID = current.WorkTermID, operatorID = first.OperatorID;
-            CoreJobs.Sql(sls, domainID, termID, operatorID, (int)SaleBillType.Sale, (int)SaleBillStatus.AlreadyWarrant, "3,30,18,10,2");
-            CoreJobs.Sql(sls, domainID, termID, operatorID, (int)SaleBillType.Refund, (int)SaleBillStatus.AuditNotWarrant, "1,8,0,0,0");
-            CoreJobs.Sql(sls, domainID, termID, operatorID, (int)SaleBillType.Sale, 0, "9,900,900,0,0");
-            CoreJobs.Sql(pcs, domainID, termID, operatorID, 2, (int)PurchaseBillStatus.AlreadyIn, "5,50"); // 2采购入库(非退货)
-            CoreJobs.Sql(pcs, domainID, termID, operatorID, (int)PurchaseBillType.Refund, (int)PurchaseBillStatus.AuditNotWarrant, "2,20");
+            // 本班操作员在收银台登录，经作业提交本班的采购单与销售单，只算已生效和已结算的
+            CoreJobs.Login(first, terminal.TerminalCode);
+            BSC_Warehouse warehouse = new BSC_Warehouse { WarehouseNo = NewCode("W"), Status = (int)EWarehouseStatus.Normal };
+            Check(impl.SaveWarehouse(warehouse));
+            BSC_Product product = new BSC_Product { ProductNo = NewCode("P") };
+            BSC_ProductSpec spec = new BSC_ProductSpec();
+            Check(PSIFFactory.GetBasicImpl().SaveProduct(product, spec, null));
+            PurchaseImpl purchase = PSIFFactory.GetPurchaseImpl();
+            SalesImpl sales = PSIFFactory.GetSalesImpl();
+            Func<double, double, ArrayList> pcsItems = (q, a) => new ArrayList { new PCS_BillItem { ProductID = product.ProductID, ProductSpecID = spec.ProductSpecID, Quantity = q, Price = a / q, Amount = a } };
+            Func<double, double, ArrayList> slsItems = (q, a) => new ArrayList { new SLS_BillItem { ProductID = product.ProductID, ProductSpecID = spec.ProductSpecID, Quantity = q, SalesPrice = a / q, ActualPrice = a / q, Amount = a } };
+            int termID = current.WorkTermID, operatorID = first.OperatorID, warehouseID = warehouse.WarehouseID;
+            Check(purchase.SubmitBill(new PCS_Bill { BillNo = NewCode("PB"), BillType = (int)BillType.Buy, WarehouseID = warehouseID, WorkTermID = termID, OperatorID = operatorID, TotalQuantity = 5, TotalAmount = 50 }, pcsItems(5, 50)));
+            Check(purchase.SubmitRefundBill(new PCS_Bill { BillNo = NewCode("PR"), BillType = (int)BillType.Refund, WarehouseID = warehouseID, WorkTermID = termID, OperatorID = operatorID, TotalQuantity = 2, TotalAmount = 20, Status = (int)BillStatus.Save }, pcsItems(2, 20)));
+            SLS_Bill sale = new SLS_Bill { BillNo = NewCode("SB"), BillType = (int)BillTypeDefine.SalesRetail, WarehouseID = warehouseID, WorkTermID = termID, OperatorID = operatorID,
+                TotalQuantity = 3, TotalActualAmount = 30, CashPayAmount = 18, PosPayAmount = 10, CouponPayAmount = 2 };
+            Check(sales.SubmitBill(sale, slsItems(3, 30)));
+            Check(sales.SubmitRefundBill(new SLS_Bill { BillNo = NewCode("SR"), BillType = (int)BillTypeDefine.SalesRefund, WarehouseID = warehouseID, WorkTermID = termID, OperatorID = operatorID, TotalQuantity = 1, TotalActualAmount = 8 }, slsItems(1, 8)));
+            Check(sales.SaveBill(new SLS_Bill { BillNo = NewCode("SB"), BillType = (int)BillTypeDefine.SalesRetail, WarehouseID = warehouseID, WorkTermID = termID, OperatorID = operatorID,
+                TotalQuantity = 9, TotalActualAmount = 900, CashPayAmount = 900, Status = (int)BillStatusDefine.Saved }, slsItems(9, 900)));
+            Assert.Equal(terminal.TerminalName, CoreJobs.Row(sales.QueryBillList(0, sale.BillNo, "", 0, 0, 0, 0, 0, "", "", 0, 0, 0, 10), "BillNo", sale.BillNo)["TerminalName"]);
             Check(impl.UpdateCurrentWorkTerm(current));
             Assert.Equal(new double[] { 3, 30, 1, 8, 10, 10, 2 }, new[] { current.SalesTotalQuantity, current.SalesTotalAmount,
                 current.SalesRefundTotalQuantity, current.SalesRefundTotalAmount, current.CashPayTotalAmount, current.PosPayTotalAmount, current.CouponPayTotalAmount });
@@ -333,7 +349,8 @@ namespace SolroTia.Tests
 
             // 商品用到的品牌不能删除
             BSC_ProductBrand used = NewBrand();
-            CoreJobs.Sql("insert into BSC_Product(DomainID,ProductNo,ProductBrandID) values({0},'{1}',{2})", LeopardFactory.GetDomainID(), NewCode("P"), used.ProductBrandID);
+            CoreJobs.Login(CoreJobs.NewOperator(CoreJobs.RootBranch().BranchID));
+            Check(PSIFFactory.GetBasicImpl().SaveProduct(new BSC_Product { ProductNo = NewCode("P"), ProductBrandID = used.ProductBrandID }, new BSC_ProductSpec(), null));
             Assert.Contains("不能删除", impl.DeleteProductBrand(used.ProductBrandID).ReturnMessage);
             Assert.Equal(1, CoreJobs.Count(impl.QueryProductBrandCount(used.ProductBrandCode, null, null)));
         }
@@ -425,7 +442,8 @@ namespace SolroTia.Tests
         {
             BSC_ProductCategory linked = NewCategory(0), used = NewCategory(0);
             Check(impl.SaveProductCategoryBrand(new BSC_ProductCategoryBrand { ProductCategoryID = linked.ProductCategoryID, ProductBrandID = NewBrand().ProductBrandID }));
-            CoreJobs.Sql("insert into BSC_Product(DomainID,ProductNo,ProductCategoryID) values({0},'{1}',{2})", LeopardFactory.GetDomainID(), NewCode("P"), used.ProductCategoryID);
+            CoreJobs.Login(CoreJobs.NewOperator(CoreJobs.RootBranch().BranchID));
+            Check(PSIFFactory.GetBasicImpl().SaveProduct(new BSC_Product { ProductNo = NewCode("P"), ProductCategoryID = used.ProductCategoryID }, new BSC_ProductSpec(), null));
 
             Assert.Contains("不能删除", impl.DeleteProductCategory(linked.ProductCategoryID).ReturnMessage);
             Assert.Contains("不能删除", impl.DeleteProductCategory(used.ProductCategoryID).ReturnMessage);

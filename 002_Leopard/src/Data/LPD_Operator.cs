@@ -47,6 +47,10 @@ namespace Leopard.Data
 			get { return x.GetInt32("EmployeeID"); }
 			set { x.SetValue("EmployeeID", value); }
 		}
+		public string UserName {
+			get { return x.GetString("UserName"); }
+			set { x.SetValue("UserName", value); }
+		}
 		#endregion Model
 
 	}
