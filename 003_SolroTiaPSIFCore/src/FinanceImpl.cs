@@ -1330,6 +1330,7 @@ namespace SolroTia.PSIF.Core
 				if(!string.IsNullOrEmpty(ToDate))sheet1 = sheet1 +" and a.BillDate<=@ToDate";
 
 				sheet2=" b.DomainID=@DomainID";
+				sheet2 = sheet2 + string.Format(" and b.Status in ({0:D},{1:D})",LeopardConstant.BILL_STATUS_EFFECTIVE,LeopardConstant.BILL_STATUS_FULLEND);
 				if(ProviderID>0) sheet2 = sheet2 + " and b.AccountID=@ProviderID";
 				if(!string.IsNullOrEmpty(FromDate)) sheet2 = sheet2 +" and b.PaymentDate>=@FromDate";
 				if(!string.IsNullOrEmpty(ToDate))sheet2 = sheet2 +" and b.PaymentDate<=@ToDate";		
@@ -1384,6 +1385,7 @@ namespace SolroTia.PSIF.Core
 				if(!string.IsNullOrEmpty(ToDate))sheet1 = sheet1 +" and a.BillDate<=@ToDate";
 
 				sheet2=" b.DomainID=@DomainID";
+				sheet2 = sheet2 + string.Format(" and b.Status in ({0:D},{1:D})",LeopardConstant.BILL_STATUS_EFFECTIVE,LeopardConstant.BILL_STATUS_FULLEND);
 				if(ProviderID>0) sheet2 = sheet2 + " and b.AccountID=@ProviderID";
 				if(!string.IsNullOrEmpty(FromDate)) sheet2 = sheet2 +" and b.PaymentDate>=@FromDate";
 				if(!string.IsNullOrEmpty(ToDate))sheet2 = sheet2 +" and b.PaymentDate<=@ToDate";		
@@ -1435,6 +1437,7 @@ namespace SolroTia.PSIF.Core
 				if(!string.IsNullOrEmpty(ToDate)) sheet1 = sheet1 +" and a.BillDate<=@ToDate";
 
 				sheet2=" b.DomainID=@DomainID";
+				sheet2 = sheet2 + string.Format(" and b.Status in ({0:D},{1:D})",LeopardConstant.BILL_STATUS_EFFECTIVE,LeopardConstant.BILL_STATUS_FULLEND);
 				if(CustomerID>0) sheet2 = sheet2 + " and b.AccountID=@CustomerID";
 				if(!string.IsNullOrEmpty(FromDate)) sheet2 = sheet2 +" and b.ReceiptDate>=@FromDate";
 				if(!string.IsNullOrEmpty(ToDate))sheet2 = sheet2 +" and b.ReceiptDate<=@ToDate";		
@@ -1489,6 +1492,7 @@ namespace SolroTia.PSIF.Core
 				if(!string.IsNullOrEmpty(ToDate)) sheet1 = sheet1 +" and a.BillDate<=@ToDate";
 
 				sheet2=" b.DomainID=@DomainID";
+				sheet2 = sheet2 + string.Format(" and b.Status in ({0:D},{1:D})",LeopardConstant.BILL_STATUS_EFFECTIVE,LeopardConstant.BILL_STATUS_FULLEND);
 				if(CustomerID>0) sheet2 = sheet2 + " and b.AccountID=@CustomerID";
 				if(!string.IsNullOrEmpty(FromDate)) sheet2 = sheet2 +" and b.ReceiptDate>=@FromDate";
 				if(!string.IsNullOrEmpty(ToDate))sheet2 = sheet2 +" and b.ReceiptDate<=@ToDate";		
@@ -1540,6 +1544,7 @@ namespace SolroTia.PSIF.Core
 				if(!string.IsNullOrEmpty(ToDate)) sheet1 = sheet1 +" and a.BillDate<=@ToDate";
 
 				sheet2=" b.DomainID=@DomainID";
+				sheet2 = sheet2 + string.Format(" and b.Status in ({0:D},{1:D})",LeopardConstant.BILL_STATUS_EFFECTIVE,LeopardConstant.BILL_STATUS_FULLEND);
 				if(CustomerID>0) sheet2 = sheet2 + " and b.AccountID=@CustomerID";
 				if(!string.IsNullOrEmpty(FromDate)) sheet2 = sheet2 +" and b.ReceiptDate>=@FromDate";
 				if(!string.IsNullOrEmpty(ToDate))sheet2 = sheet2 +" and b.ReceiptDate<=@ToDate";		
@@ -1595,6 +1600,7 @@ namespace SolroTia.PSIF.Core
 				if(!string.IsNullOrEmpty(ToDate)) sheet1 = sheet1 +" and a.BillDate<=@ToDate";
 
 				sheet2=" b.DomainID=@DomainID";
+				sheet2 = sheet2 + string.Format(" and b.Status in ({0:D},{1:D})",LeopardConstant.BILL_STATUS_EFFECTIVE,LeopardConstant.BILL_STATUS_FULLEND);
 				if(CustomerID>0) sheet2 = sheet2 + " and b.AccountID=@CustomerID";
 				if(!string.IsNullOrEmpty(FromDate)) sheet2 = sheet2 +" and b.ReceiptDate>=@FromDate";
 				if(!string.IsNullOrEmpty(ToDate))sheet2 = sheet2 +" and b.ReceiptDate<=@ToDate";		
@@ -1648,6 +1654,7 @@ namespace SolroTia.PSIF.Core
 				if(!string.IsNullOrEmpty(ToDate)) sheet1 = sheet1 +" and a.BillDate<=@ToDate";
 
 				sheet2=" b.DomainID=@DomainID";
+				sheet2 = sheet2 + string.Format(" and b.Status in ({0:D},{1:D})",LeopardConstant.BILL_STATUS_EFFECTIVE,LeopardConstant.BILL_STATUS_FULLEND);
 				if(ProviderID>0) sheet2 = sheet2 + " and b.AccountID=@ProviderID";
 				if(!string.IsNullOrEmpty(FromDate)) sheet2 = sheet2 +" and b.PaymentDate>=@FromDate";
 				if(!string.IsNullOrEmpty(ToDate))sheet2 = sheet2 +" and b.PaymentDate<=@ToDate";		
@@ -1703,6 +1710,7 @@ namespace SolroTia.PSIF.Core
 				if(!string.IsNullOrEmpty(ToDate)) sheet1 = sheet1 +" and a.BillDate<=@ToDate";
 
 				sheet2=" b.DomainID=@DomainID";
+				sheet2 = sheet2 + string.Format(" and b.Status in ({0:D},{1:D})",LeopardConstant.BILL_STATUS_EFFECTIVE,LeopardConstant.BILL_STATUS_FULLEND);
 				if(ProviderID>0) sheet2 = sheet2 + " and b.AccountID=@ProviderID";
 				if(!string.IsNullOrEmpty(FromDate)) sheet2 = sheet2 +" and b.PaymentDate>=@FromDate";
 				if(!string.IsNullOrEmpty(ToDate))sheet2 = sheet2 +" and b.PaymentDate<=@ToDate";		

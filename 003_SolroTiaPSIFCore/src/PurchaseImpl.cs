@@ -1228,6 +1228,8 @@ namespace SolroTia.PSIF.Core
 
             //执行查询操作
             Filter = " a.DomainID=@DomainID ";
+            Filter += string.Format(" and b.Status in ({0:D},{1:D}) and b.BillType={2:D} ",
+                (int)BillStatus.Submit, (int)BillStatus.Pay, (int)BillType.Buy);
             if (ProviderID != 0) Filter += " and b.ProviderID=@ProviderID";
             if (BuyerID != 0) Filter += " and b.BuyerID=@BuyerID";
             if (!string.IsNullOrEmpty(FromBillDate)) Filter += " and b.BillDate>=@FromBillDate";
@@ -1536,7 +1538,7 @@ namespace SolroTia.PSIF.Core
                 Return = PSIFFactory.GetInventoryImpl().SubmitProductStockChange(TransactionWork, updateStock);
                 if (Return.IsUnSuccess())
                 {
-                    return Return.ReturnError(Return, "提交商品库存变动失败");
+                    return Return2.ReturnError(Return, "提交商品库存变动失败");
                 }
             }
 
@@ -2070,7 +2072,8 @@ namespace SolroTia.PSIF.Core
             //执行查询操作
             UserContext = SolroTiaFactory.GetSolroTiaUserContext();
             Filter = " a.DomainID=@DomainID";
-            Filter += string.Format(" and b.Status in ({0:D},{1:D})", (int)BillStatus.Submit, (int)BillStatus.Pay);
+            Filter += string.Format(" and b.Status in ({0:D},{1:D}) and b.BillType={2:D} ",
+                (int)BillStatus.Submit, (int)BillStatus.Pay, (int)BillType.Buy);
             if (WarehouseID > 0) Filter += " and b.WarehouseID=@WarehouseID";
             if (AccountID > 0) Filter += " and b.AccountID=@AccountID";
             if (ProductID > 0) Filter += " and a.ProductID=@ProductID";
@@ -2241,6 +2244,8 @@ namespace SolroTia.PSIF.Core
             //执行查询操作
             UserContext = SolroTiaFactory.GetSolroTiaUserContext();
             Filter = " a.DomainID=@DomainID ";
+            Filter += string.Format(" and b.Status in ({0:D},{1:D}) and b.BillType={2:D} ",
+                (int)BillStatus.Submit, (int)BillStatus.Pay, (int)BillType.Buy);
             if (WarehouseID > 0) Filter += " and b.WarehouseID=@WarehouseID";
             if (AccountID > 0) Filter += " and b.AccountID=@AccountID";
             if (ProductID > 0) Filter += " and a.ProductID=@ProductID";
@@ -2390,6 +2395,8 @@ namespace SolroTia.PSIF.Core
             //执行查询操作
             UserContext = SolroTiaFactory.GetSolroTiaUserContext();
             Filter = " a.DomainID=@DomainID ";
+            Filter += string.Format(" and b.Status in ({0:D},{1:D}) and b.BillType={2:D} ",
+                (int)BillStatus.Submit, (int)BillStatus.Pay, (int)BillType.Buy);
             if (WarehouseID > 0) Filter += " and b.WarehouseID=@WarehouseID";
             if (AccountID > 0) Filter += " and b.AccountID=@AccountID";
             if (ProductID > 0) Filter += " and a.ProductID=@ProductID";

@@ -1504,6 +1504,9 @@ namespace SolroTia.PSIF.Core
                 if (AccountID != 0)
                     wherestr += " and a.AccountID=@AccountID";
 
+                if (SalesmanID != 0)
+                    wherestr += " and a.SalesmanID=@SalesmanID";
+
                 if (!string.IsNullOrEmpty(FromDate))
                     wherestr += " and a.BillDate>=@FromDate";
 
@@ -1587,6 +1590,9 @@ namespace SolroTia.PSIF.Core
 
                 if (AccountID != 0)
                     wherestr += " and a.AccountID=@AccountID";
+
+                if (SalesmanID != 0)
+                    wherestr += " and a.SalesmanID=@SalesmanID";
 
 
 
@@ -1688,6 +1694,7 @@ namespace SolroTia.PSIF.Core
 
                 if (!(Bill.Status == 0 || Bill.Status == (int)BillStatusDefine.Saved))
                 {
+                    tw.Rollback();
                     return ret.ReturnError("销售退单状态不能提交");
                 }
 
@@ -1747,6 +1754,7 @@ namespace SolroTia.PSIF.Core
                     lr = bi.x.UpdateByIdentity(tw);
                     if (lr.IsUnSuccess())
                     {
+                        tw.Rollback();
                         return ret.ReturnError(lr, "更新单据明细成本价格和成本金额失败");
                     }
                 }
@@ -1777,6 +1785,7 @@ namespace SolroTia.PSIF.Core
                 lr = Bill.x.UpdateByIdentity(tw);
                 if (lr.IsUnSuccess())
                 {
+                    tw.Rollback();
                     return ret.ReturnError(lr, "更新单据成本和利润失败");
                 }
                 #endregion
@@ -2153,7 +2162,7 @@ namespace SolroTia.PSIF.Core
 
                 //构建SQL条件
                 string wherestr = " a.DomainID=@DomainID";
-                wherestr += " and b.StockDirection='StockOut' ";
+                wherestr += string.Format(" and b.Status in ({0:D},{1:D}) and b.StockDirection='StockOut'", (int)BillStatusDefine.Payed, (int)BillStatusDefine.WaitClear);
 
                 if (WarehouseID > 0)
                     wherestr += " and b.WarehouseID=@WarehouseID";
@@ -2231,7 +2240,7 @@ namespace SolroTia.PSIF.Core
 
                 //构建SQL条件
                 string wherestr = " a.DomainID=@DomainID";
-                wherestr += " and b.StockDirection='StockOut' ";
+                wherestr += string.Format(" and b.Status in ({0:D},{1:D}) and b.StockDirection='StockOut'", (int)BillStatusDefine.Payed, (int)BillStatusDefine.WaitClear);
 
                 if (WarehouseID > 0)
                     wherestr += " and b.WarehouseID=@WarehouseID";
@@ -2483,6 +2492,7 @@ namespace SolroTia.PSIF.Core
 
                 //构建SQL条件
                 string wherestr = " where a.DomainID=@DomainID";
+                wherestr += string.Format(" and b.Status in ({0:D},{1:D}) and b.StockDirection='StockOut'", (int)BillStatusDefine.Payed, (int)BillStatusDefine.WaitClear);
 
                 if (WarehouseID > 0)
                     wherestr += " and b.WarehouseID=@WarehouseID";
@@ -2561,6 +2571,7 @@ namespace SolroTia.PSIF.Core
 
                 //构建SQL条件
                 wherestr = " where a.DomainID=@DomainID ";
+                wherestr += string.Format(" and b.Status in ({0:D},{1:D}) and b.StockDirection='StockOut'", (int)BillStatusDefine.Payed, (int)BillStatusDefine.WaitClear);
 
                 if (WarehouseID > 0)
                     wherestr += " and b.WarehouseID=@WarehouseID";
@@ -2636,6 +2647,7 @@ namespace SolroTia.PSIF.Core
 
                 //构建SQL条件
                 string wherestr = " where a.DomainID=@DomainID ";
+                wherestr += string.Format(" and b.Status in ({0:D},{1:D}) and b.StockDirection='StockOut'", (int)BillStatusDefine.Payed, (int)BillStatusDefine.WaitClear);
 
                 if (WarehouseID > 0)
                     wherestr += " and b.WarehouseID=@WarehouseID";
@@ -2711,6 +2723,7 @@ namespace SolroTia.PSIF.Core
 
                 //构建SQL条件
                 string wherestr = " where a.DomainID=@DomainID ";
+                wherestr += string.Format(" and b.Status in ({0:D},{1:D}) and b.StockDirection='StockOut'", (int)BillStatusDefine.Payed, (int)BillStatusDefine.WaitClear);
 
                 if (WarehouseID > 0)
                     wherestr += " and b.WarehouseID=@WarehouseID";
@@ -2929,6 +2942,9 @@ namespace SolroTia.PSIF.Core
 
                 //构建SQL条件
                 string wherestr = " where a.DomainID=@DomainID";
+                wherestr += string.Format(" and b.Status in ({0:D},{1:D}) ", (int)BillStatusDefine.Payed, (int)BillStatusDefine.WaitClear);
+                string sales_sign = string.Format("(case when b.BillType={0:D} then -1 else 1 end)", (int)BillTypeDefine.SalesRefund);
+                string purchase_sign = string.Format("(case when b.BillType={0:D} then -1 else 1 end)", (int)BillTypeDefine.PurchaseRefund);
                 if (!string.IsNullOrEmpty(FromDate))
                     wherestr += " and b.BillDate>=@FromDate";
 
@@ -2943,12 +2959,12 @@ namespace SolroTia.PSIF.Core
                     wherestr += SolroTiaFactory.GetBranchCache().GetFilterSql(gd.Branch.BranchID, "h");
 
 
-                string sql_sales = " select b.BillDate,sum(a.Quantity) as TotalQuantity,sum(a.Amount) as TotalAmount,sum(a.Profit) as TotalProfit from SLS_BillItem a"
+                string sql_sales = " select b.BillDate,sum(a.Quantity*" + sales_sign + ") as TotalQuantity,sum(a.Amount*" + sales_sign + ") as TotalAmount,sum(a.Profit*" + sales_sign + ") as TotalProfit from SLS_BillItem a"
                     + " left join SLS_Bill b on a.DomainID=b.DomainID and a.BillID=b.BillID "
                     + " left join BSC_Branch h on b.DomainID=h.DomainID and b.BranchID=h.BranchID "
                     + wherestr + " group by b.BillDate";
 
-                string sql_purchase = " select b.BillDate,sum(a.Quantity) as TotalQuantity,sum(a.Amount) as TotalAmount from PCS_BillItem a"
+                string sql_purchase = " select b.BillDate,sum(a.Quantity*" + purchase_sign + ") as TotalQuantity,sum(a.Amount*" + purchase_sign + ") as TotalAmount from PCS_BillItem a"
                     + " left join PCS_Bill b on a.DomainID=b.DomainID and a.BillID=b.BillID "
                     + " left join BSC_Branch h on b.DomainID=h.DomainID and b.BranchID=h.BranchID "
                     + wherestr + " group by b.BillDate";
@@ -3011,6 +3027,9 @@ namespace SolroTia.PSIF.Core
 
                 //构建SQL条件
                 string wherestr = " where a.DomainID=@DomainID";
+                wherestr += string.Format(" and b.Status in ({0:D},{1:D}) ", (int)BillStatusDefine.Payed, (int)BillStatusDefine.WaitClear);
+                string sales_sign = string.Format("(case when b.BillType={0:D} then -1 else 1 end)", (int)BillTypeDefine.SalesRefund);
+                string purchase_sign = string.Format("(case when b.BillType={0:D} then -1 else 1 end)", (int)BillTypeDefine.PurchaseRefund);
                 if (!string.IsNullOrEmpty(FromDate))
                     wherestr += " and b.BillDate>=@FromDate";
 
@@ -3025,12 +3044,12 @@ namespace SolroTia.PSIF.Core
                     wherestr += SolroTiaFactory.GetBranchCache().GetFilterSql(gd.Branch.BranchID, "h");
 
 
-                string sql_sales = " select b.BillDate,sum(a.Quantity) as TotalQuantity,sum(a.Amount) as TotalAmount,sum(a.Profit) as TotalProfit from SLS_BillItem a"
+                string sql_sales = " select b.BillDate,sum(a.Quantity*" + sales_sign + ") as TotalQuantity,sum(a.Amount*" + sales_sign + ") as TotalAmount,sum(a.Profit*" + sales_sign + ") as TotalProfit from SLS_BillItem a"
                     + " left join SLS_Bill b on a.DomainID=b.DomainID and a.BillID=b.BillID "
                     + " left join BSC_Branch h on b.DomainID=h.DomainID and b.BranchID=h.BranchID "
                     + wherestr + " group by b.BillDate";
 
-                string sql_purchase = " select b.BillDate,sum(a.Quantity) as TotalQuantity,sum(a.Amount) as TotalAmount from PCS_BillItem a"
+                string sql_purchase = " select b.BillDate,sum(a.Quantity*" + purchase_sign + ") as TotalQuantity,sum(a.Amount*" + purchase_sign + ") as TotalAmount from PCS_BillItem a"
                     + " left join PCS_Bill b on a.DomainID=b.DomainID and a.BillID=b.BillID "
                     + " left join BSC_Branch h on b.DomainID=h.DomainID and b.BranchID=h.BranchID "
                     + wherestr + " group by b.BillDate";
@@ -3090,6 +3109,9 @@ namespace SolroTia.PSIF.Core
 
                 //构建SQL条件
                 string wherestr = " a.DomainID=@DomainID";
+                wherestr += string.Format(" and b.Status in ({0:D},{1:D}) ", (int)BillStatusDefine.Payed, (int)BillStatusDefine.WaitClear);
+                string sales_sign = string.Format("(case when b.BillType={0:D} then -1 else 1 end)", (int)BillTypeDefine.SalesRefund);
+                string purchase_sign = string.Format("(case when b.BillType={0:D} then -1 else 1 end)", (int)BillTypeDefine.PurchaseRefund);
                 if (!string.IsNullOrEmpty(FromDate))
                     wherestr += " and b.BillDate>=@FromDate";
 
@@ -3105,7 +3127,7 @@ namespace SolroTia.PSIF.Core
 
 
                 string sql_sales = " select c.BillMonth,sum(c.Quantity) as TotalQuantity,sum(c.Amount) as TotalAmount,sum(c.Profit) as TotalProfit"
-                    + " from (select {0:S}(b.BillDate,1,7) as BillMonth,a.Quantity,a.Amount,a.Profit"
+                    + " from (select {0:S}(b.BillDate,1,7) as BillMonth,a.Quantity*" + sales_sign + " as Quantity,a.Amount*" + sales_sign + " as Amount,a.Profit*" + sales_sign + " as Profit"
                     + "       from SLS_BillItem a"
                     + "       left join SLS_Bill b on a.DomainID=b.DomainID and a.BillID=b.BillID  "
                     + "         left join BSC_Branch h on b.DomainID=h.DomainID and b.BranchID=h.BranchID \r\n"
@@ -3115,7 +3137,7 @@ namespace SolroTia.PSIF.Core
 
 
                 string sql_purchase = " select c.BillMonth,sum(c.Quantity) as TotalQuantity,sum(c.Amount) as TotalAmount"
-                    + " from (select {0:S}(b.BillDate,1,7) as BillMonth,a.Quantity,a.Amount"
+                    + " from (select {0:S}(b.BillDate,1,7) as BillMonth,a.Quantity*" + purchase_sign + " as Quantity,a.Amount*" + purchase_sign + " as Amount"
                     + "       from PCS_BillItem a"
                     + "       left join PCS_Bill b on a.DomainID=b.DomainID and a.BillID=b.BillID"
                     + "       left join BSC_Branch h on b.DomainID=h.DomainID and b.BranchID=h.BranchID \r\n"
@@ -3179,6 +3201,9 @@ namespace SolroTia.PSIF.Core
 
                 //构建SQL条件
                 string wherestr = " a.DomainID=@DomainID";
+                wherestr += string.Format(" and b.Status in ({0:D},{1:D}) ", (int)BillStatusDefine.Payed, (int)BillStatusDefine.WaitClear);
+                string sales_sign = string.Format("(case when b.BillType={0:D} then -1 else 1 end)", (int)BillTypeDefine.SalesRefund);
+                string purchase_sign = string.Format("(case when b.BillType={0:D} then -1 else 1 end)", (int)BillTypeDefine.PurchaseRefund);
                 if (!string.IsNullOrEmpty(FromDate))
                     wherestr += " and b.BillDate>=@FromDate";
 
@@ -3194,7 +3219,7 @@ namespace SolroTia.PSIF.Core
 
 
                 string sql_sales = " select c.BillMonth,sum(c.Quantity) as TotalQuantity,sum(c.Amount) as TotalAmount,sum(c.Profit) as TotalProfit"
-                    + " from (select {0:S}(b.BillDate,1,7) as BillMonth,a.Quantity,a.Amount,a.Profit"
+                    + " from (select {0:S}(b.BillDate,1,7) as BillMonth,a.Quantity*" + sales_sign + " as Quantity,a.Amount*" + sales_sign + " as Amount,a.Profit*" + sales_sign + " as Profit"
                     + "       from SLS_BillItem a"
                     + "       left join SLS_Bill b on a.DomainID=b.DomainID and a.BillID=b.BillID  "
                     + "         left join BSC_Branch h on b.DomainID=h.DomainID and b.BranchID=h.BranchID \r\n"
@@ -3204,7 +3229,7 @@ namespace SolroTia.PSIF.Core
 
 
                 string sql_purchase = " select c.BillMonth,sum(c.Quantity) as TotalQuantity,sum(c.Amount) as TotalAmount"
-                    + " from (select {0:S}(b.BillDate,1,7) as BillMonth,a.Quantity,a.Amount"
+                    + " from (select {0:S}(b.BillDate,1,7) as BillMonth,a.Quantity*" + purchase_sign + " as Quantity,a.Amount*" + purchase_sign + " as Amount"
                     + "       from PCS_BillItem a"
                     + "       left join PCS_Bill b on a.DomainID=b.DomainID and a.BillID=b.BillID"
                     + "       left join BSC_Branch h on b.DomainID=h.DomainID and b.BranchID=h.BranchID \r\n"

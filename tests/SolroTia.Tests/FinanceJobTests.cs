@@ -355,7 +355,7 @@ namespace SolroTia.Tests
         public void ReceivableReportAndDealingsAddUpBillsAndReceipts()
         {
             CRM_Account customer = NewAccount(false);
-            // 两张相同的未收单据、一张按单收清的单据、两笔相同的预收，暂存单据不计
+            // 两张相同的未收单据、一张按单收清的单据、两笔相同的预收，暂存单据与撤销的预收不计
             NewSalesBill(customer.AccountID, 100);
             NewSalesBill(customer.AccountID, 100);
             SLS_Bill paid = NewSalesBill(customer.AccountID, 50);
@@ -363,6 +363,9 @@ namespace SolroTia.Tests
             Check(impl.SubmitReceipt(NewReceipt(customer, 50, ReceiptItems(paid, 50)), ReceiptItems(paid, 50)));
             Check(impl.SubmitReceipt(NewReceipt(customer, 40, new ArrayList()), new ArrayList()));
             Check(impl.SubmitReceipt(NewReceipt(customer, 40, new ArrayList()), new ArrayList()));
+            FNC_Receipt cancelled = NewReceipt(customer, 10, new ArrayList());
+            Check(impl.SubmitReceipt(cancelled, new ArrayList()));
+            Check(impl.CancelReceipt(CoreJobs.Int(ReceiptRow(cancelled.ReceiptNo)["ReceiptID"])));
 
             Assert.Equal(1, CoreJobs.Count(impl.QueryReceivableAccountCount(customer.AccountID, Today, Today)));
             DataRow row = CoreJobs.Row(impl.QueryReceivableAccountReport(customer.AccountID, Today, Today, 0, 0), "CustomerID", customer.AccountID);
@@ -391,6 +394,9 @@ namespace SolroTia.Tests
             Check(impl.SubmitPayment(NewPayment(provider, 50, PaymentItems(paid, 50)), PaymentItems(paid, 50)));
             Check(impl.SubmitPayment(NewPayment(provider, 40, new ArrayList()), new ArrayList()));
             Check(impl.SubmitPayment(NewPayment(provider, 40, new ArrayList()), new ArrayList()));
+            FNC_Payment cancelled = NewPayment(provider, 10, new ArrayList());
+            Check(impl.SubmitPayment(cancelled, new ArrayList()));
+            Check(impl.CancelPayment(CoreJobs.Int(PaymentRow(cancelled.PaymentNo)["PaymentID"])));
 
             Assert.Equal(1, CoreJobs.Count(impl.QueryPayableAccountCount(provider.AccountID, Today, Today)));
             DataRow row = CoreJobs.Row(impl.QueryPayableAccountReport(provider.AccountID, Today, Today, 0, 0), "ProviderID", provider.AccountID);
@@ -398,6 +404,7 @@ namespace SolroTia.Tests
             Assert.Equal(250.0, Convert.ToDouble(row["TotalBillAmount"]));
             Assert.Equal(130.0, Convert.ToDouble(row["TotalPayedAmount"]));
             Assert.Equal(120.0, Convert.ToDouble(row["TotalRemainClearAmount"]));
+            Assert.Equal(120.0, ReadAccount(provider.AccountID).AccountPayableBalance);
 
             Assert.Equal(6, CoreJobs.Count(impl.QueryProviderAccountDealingCount(provider.AccountID, Today, Today)));
             DataTable dealings = Check(impl.QueryProviderAccountDealingList(provider.AccountID, Today, Today, 0, 0)).ReturnTable;

@@ -119,6 +119,29 @@ namespace SolroTia.Tests
             return ReadSalesBill(bill.BillNo);
         }
 
+        /// <summary>作废的与审核不通过的销售出库单(报表都不计)</summary>
+        void CancelledAndDeniedSales(double quantity, double price)
+        {
+            Check(sales.CancelBill(SellOut(quantity, price).BillID));
+            SLS_Bill denied = NewSalesBill((int)BillTypeDefine.SalesBatch, quantity, price);
+            denied.Status = (int)BillStatusDefine.WaitAudit;
+            Check(sales.SaveBill(denied, SalesItems(quantity, price)));
+            Check(sales.AuditBill(ReadSalesBill(denied.BillNo).BillID, op.OperatorID, false));
+        }
+
+        /// <summary>作废的与审核不通过的采购入库单，及一张采购退货单</summary>
+        void CancelledDeniedAndRefundedPurchases(double quantity, double price)
+        {
+            Check(purchase.CancelBill(StockIn(quantity, price).BillID));
+            PCS_Bill denied = NewPurchaseBill((int)BillType.Buy, quantity, price);
+            denied.Status = (int)BillStatus.WaitAudit;
+            Check(purchase.SaveBill(denied, PurchaseItems(quantity, price)));
+            Check(purchase.AuditBill(ReadPurchaseBill(denied.BillNo).BillID, op.OperatorID, false));
+            PCS_Bill refund = NewPurchaseBill((int)BillType.Refund, quantity, price);
+            refund.Status = (int)BillStatus.Save;
+            Check(purchase.SubmitRefundBill(refund, PurchaseItems(quantity, price)));
+        }
+
         /// <summary>经服务端保存的单据取不回标识：按单号查回</summary>
         static SLS_Bill ReadSalesBill(string billNo)
         {
@@ -239,8 +262,13 @@ namespace SolroTia.Tests
             refund = ReadSalesBill(refund.BillNo);
             Assert.Equal((int)BillStatusDefine.Payed, refund.Status);
             Assert.Equal(7, Stock());
-            Assert.Equal(1, CoreJobs.Count(sales.QueryRefundCount(0, refund.BillNo, 0, customer.AccountID, 0, Today, Today, 0)));
-            CoreJobs.Row(sales.QueryRefundBillList(0, refund.BillNo, 0, 0, 0, "", "", 0, 0, 10), "BillNo", refund.BillNo);
+            Assert.Equal(1, CoreJobs.Count(sales.QueryRefundCount(0, refund.BillNo, 0, customer.AccountID, salesman.EmployeeID, Today, Today, 0)));
+            CoreJobs.Row(sales.QueryRefundBillList(0, refund.BillNo, 0, 0, salesman.EmployeeID, "", "", 0, 0, 10), "BillNo", refund.BillNo);
+            // 别的业务员名下没有这张退单
+            BSC_Employee other = new BSC_Employee { EmployeeNo = NewCode("E"), EmployeeName = NewCode("业务员") };
+            Check(SolroTiaFactory.GetSolroTiaBasicImpl().SaveEmployee(other));
+            Assert.Equal(0, CoreJobs.Count(sales.QueryRefundCount(0, refund.BillNo, 0, 0, other.EmployeeID, "", "", 0)));
+            Assert.Empty(Check(sales.QueryRefundBillList(0, refund.BillNo, 0, 0, other.EmployeeID, "", "", 0, 0, 10)).ReturnTable.Rows.Cast<DataRow>());
             Assert.Equal(1, D(CoreJobs.Row(sales.QueryRefundBillItemList(refund.BillID), "ProductID", product.ProductID)["Quantity"]));
             // 退单不在销售单查询中
             Assert.Equal(0, Check(sales.QueryBillSummary(0, refund.BillNo, "", 0, 0, 0, 0, 0, "", "", 0, 0)).GetIntValue("TotalCount"));
@@ -269,6 +297,18 @@ namespace SolroTia.Tests
             Check(purchase.CancelRefundBill(refund.BillID));
             Assert.Equal(10, Stock());
             Assert.Equal(50, Account(provider.AccountID).AccountPayableBalance);
+
+            // 超出库存的退货整单不成且不留下事务：同表上的下一次作业(再暂存同号单据，删去前一张及其明细)照常完成
+            PCS_Bill tooMany = NewPurchaseBill((int)BillType.Refund, 20, 5);
+            tooMany.Status = (int)BillStatus.Save;
+            Assert.True(purchase.SubmitRefundBill(tooMany, PurchaseItems(20, 5)).IsUnSuccess());
+            Assert.Equal(0, Check(purchase.QueryRefundBillSummary(0, tooMany.BillNo, 0, 0, 0, 0, "", "", 0)).GetIntValue("TotalCount"));
+            PCS_Bill draft = NewPurchaseBill((int)BillType.Buy, 1, 5);
+            draft.Status = (int)BillStatus.Save;
+            Check(purchase.SaveBill(draft, PurchaseItems(1, 5)));
+            Check(purchase.SaveBill(draft, PurchaseItems(1, 5)));
+            Assert.Equal(10, Stock());
+            Assert.Equal(50, Account(provider.AccountID).AccountPayableBalance);
         }
 
         [Fact]
@@ -279,21 +319,22 @@ namespace SolroTia.Tests
             SellOut(2, 10);
             SLS_Bill refund = NewSalesBill((int)BillTypeDefine.SalesRefund, 1, 10);
             Check(sales.SubmitRefundBill(refund, SalesItems(1, 10)));
+            CancelledAndDeniedSales(3, 10);
             int p = product.ProductID, w = warehouse.WarehouseID;
 
-            // 明细：两张出库单各一行
+            // 明细：两张有效出库单各一行
             LeopardReturn detail = Check(sales.QueryBillDetailSummary(0, 0, w, p, Today, Today));
             Assert.Equal(2, detail.GetIntValue("TotalCount"));
             Assert.Equal(60, detail.GetDoubleValue("TotalAmount"));
             Assert.Equal(60, Check(sales.QueryBillDetailList(0, 0, w, p, Today, Today, 0, 10)).ReturnTable.Rows.Cast<DataRow>().Sum(r => D(r["Amount"])));
             // 按商品汇总
-            Assert.Equal(6, Check(sales.QueryBillSummarySummary(0, 0, w, p, Today, Today)).GetDoubleValue("TotalQuantity"));
+            Assert.Equal(new[] { 6.0, 60.0 }, new[] { "TotalQuantity", "TotalAmount" }.Select(Check(sales.QueryBillSummarySummary(0, 0, w, p, Today, Today)).GetDoubleValue));
             Assert.Equal(60, D(CoreJobs.Row(sales.QueryBillSummaryList(0, 0, w, p, Today, Today, 0, 10), "ProductID", p)["TotalAmount"]));
             Assert.Equal(60, Check(sales.QueryProductDetailSummary(0, 0, w, p, Today, Today)).GetDoubleValue("TotalAmount"));
             Assert.Equal(2, Check(sales.QueryProductDetailReport(0, 0, w, p, Today, Today, 0, 10)).ReturnTable.Rows.Count);
-            // 商品、商品类别统计(含退货明细)：合计等于报表行
+            // 商品、商品类别统计：与明细一致，合计等于报表行
             double productTotal = Check(sales.QueryProductSummarySummary(0, 0, w, p, Today, Today)).GetDoubleValue("TotalAmount");
-            Assert.True(productTotal >= 60);
+            Assert.Equal(60, productTotal);
             Assert.Equal(productTotal, D(CoreJobs.Row(sales.QueryProductSummaryReport(0, 0, w, p, Today, Today, 0, 10), "ProductID", p)["TotalAmount"]));
             Assert.Equal(productTotal, Check(sales.QueryProductCategorySummarySummary(0, 0, w, p, Today, Today)).GetDoubleValue("TotalAmount"));
             Assert.Equal(productTotal, D(CoreJobs.Row(sales.QueryProductCategorySummaryReport(0, 0, w, p, Today, Today, 0, 10), "ProductCategoryID", category.ProductCategoryID)["TotalAmount"]));
@@ -309,6 +350,7 @@ namespace SolroTia.Tests
         {
             StockIn(10, 5);
             StockIn(4, 5);
+            CancelledDeniedAndRefundedPurchases(3, 5);
             int p = product.ProductID, w = warehouse.WarehouseID, v = provider.AccountID;
 
             LeopardReturn detail = Check(purchase.QueryBillDetailSummary(0, v, w, p, Today, Today));
@@ -323,28 +365,32 @@ namespace SolroTia.Tests
             Assert.Equal(14, D(CoreJobs.Row(purchase.QueryProductSummaryReport(0, v, w, p, Today, Today, 0, 10), "ProductID", p)["TotalQuantity"]));
             Assert.Equal(70, Check(purchase.QueryProductCategorySummarySummary(0, v, w, p, Today, Today)).GetDoubleValue("TotalAmount"));
             Assert.Equal(70, D(CoreJobs.Row(purchase.QueryProductCategorySummaryReport(0, v, w, p, Today, Today, 0, 10), "ProductCategoryID", category.ProductCategoryID)["TotalAmount"]));
+            Assert.Equal(70, D(CoreJobs.Row(purchase.GetBillReport(v, 0, Today, Today), "ProductID", p)["Amount"]));
         }
 
         [Fact]
         public void BusinessReportsCountSalesLessRefundsAndPurchases()
         {
             LeopardReturn before = Check(sales.QueryBusinessDetailReport(0, Today, Today));
-            DataRow dayBefore = DayRow();
+            DataRow dayBefore = DayRow(), monthBefore = MonthRow();
             StockIn(10, 5);
             SellOut(4, 10);
             Check(sales.SubmitRefundBill(NewSalesBill((int)BillTypeDefine.SalesRefund, 1, 10), SalesItems(1, 10)));
+            CancelledAndDeniedSales(2, 10);
+            CancelledDeniedAndRefundedPurchases(2, 5);
 
+            // 销售减退货，进货减退货，作废与审核不通过的不计
             LeopardReturn after = Check(sales.QueryBusinessDetailReport(0, Today, Today));
-            Assert.Equal(30, after.GetDoubleValue("SalesTotalAmount") - before.GetDoubleValue("SalesTotalAmount"));
-            Assert.Equal(50, after.GetDoubleValue("PurchaseTotalAmount") - before.GetDoubleValue("PurchaseTotalAmount"));
-            // 日、月统计：当日一行，采购与当月一致
+            Assert.Equal(new[] { 3.0, 30.0 }, new[] { "SalesTotalQuantity", "SalesTotalAmount" }.Select(c => after.GetDoubleValue(c) - before.GetDoubleValue(c)));
+            Assert.Equal(new[] { 8.0, 40.0 }, new[] { "PurchaseTotalQuantity", "PurchaseTotalAmount" }.Select(c => after.GetDoubleValue(c) - before.GetDoubleValue(c)));
+            // 日、月统计：当日一行，与营业明细一致
             Assert.Equal(1, Check(sales.QueryBusinessDaySummarySummary(0, Today, Today)).GetIntValue("TotalCount"));
             Assert.Equal(1, Check(sales.QueryBusinessMonthSummarySummary(0, Today, Today)).GetIntValue("TotalCount"));
-            DataRow day = DayRow();
-            DataRow month = CoreJobs.Row(sales.QueryBusinessMonthSummaryReport(0, Today, Today, 0, 10), "BusinessMonth", Today.Substring(0, 7));
-            Assert.Equal(50, D(day["PurchaseTotalAmount"]) - (dayBefore == null ? 0 : D(dayBefore["PurchaseTotalAmount"])));
-            Assert.Equal(D(day["SalesTotalAmount"]), D(month["SalesTotalAmount"]));
-            Assert.Equal(D(day["PurchaseTotalAmount"]), D(month["PurchaseTotalAmount"]));
+            string[] columns = { "SalesTotalQuantity", "SalesTotalAmount", "PurchaseTotalQuantity", "PurchaseTotalAmount" };
+            double[] expected = { 3, 30, 8, 40 };
+            DataRow day = DayRow(), month = MonthRow();
+            Assert.Equal(expected, columns.Select(c => D(day[c]) - (dayBefore == null ? 0 : D(dayBefore[c]))));
+            Assert.Equal(expected, columns.Select(c => D(month[c]) - (monthBefore == null ? 0 : D(monthBefore[c]))));
 
             LeopardReturn summary = Check(sales.QuerySalesSummary(0));
             Assert.True(summary.GetIntValue("WaitClearSalesCount") >= 1);
@@ -355,6 +401,14 @@ namespace SolroTia.Tests
         {
             foreach (DataRow row in Check(sales.QueryBusinessDaySummaryReport(0, Today, Today, 0, 10)).ReturnTable.Rows)
                 if (row["BusinessDate"].ToString() == Today) return row;
+            return null;
+        }
+
+        /// <summary>当月(只含当日)的经营月报行(没有时为空)</summary>
+        DataRow MonthRow()
+        {
+            foreach (DataRow row in Check(sales.QueryBusinessMonthSummaryReport(0, Today, Today, 0, 10)).ReturnTable.Rows)
+                if (row["BusinessMonth"].ToString() == Today.Substring(0, 7)) return row;
             return null;
         }
 
