@@ -389,10 +389,12 @@ namespace SolroTia.Tests
             return new SolroTiaLoginParameter { DomainID = LeopardFactory.GetDomainID(), LoginName = op.OperatorNo, LoginPassword = password };
         }
 
-        /// <summary>如 PSIF 客户端以 BasicImpl.Login 登录(服务端另载入域缓存：字典等)；经服务端时以返回的会话标识继续调用</summary>
-        public static LPD_Operator Login(LPD_Operator op)
+        /// <summary>如 PSIF 客户端以 BasicImpl.Login 登录(可在某终端；服务端另载入域缓存：字典等)；经服务端时以返回的会话标识继续调用</summary>
+        public static LPD_Operator Login(LPD_Operator op, string terminalCode = null)
         {
-            LeopardReturn ret = Check(PSIFFactory.GetBasicImpl().Login(LoginParameter(op, MD5Util.MD5Encrypt("123456"))));
+            SolroTiaLoginParameter parameter = LoginParameter(op, MD5Util.MD5Encrypt("123456"));
+            if (terminalCode != null) parameter.TerminalCode = terminalCode;
+            LeopardReturn ret = Check(PSIFFactory.GetBasicImpl().Login(parameter));
             if (LeopardConfigs.IsRemotingConnectMode)
                 LeopardRemotingServer.GetDefaultInstance().SessionID = ret.GetValue("SessionID").ToString();
             return op;
