@@ -325,7 +325,12 @@ namespace SolroTia.Tests
             int productID = SaveProduct(ids[2], pair, weiXinID, 0);
             string inNo = NewCode("IN"), outNo = NewCode("OUT");
 
-            Check(inventory.SubmitProductStockChange(Stock(productID, pair), Change(2, 10, inNo)));
+            //微信库存关联商品规格(其上下限用于库存预警)
+            BSC_ProductSpec spec = new BSC_ProductSpec { ProductID = productID, ProductSpecText = pair, StockLowerLimit = 20, StockUpperLimit = 100 };
+            Check(PSIFFactory.GetBasicImpl().SaveProductSpec(spec));
+            WX_ProductStock stock = Stock(productID, pair);
+            stock.ProductSpecID = spec.ProductSpecID;
+            Check(inventory.SubmitProductStockChange(stock, Change(2, 10, inNo)));
             Check(inventory.SubmitProductStockChange(Stock(productID, pair), Change((int)EnumProductStockChangeType.StockOut, 4, outNo)));
             Assert.Equal(6.0, WeiXinStock(weiXinID, pair));
 
@@ -350,9 +355,6 @@ namespace SolroTia.Tests
             Assert.Equal(0.0, Convert.ToDouble(report["StockOutQuantity"]));
             Assert.Equal(10.0, Convert.ToDouble(report["StockQuantity"]));
 
-            //微信库存的规格及其上下限没有作业写入：直接写入表
-            CoreJobs.Sql("insert into BSC_ProductSpec (DomainID,ProductID,ProductSpec,StockLowerLimit,StockUpperLimit) values (1,{0},'{1}',20,100);"
-                + "update WX_ProductStock set ProductSpecID=last_insert_id() where ProductID={0}", productID, pair);
             Assert.Equal(1, Count(inventory.QueryStockAlarmCount(0, productID)));
             DataRow alarm = Rows(inventory.QueryStockAlarmReport(0, productID, (int)EnumProductStockAlarmStatus.StockLowerAlarm, 0, 10)).Single();
             Assert.Equal(pair, alarm["ProductSpec"]);

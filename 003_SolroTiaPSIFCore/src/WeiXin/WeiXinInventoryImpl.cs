@@ -458,7 +458,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 					sqlCondition += string.Format(" and a.ChangeDate>='{0:S}'", EscapeSqlText(FromDate));
 				if (ToDate != string.Empty)
 					sqlCondition += string.Format(" and a.ChangeDate<='{0:S}'", EscapeSqlText(ToDate));
-				string commandText = "select e.ProductNo,e.ProductName,f.ProductSpec,e.ProductUnit,g.WarehouseName,c.*,d.Quantity as StockQuantity " +
+				string commandText = "select e.ProductNo,e.ProductName,f.ProductSpecText as ProductSpec,e.ProductUnit,g.WarehouseName,c.*,d.Quantity as StockQuantity " +
 					"from " +
 					" (select b.WeiXinProductStockID,b.WarehouseID,b.ProductID,b.ProductSpecID," +
 					"		    sum(case a.ChangeType when {1:D} then 0 else a.ChangeQuantity end) as StockInQuantity, " +
@@ -528,7 +528,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 				if (StockAlarmStatus > 0)
 					sqlCondition2 += string.Format(" and d.StockAlarmStatus={0:D}", StockAlarmStatus);
 				string commandText =
-					"select e.ProductNo,e.ProductName,f.ProductSpec,e.ProductUnit,d.* from " +
+					"select e.ProductNo,e.ProductName,f.ProductSpecText as ProductSpec,e.ProductUnit,d.* from " +
 				    "   (select c.*, " +
 					"        (case when c.LowerQuantity>0 then {1:D} when c.UpperQuantity>0 then {3:D} else {2:D} end) StockAlarmStatus, " +
 					"        (case when c.LowerQuantity>0 then c.LowerQuantity when c.UpperQuantity>0 then c.UpperQuantity else 0 end) StockAlarmQuantity " +
