@@ -6,7 +6,8 @@ e.g. http://127.0.0.1:8090/). Python 3 standard library only.
 Run:  python3 stubs/SmsGateway/sms_gateway.py [PORT]      (listens on 127.0.0.1:PORT, default 8090)
 
 Request: HTTP POST (GET works too) to any path; the parameters come in the query string, as
-HttpUtil.PostHttpRequest sends them (key=value&..., the values URL-encoded).
+HttpUtil.PostHttpRequest sends them (key=value&..., each value as its caller gives it;
+SendMobileMessage URL-encodes the message content).
 The parameter TransCode selects the transaction:
   AccountLogin           acc, pwd                         -> Balance, SentCount
   ChangeAccountPassword  acc, oldpwd, newpwd              ->

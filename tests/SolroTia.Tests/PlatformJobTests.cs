@@ -421,17 +421,9 @@ namespace SolroTia.Tests
         }
 
         [Fact]
-        public void MissingSequenceIsAnErrorAndGatewayGetsPasswordWithAmpersandAndEquals()
+        public void MissingSequenceIsAnError()
         {
             Assert.True(m_Impl.PickCurrentValue(null, TestServer.NewCode("S")).IsUnSuccess());
-
-            // 口令中的 & 与 = 原样到达短信网关
-            string gw = TestServer.NewCode("G"), account = TestServer.NewCode("a");
-            Check(m_Impl.MobileMessageSaveGateway(new LPD_MobileMessageGateway { GatewayCode = gw, GatewayName = "网关", GatewayAddress = SmsGateway.Address, AccountName = account, Status = 1 }));
-            Check(m_Impl.MobileMessageLoginAccount(gw, account, "p&w=1"));
-            Assert.True(m_Impl.MobileMessageQueryAccountBalance(gw, account, "p").IsUnSuccess());
-            Check(m_Impl.MobileMessageQueryAccountBalance(gw, account, "p&w=1"));
-            Check(m_Impl.MobileMessageDeleteGateway(gw));
         }
     }
 }

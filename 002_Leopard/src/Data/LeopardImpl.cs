@@ -2081,7 +2081,7 @@ namespace Leopard.Data
             }
 
             SendRequest.Status = 4;
-            string MailContent = SendRequest.MobileMessageContent;
+            string MailContent = System.Web.HttpUtility.UrlEncode(SendRequest.MobileMessageContent, Encoding.UTF8);
 
             Hashtable oBillingInfo = new Hashtable();
 

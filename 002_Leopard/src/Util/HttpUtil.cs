@@ -50,7 +50,7 @@ namespace Leopard.Util
         }
 
         /// <summary>
-        /// 提交HTTP POST请求,参数表以key=value&amp;...追加到地址的查询串(值经URL编码)
+        /// 提交HTTP POST请求,参数表以key=value&amp;...追加到地址的查询串(值按原样拼接,需要编码的由调用者编码)
         /// </summary>
         /// <param name="url">请求地址</param>
         /// <param name="parameters">查询参数表</param>
@@ -69,7 +69,7 @@ namespace Leopard.Util
                     if (query.Length > 0) query.Append('&');
                     query.Append(Convert.ToString(entry.Key));
                     query.Append('=');
-                    query.Append(Uri.EscapeDataString(Convert.ToString(entry.Value)));
+                    query.Append(Convert.ToString(entry.Value));
                 }
             }
 
