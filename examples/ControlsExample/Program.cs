@@ -16,7 +16,7 @@ namespace ControlsExample
 {
     /// <summary>
     /// Leopard WinForms控件示例。
-    /// 用法: ControlsExample.exe [buttons|form|grid|guide|formdesigner|griddesigner] [秒数]
+    /// 用法: ControlsExample.exe [buttons|form|grid|guide|report|formdesigner|griddesigner] [秒数]
     /// 不带参数时打开按钮面板，由它打开其他窗口；带秒数时窗口在该秒数后自动关闭(用于截图)。
     /// </summary>
     public static class Program
@@ -44,7 +44,7 @@ namespace ControlsExample
             Form form = CreateWindow(name);
             if (form == null)
             {
-                Console.Error.WriteLine("unknown window: " + name + " (buttons|form|grid|guide|formdesigner|griddesigner)");
+                Console.Error.WriteLine("unknown window: " + name + " (buttons|form|grid|guide|report|formdesigner|griddesigner)");
                 return 2;
             }
 
@@ -72,6 +72,7 @@ namespace ControlsExample
                 case "form": return new ExpressFeeEditorForm();
                 case "grid": return new ExpressFeeGridForm();
                 case "guide": return new ExpressFeeGuideForm();
+                case "report": return new BaseReportForm();
                 case "formdesigner":
                     {
                         FormEditorDesignerForm designer = new FormEditorDesignerForm();
@@ -157,6 +158,7 @@ namespace ControlsExample
             AddRichButton("表单", "form", 1);
             AddRichButton("网格", "grid", 2);
             AddRichButton("导航", "guide", 3);
+            AddRichButton("报表", "report", 6);
 
             LeopardButton formDesigner = new LeopardButton();
             formDesigner.Text = "表单设计器";

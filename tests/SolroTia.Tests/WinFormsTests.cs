@@ -145,6 +145,13 @@ namespace SolroTia.Tests
         }
 
         [Fact]
+        public void ReportFormReadsItsIconFromLeopard()
+        {
+            using (BaseReportForm report = new BaseReportForm())
+                Assert.Equal(16, report.Icon.Width);
+        }
+
+        [Fact]
         public void DataBindingCarriesAValueBothWays()
         {
             InvariantCulture(() =>
