@@ -368,13 +368,13 @@ namespace SolroTia.Core
                     {
                         if (LeopardConfigs.DBMS == EDBMS.MSSQL)
                         {
-                            strValue = string.Format(" and left({0:S}.FullPath,{1:D})='{2:S}'",
-                                BranchTableAlias, FullPath.Length, FullPath);
+                            strValue = string.Format(" and ({0:S}.FullPath='{2:S}' or left({0:S}.FullPath,{1:D})='{2:S}#')",
+                                BranchTableAlias, FullPath.Length + 1, FullPath);
                         }
                         else
                         {
-                            strValue = string.Format(" and substr({0:S}.FullPath,1,{1:D})='{2:S}'",
-                                BranchTableAlias, FullPath.Length, FullPath);
+                            strValue = string.Format(" and ({0:S}.FullPath='{2:S}' or substr({0:S}.FullPath,1,{1:D})='{2:S}#')",
+                                BranchTableAlias, FullPath.Length + 1, FullPath);
                         }
                     }
                 }

@@ -218,7 +218,7 @@ namespace SolroTia.Tests
             Assert.Equal(" and b.BranchID = " + child.BranchID, cache.GetFilterSql(child.BranchID, "b"));
 
             string filter = cache.GetFilterSql(parent.BranchID, "b");
-            Assert.Equal(string.Format(" and substr(b.FullPath,1,{0})='{1}'", parent.FullPath.Length, parent.FullPath), filter);
+            Assert.Equal(string.Format(" and (b.FullPath='{1}' or substr(b.FullPath,1,{0})='{1}#')", parent.FullPath.Length + 1, parent.FullPath), filter);
             object count = CoreJobs.Direct(tw => tw.ExecuteScalar("select count(*) from BSC_Branch b where b.DomainID="
                 + LeopardFactory.GetDomainID() + filter)).ReturnValue;
             Assert.Equal(2, CoreJobs.Int(count));
