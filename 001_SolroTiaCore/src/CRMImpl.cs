@@ -1442,6 +1442,7 @@ namespace SolroTia.Core
             qy.AddFilter("AssoVoucherType", AssoVoucherType);
             qy.AddFilter("AssoVoucherNo", AssoVoucherNo);
             qy.AddFilter("AssoVoucherID", AssociateID);
+            qy.AddFilter("Status", (int)ERecordStatus.Status_Normal);
             lr = qy.Query(transactionWork);
             if (lr.IsUnSuccess()) { return oLeopardReturn.ReturnError(lr, "查询会员积分变动失败"); }
             if (qy.EntityCount != 1) { return oLeopardReturn.ReturnError("查询会员积分变动无记录"); }
@@ -1477,7 +1478,7 @@ namespace SolroTia.Core
             string sql;
             LeopardReturn lr;
             LeopardReturn oLeopardReturn = new LeopardReturn();
-            sql = string.Format("select count(*) from CRM_Member where DomainID={0:D} and Birthday='{1:S}'",LeopardFactory.GetDomainID(),DateTimeUtil.GetDateString());
+            sql = string.Format("select count(*) from CRM_Member where DomainID={0:D} and Birthday like '%{1:S}'",LeopardFactory.GetDomainID(),DateTimeUtil.GetDateString().Substring(4));
             lr = DatabaseFactory.GetCurrent().ExecuteScalar(sql);
             if (lr.IsUnSuccess()) { return oLeopardReturn.ReturnError(lr, "查询会员今日过生日数量失败"); }
             oLeopardReturn.SetValue("MemberBirthdayCount", lr.ReturnValue);
