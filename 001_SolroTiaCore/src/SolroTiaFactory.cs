@@ -97,8 +97,16 @@ namespace SolroTia.Core
         /// </summary>
         private static ProductCategoryCache CreateProductCategoryCache(int DomainID)
         {
-            ProductCategoryCache productCategoryCache = new ProductCategoryCache();
-            m_ProductCategoryCacheList[DomainID] = productCategoryCache;
+            ProductCategoryCache productCategoryCache;
+            lock (m_ProductCategoryCacheList.SyncRoot)
+            {
+                productCategoryCache = m_ProductCategoryCacheList[DomainID] as ProductCategoryCache;
+                if (productCategoryCache == null)
+                {
+                    productCategoryCache = new ProductCategoryCache();
+                    m_ProductCategoryCacheList[DomainID] = productCategoryCache;
+                }
+            }
             return productCategoryCache;
         }
 
@@ -147,8 +155,16 @@ namespace SolroTia.Core
         /// </summary>
         private static ProductBrandCache CreateProductBrandCache(int DomainID)
         {
-            ProductBrandCache ProductBrandCache = new ProductBrandCache();
-            m_ProductBrandCacheList[DomainID] = ProductBrandCache;
+            ProductBrandCache ProductBrandCache;
+            lock (m_ProductBrandCacheList.SyncRoot)
+            {
+                ProductBrandCache = m_ProductBrandCacheList[DomainID] as ProductBrandCache;
+                if (ProductBrandCache == null)
+                {
+                    ProductBrandCache = new ProductBrandCache();
+                    m_ProductBrandCacheList[DomainID] = ProductBrandCache;
+                }
+            }
             return ProductBrandCache;
         }
 
@@ -197,8 +213,16 @@ namespace SolroTia.Core
         /// </summary>
         private static ProductUnitCache CreateProductUnitCache(int DomainID)
         {
-            ProductUnitCache productUnitCache = new ProductUnitCache();
-            m_ProductUnitCacheList[DomainID] = productUnitCache;
+            ProductUnitCache productUnitCache;
+            lock (m_ProductUnitCacheList.SyncRoot)
+            {
+                productUnitCache = m_ProductUnitCacheList[DomainID] as ProductUnitCache;
+                if (productUnitCache == null)
+                {
+                    productUnitCache = new ProductUnitCache();
+                    m_ProductUnitCacheList[DomainID] = productUnitCache;
+                }
+            }
             return productUnitCache;
         }
 
@@ -247,8 +271,16 @@ namespace SolroTia.Core
         /// </summary>
         private static BranchCache CreateBranchCache(int DomainID)
         {
-            BranchCache branchCache = new BranchCache();
-            m_BranchCacheList[DomainID] = branchCache;
+            BranchCache branchCache;
+            lock (m_BranchCacheList.SyncRoot)
+            {
+                branchCache = m_BranchCacheList[DomainID] as BranchCache;
+                if (branchCache == null)
+                {
+                    branchCache = new BranchCache();
+                    m_BranchCacheList[DomainID] = branchCache;
+                }
+            }
             return branchCache;
         }
 
