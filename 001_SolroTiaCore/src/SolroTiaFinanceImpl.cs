@@ -116,6 +116,7 @@ namespace SolroTia.Core
                 // 仅更新以下字段
                 OriFinanceAccount.FinanceAccountName = FinanceAccount.FinanceAccountName;
                 OriFinanceAccount.FinanceAccountCategory = FinanceAccount.FinanceAccountCategory;
+                OriFinanceAccount.SubjectNo = FinanceAccount.SubjectNo;
                 OriFinanceAccount.BankAccountID = FinanceAccount.BankAccountID;
 
                 // 更新
