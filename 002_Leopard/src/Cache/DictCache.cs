@@ -161,7 +161,7 @@ namespace Leopard.Cache
 
             foreach (LPD_DictItem DictItem in DictExt.DictItemList)
             {
-                if (DictItem.DictItemKey.Equals(dictItemKey))
+                if (dictItemKey != null && DictItem.DictItemKey == dictItemKey.ToString())
                 {
                     return DictItem;
                 }
@@ -256,6 +256,7 @@ namespace Leopard.Cache
             DictItem.DictItemValue = strDefaultValue;
             ArrayList DictItemList = (ArrayList)cbxBinder.DataSource;
             DictItemList.Insert(0, DictItem);
+            if (cbxBinder.BindingContext != null) ((CurrencyManager)cbxBinder.BindingContext[DictItemList]).Refresh();
         }
 
         public void FillListBox(ListBox cbxBinder, string dictCode)
