@@ -139,7 +139,7 @@ namespace Leopard.Cache
             set
             {
                 m_DomainType = value;
-                WriteClientConfigValue("General", "DomainType", m_DomainType.ToString());
+                WriteLeopardConfigValue("General", "DomainType", m_DomainType.ToString());
             }
         }
 
@@ -497,7 +497,7 @@ namespace Leopard.Cache
                 m_LicenseMode = ELicenseMode.Dog;
 
             //DomainType
-            string domainType = ReadLeopardConfigValue("General", "DomainType");
+            string domainType = ReadLeopardConfigValue("General", "DomainType") ?? string.Empty;
             m_DomainType = domainType.ToLower().Equals("single") ? EDomainType.Single : EDomainType.Multiple;
             LeopardLog.Info("域类型[" + DomainType.ToString() + "]");
 
@@ -725,7 +725,7 @@ namespace Leopard.Cache
                 return ret.ReturnError("客户端配置文件不存在");
 
             //DataConnectMode
-            string dataConnectMode = ReadClientConfigValue("General", "DataConnectMode");
+            string dataConnectMode = ReadClientConfigValue("General", "DataConnectMode") ?? string.Empty;
             DataConnectMode = dataConnectMode.ToLower().Equals("database") ? EDataConnectMode.Database : EDataConnectMode.Remoting;
             LeopardLog.Info("数据连接模式[" + dataConnectMode + "]");
 
@@ -735,7 +735,7 @@ namespace Leopard.Cache
 
             if (DataConnectMode == EDataConnectMode.Database)
             {
-                string dbms = ReadClientConfigValue("Database", "DBMS");
+                string dbms = ReadClientConfigValue("Database", "DBMS") ?? string.Empty;
                 LeopardLog.Info("数据库管理器[" + dbms + "]");
                 dbms = dbms.ToLower();
                 if (dbms.Equals("sqlserver"))
