@@ -297,11 +297,14 @@ namespace Leopard.Cache
             {
                 DomainID = GetDomainID();
             }
-            if (!m_SequenceCacheList.ContainsKey(DomainID))     //序列是否包含域标识
+            lock (m_SequenceCacheList.SyncRoot)
             {
-                return CreateSequenceCache(DomainID);           //创建序列缓存
+                if (!m_SequenceCacheList.ContainsKey(DomainID))     //序列是否包含域标识
+                {
+                    return CreateSequenceCache(DomainID);           //创建序列缓存
+                }
+                return m_SequenceCacheList[DomainID] as SequenceCache;  //返回序列缓存
             }
-            return m_SequenceCacheList[DomainID] as SequenceCache;  //返回序列缓存
         }
         /// <summary>
         /// 创建序列缓存
