@@ -394,12 +394,10 @@ namespace Leopard.Cache
             }
 
             vTreeItemList.Insert(0, vTreeItem);
-            if (vTreeItemList.Count == 1)
-            {
-                cbxBinder.DisplayMember = "TreeItemValue";
-                cbxBinder.ValueMember = "TreeItemKey";
-                cbxBinder.DataSource = vTreeItemList;
-            }
+            cbxBinder.DataSource = null;
+            cbxBinder.DisplayMember = "TreeItemValue";
+            cbxBinder.ValueMember = "TreeItemKey";
+            cbxBinder.DataSource = vTreeItemList;
         }
 
     }
