@@ -909,7 +909,7 @@ namespace Leopard.Data
             {
                 if (dbm.DBMS == EDBMS.SqlServer.ToString())
                 {
-                    strXecSql += string.Format("select IDENT_CURRENT('{0}') ;", m_Config.TableName);
+                    strXecSql += "select SCOPE_IDENTITY();";
                 }
                 else if (dbm.DBMS == EDBMS.SQLite.ToString())
                 {
