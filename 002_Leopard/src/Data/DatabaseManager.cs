@@ -78,10 +78,9 @@ namespace Leopard.Data
             {
                 foreach (string key in Parameters.Keys)
                 {
-                    if (Parameters[key] == null) continue;
                     DbParameter parameter = cmd.CreateParameter();
                     parameter.ParameterName = "@" + key;
-                    parameter.Value = Parameters[key];
+                    parameter.Value = Parameters[key] ?? DBNull.Value;
                     cmd.Parameters.Add(parameter);
                 }
             }
