@@ -324,7 +324,7 @@ namespace Leopard.Data
                         switch (vFieldConfig.FieldType)
                         {
                             case "int": //整型
-                                if (vFieldValue == null || (vFieldValue.GetType() != typeof(int) && vFieldValue.GetType() != typeof(Int64)))
+                                if (vFieldValue == null || (vFieldValue.GetType() != typeof(int) && vFieldValue.GetType() != typeof(Int64) && vFieldValue.GetType() != typeof(Int16) && vFieldValue.GetType() != typeof(byte) && vFieldValue.GetType() != typeof(decimal)))
                                 {
                                     vFieldValue = 0;
                                 }
@@ -334,9 +334,9 @@ namespace Leopard.Data
                                 }
                                 break;
                             case "float": //浮点型
-                                if (vFieldValue == null || (vFieldValue.GetType() != typeof(double) && vFieldValue.GetType() != typeof(float)))
+                                if (vFieldValue == null || (vFieldValue.GetType() != typeof(double) && vFieldValue.GetType() != typeof(float) && vFieldValue.GetType() != typeof(decimal)))
                                 {
-                                    vFieldValue = 0;
+                                    vFieldValue = 0d;
                                 }
                                 else
                                 {
