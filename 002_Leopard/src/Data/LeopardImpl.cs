@@ -46,7 +46,7 @@ namespace Leopard.Data
             LeopardReturn ret = new LeopardReturn();
             OperatorID = 0;
 
-            sql = string.Format("select OperatorID from LPD_Operator where OperatorNo='{0:S}' and Password='{1:S}'", EscapeSqlText(LoginName), EscapeSqlText(LoginPassword));
+            sql = string.Format("select OperatorID from LPD_Operator where DomainID={2:D} and OperatorNo='{0:S}' and Password='{1:S}'", EscapeSqlText(LoginName), EscapeSqlText(LoginPassword), LeopardFactory.GetDomainID());
             LeopardReturn r = DatabaseFactory.GetCurrent().GetReader(sql, out pReader);
             if (r.IsUnSuccess())
             {
