@@ -131,7 +131,7 @@ namespace Leopard.Data
             {
                 conn.ConnectionString = ConnectionString;
                 cmd.Connection = conn;
-                cmd.CommandText = sql.Replace("{0:S}", "ifnull");    //SQLite不支持isnull
+                cmd.CommandText = sql.Replace("isnull", "ifnull");    //SQLite不支持isnull
                 cmd.CommandType = CommandType.Text;
                 conn.Open();
 
@@ -213,7 +213,7 @@ namespace Leopard.Data
             {
                 conn.ConnectionString = ConnectionString;
                 cmd.Connection = conn;
-                cmd.CommandText = sql.Replace("{0:S}", "ifnull");    //SQLite不支持isnull
+                cmd.CommandText = sql.Replace("isnull", "ifnull");    //SQLite不支持isnull
                 cmd.CommandType = CommandType.Text;
                 conn.Open();
                 ret.RowCount = cmd.ExecuteNonQuery();
@@ -251,7 +251,7 @@ namespace Leopard.Data
             {
                 conn.ConnectionString = ConnectionString;
                 cmd.Connection = conn;
-                cmd.CommandText = sql.Replace("{0:S}", "ifnull");    //SQLite不支持isnull
+                cmd.CommandText = sql.Replace("isnull", "ifnull");    //SQLite不支持isnull
                 cmd.CommandType = CommandType.Text;
                 foreach (string key in Parameters.Keys)
                 {
@@ -293,7 +293,7 @@ namespace Leopard.Data
             {
                 conn.ConnectionString = ConnectionString;
                 cmd.Connection = conn;
-                cmd.CommandText = sql.Replace("{0:S}", "ifnull");    //SQLite不支持isnull
+                cmd.CommandText = sql.Replace("isnull", "ifnull");    //SQLite不支持isnull
                 cmd.CommandType = CommandType.Text;
                 conn.Open();
                 ret.ReturnValue = cmd.ExecuteScalar();
@@ -324,7 +324,7 @@ namespace Leopard.Data
             LeopardReturn ret = new LeopardReturn();
 
             System.Data.SQLite.SQLiteConnection conn = new SQLiteConnection(ConnectionString);
-            System.Data.SQLite.SQLiteDataAdapter adap = new SQLiteDataAdapter(sql.Replace("{0:S}", "ifnull"), conn);
+            System.Data.SQLite.SQLiteDataAdapter adap = new SQLiteDataAdapter(sql.Replace("isnull", "ifnull"), conn);
             try
             {
                 conn.Open();
@@ -376,7 +376,7 @@ namespace Leopard.Data
             {
                 conn.ConnectionString = ConnectionString;
                 cmd.Connection = conn;
-                cmd.CommandText = sql.Replace("{0:S}", "ifnull");    //SQLite不支持isnull
+                cmd.CommandText = sql.Replace("isnull", "ifnull");    //SQLite不支持isnull
                 cmd.CommandType = CommandType.Text;
                 foreach (string key in Parameters.Keys)
                 {
@@ -452,7 +452,7 @@ namespace Leopard.Data
             LeopardReturn ret = new LeopardReturn();
 
             System.Data.SQLite.SQLiteConnection conn = new SQLiteConnection(ConnectionString);
-            System.Data.SQLite.SQLiteDataAdapter adap = new SQLiteDataAdapter(sql.Replace("{0:S}", "ifnull"), conn);
+            System.Data.SQLite.SQLiteDataAdapter adap = new SQLiteDataAdapter(sql.Replace("isnull", "ifnull"), conn);
             dt = null;
 
             //加入SQL参数
