@@ -518,7 +518,7 @@ namespace Leopard.Data
 
                 string sql = string.Format("set identity_insert {0:S} on", TableName);
                 SqlCommand thisCommand = new SqlCommand(sql, thisConnection);
-                int count = thisCommand.ExecuteNonQuery();
+                int count = HasIdentityKey ? thisCommand.ExecuteNonQuery() : 0;
 
                 sql = string.Format("select * from {0:S}", TableName);
                 SqlDataAdapter thisAdapter = new SqlDataAdapter(sql, thisConnection);
@@ -539,7 +539,8 @@ namespace Leopard.Data
 
                 DataTable da = ta.GetChanges();
 
-                thisAdapter.Update(da);
+                if (da != null)
+                    thisAdapter.Update(da);
 
                 ret.SetSuccess();
             }
