@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Text.RegularExpressions;
 
 namespace Leopard.Remoting
 {
@@ -71,9 +72,13 @@ namespace Leopard.Remoting
                 RequestFields,
                 "ParameterList");
             //遍历结果集字段名
+            if (!IsValidIdentifier(TableName))
+                return (Data.LeopardReturn.ReturnNewError(string.Format("表名称[{0:S}]无效", TableName)));
             foreach (object ItemFieldObject in SelectFieldNameList)
             {
                 string NameString = (string)ItemFieldObject;
+                if (!IsValidIdentifier(NameString))
+                    return (Data.LeopardReturn.ReturnNewError(string.Format("字段名称[{0:S}]无效", NameString)));
                 if (ls_Filters.Length > 0)
                     ls_Filters += ",";
                 ls_Filters += NameString;
@@ -84,6 +89,8 @@ namespace Leopard.Remoting
             foreach (object ItemFieldObject in WhereFieldNameList)
             {
                 string NameString = (string)ItemFieldObject;
+                if (!IsValidIdentifier(NameString))
+                    return (Data.LeopardReturn.ReturnNewError(string.Format("字段名称[{0:S}]无效", NameString)));
                 if (ls_where.Length > 0)
                     ls_where += " and ";
                 ls_where += string.Format("{0:S}={1:S}{0:S}", NameString,
@@ -94,7 +101,11 @@ namespace Leopard.Remoting
                 sql += " where " + ls_where;
             //如果需要排序
             if (!string.IsNullOrEmpty(OrderByString))
+            {
+                if (!Regex.IsMatch(OrderByString, @"^\s*[\w.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w.\[\]]+(\s+(asc|desc))?)*\s*\z", RegexOptions.IgnoreCase))
+                    return (Data.LeopardReturn.ReturnNewError(string.Format("排序字段[{0:S}]无效", OrderByString)));
                 sql += " order by " + OrderByString;
+            }
             //查询数据库得到结果
             Return = Data.DatabaseFactory.GetCurrent().GetDataTable(sql, ParameterList, out dt);
             //失败返回
@@ -132,8 +143,12 @@ namespace Leopard.Remoting
                 RequestFields,
                 "ParameterList");
             //遍历含参过滤条件
+            if (!IsValidIdentifier(TableName))
+                return (Data.LeopardReturn.ReturnNewError(string.Format("表名称[{0:S}]无效", TableName)));
             foreach (string NameString in WhereFieldNameList)
             {
+                if (!IsValidIdentifier(NameString))
+                    return (Data.LeopardReturn.ReturnNewError(string.Format("字段名称[{0:S}]无效", NameString)));
                 if (WhereSQL.Length > 0)
                     WhereSQL += " and ";
                 WhereSQL += string.Format("{0:S}={1:S}{0:S}", NameString,
@@ -151,6 +166,11 @@ namespace Leopard.Remoting
             Result.ReturnValue = Return.ReturnValue;
             //返回结果
             return (Result.ReturnSuccess());
+        }
+
+        private static bool IsValidIdentifier(string Name)
+        {
+            return (Name != null && Regex.IsMatch(Name, @"^[\w.\[\]*]+\z"));
         }
     }
 }
