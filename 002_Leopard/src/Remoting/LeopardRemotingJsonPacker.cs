@@ -80,6 +80,10 @@ namespace Leopard.Remoting
                 jFields.Add(jField);
                 string fieldName = field.FieldName;
                 object fieldObject = field.FieldValue;
+                if (fieldObject == null)
+                {
+                    return lReturn.ReturnError(string.Format("字段[{0:S}]值为空", fieldName));
+                }
                 string dataTypeName = LeopardRemotingUtil.GetObjectTypeName(fieldObject.GetType());
                 jField.Add(new JProperty("FieldName"  , fieldName));
                 jField.Add(new JProperty("FieldType"  , dataTypeName));
@@ -159,6 +163,10 @@ namespace Leopard.Remoting
                 {
                     return lReturn.ReturnError("打包内存记录失败");
                 }
+            }
+            else
+            {
+                return lReturn.ReturnError(string.Format("不支持的数据类型[{0:S}]", dataTypeName));
             }
             return lReturn.ReturnSuccess();
         }
