@@ -71,7 +71,16 @@ namespace Leopard.Remoting
 
                 // 接受响应数据头
                 byte[] bReadHead = new byte[ResponseTotalLength];
-                iReadBytes = stream.Read(bReadHead, 0, ResponseTotalLength);
+                iReadBytes = 0;
+                while (iReadBytes < ResponseTotalLength)
+                {
+                    int iHeadBytes = stream.Read(bReadHead, iReadBytes, ResponseTotalLength - iReadBytes);
+                    if (iHeadBytes == 0)
+                    {
+                        break;
+                    }
+                    iReadBytes += iHeadBytes;
+                }
                 if (iReadBytes < ResponseTotalLength)
                 {
                     return Return.ReturnError("接收响应报文头失败");
