@@ -198,6 +198,10 @@ namespace Leopard.Remoting
                     return xPack.ReturnError("打包内存记录失败");
                 }
             }
+            else
+            {
+                return xPack.ReturnError(string.Format("不支持的数据类型[{0:S}]", dataType));
+            }
             return xPack.ReturnSuccess();
         }
 
@@ -917,6 +921,10 @@ namespace Leopard.Remoting
             {
                 return xUnpack.ReturnError(xReturn, "获取实体类型失败");
             }
+            if (xClsType == null || !typeof(BaseEntity).IsAssignableFrom(xClsType))
+            {
+                return xUnpack.ReturnError("获取实体类型失败");
+            }
 
             entity = (BaseEntity)Activator.CreateInstance(xClsType);
             entity.x.Init(clsName);
@@ -1005,6 +1013,10 @@ namespace Leopard.Remoting
             if (xReturn.IsUnSuccess())
             {
                 return xUnpack.ReturnError(xReturn, "获取实体类型失败");
+            }
+            if (xClsType == null || !typeof(LeopardMemoryEntity).IsAssignableFrom(xClsType))
+            {
+                return xUnpack.ReturnError("获取实体类型失败");
             }
 
             memoryEntity = (LeopardMemoryEntity)Activator.CreateInstance(xClsType);
