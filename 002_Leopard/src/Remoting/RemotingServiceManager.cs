@@ -65,7 +65,14 @@ namespace Leopard.Remoting
                 object value = LeopardRemotingField.GetFieldValue(RequestFields, parameters[i].Name);
                 if (value != null && !parameterType.IsInstanceOfType(value) && value is IConvertible)
                 {
-                    value = Convert.ChangeType(value, parameterType);
+                    try
+                    {
+                        value = Convert.ChangeType(value, parameterType);
+                    }
+                    catch (Exception e)
+                    {
+                        return LeopardReturn.ReturnNewError(string.Format("调用[{0:S}.{1:S}]参数[{2:S}]转换失败:{3:S}", ServiceName, MethodName, parameters[i].Name, e.Message));
+                    }
                 }
                 if (value == null && parameterType.IsValueType)
                 {
