@@ -50,7 +50,7 @@ namespace Leopard.Update
 
 
             //创建 生成建表语句的目标文件路径
-            FileStream fsTargetFile = new FileStream(CreateTableTargetFilePath,FileMode.OpenOrCreate);            
+            FileStream fsTargetFile = new FileStream(CreateTableTargetFilePath,FileMode.Create);            
             StreamWriter swTargetFile = new StreamWriter(fsTargetFile,Encoding.Default);
             string createTable;
             foreach (string createTableName in createTables)
@@ -95,7 +95,7 @@ namespace Leopard.Update
             DataTable selectDataTable;
 
             //创建 生成插入语句的目标文件路径
-            FileStream fsTargetFile = new FileStream(InsertSqlFilePath, FileMode.OpenOrCreate);
+            FileStream fsTargetFile = new FileStream(InsertSqlFilePath, FileMode.Create);
             StreamWriter swTargetFile = new StreamWriter(fsTargetFile, Encoding.Default);
             foreach (string selectSql in selectSqls)
             {
@@ -132,7 +132,11 @@ namespace Leopard.Update
                     foreach (DataColumn dataColumn in selectDataTable.Columns)
                     {
                         if (values != string.Empty) values += ",";
-                        if (dataColumn.DataType == typeof(string) || dataColumn.DataType == typeof(DateTime))
+                        if (dataRow.IsNull(dataColumn))
+                        {
+                            values += "NULL";
+                        }
+                        else if (dataColumn.DataType == typeof(string) || dataColumn.DataType == typeof(DateTime))
                         {
                             values += "'" + dataRow[dataColumn].ToString().Replace("'", "''") + "'";
                         }
