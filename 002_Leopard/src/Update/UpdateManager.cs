@@ -320,7 +320,16 @@ namespace Leopard.Update
                         ret.ReturnMessage = string.Format("更新文件({0:S})没有找到！", source);
                         return ret;
                     }
-                    File.Copy(source, target, true);
+                    try
+                    {
+                        File.Copy(source, target, true);
+                    }
+                    catch (IOException ex)
+                    {
+                        ret.ReturnCode = "0004";
+                        ret.ReturnMessage = string.Format("复制文件({0:S})失败：{1:S}", target, ex.Message);
+                        return ret;
+                    }
                     OnSendLog(string.Format("复制文件{0:S}到{1:S}", source, target));
                 }
             }
