@@ -55,7 +55,8 @@ namespace Leopard.Util
         /// <returns></returns>
         public static string GetReg(string Key)
         {
-            return DefaultConfiguration.AppSettings.Settings[Key].Value;
+            KeyValueConfigurationElement setting = DefaultConfiguration.AppSettings.Settings[Key];
+            return setting == null ? null : setting.Value;
         }
     }
 }
