@@ -32,7 +32,7 @@ namespace Leopard.WinForms.Base.Designer
             button.Name = this.Name;
             button.Text = this.Text;
             button.ButtonText = this.ButtonText;
-            MessageBox.Show(String.Format("{0:D}-{1:D}", button.OrderNo, OrderNo));
+            System.Diagnostics.Debug.WriteLine(String.Format("{0:D}-{1:D}", button.OrderNo, OrderNo));
             button.OrderNo = this.OrderNo;
             button.RightCode = this.RightCode;
 
