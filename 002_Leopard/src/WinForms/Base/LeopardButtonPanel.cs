@@ -258,9 +258,9 @@ namespace Leopard.WinForms.Base
                 }
             }
 
-            if( ButtonAlign == System.Windows.Forms.HorizontalAlignment.Center )
+            if( ButtonAlign != System.Windows.Forms.HorizontalAlignment.Left )
             {
-                dwLeft = ( this.Width - ( iRight - iLeft ) ) / 2;
+                dwLeft = ButtonAlign == System.Windows.Forms.HorizontalAlignment.Center ? ( this.Width - ( iRight - iLeft ) ) / 2 : this.Width - ( iRight - iLeft );
 
                 foreach( object obj in buttonOrder )
                 {
