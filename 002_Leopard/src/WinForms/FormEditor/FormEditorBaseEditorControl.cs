@@ -154,13 +154,13 @@ namespace Leopard.WinForms.FormEditor
 					FormEditorBaseDataItem formEditorDataItem = GetDataManager().AddDataItemByXmlElement(dataBindingItemElement);
 					if (formEditorDataItem == null)
 					{
-						return;
+						continue;
 					}
 
 					string dataBindingName = dataBindingItemElement.GetAttribute("DataBindingName");
 					if (dataBindingName == null || dataBindingName == string.Empty)
 					{
-						return;
+						continue;
 					}
 
 					FormEditorDataBinding formEditorDataBinding = new FormEditorDataBinding(dataBindingName, this, formEditorDataItem);
