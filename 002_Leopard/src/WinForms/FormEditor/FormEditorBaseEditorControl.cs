@@ -209,8 +209,8 @@ namespace Leopard.WinForms.FormEditor
 
         public override LeopardReturn DoLayout()
 		{
-			m_Panel.Left = OffsetLeft + Left;
-			m_Panel.Top = OffsetTop + Top;
+			m_Panel.Left = OffsetLeft + Left + MarginStyle.Left;
+			m_Panel.Top = OffsetTop + Top + MarginStyle.Top;
 			m_Panel.Width = Width;
             m_Panel.Height = (ExistAttribute("Height") || (!EditorStyle.ExistStyle("LineHeight"))) ? Height : EditorStyle.LineHeight;
 

@@ -158,7 +158,7 @@ namespace Leopard.WinForms.FormEditor
                 if (control.NewLine)
                 {
                     y = y + iLineHeight;
-                    x = 0;
+                    x = this.ClientLeft;
                     z = y;
                     iLineHeight = this.LayoutStyle.LineHeight;
                 }
@@ -170,7 +170,7 @@ namespace Leopard.WinForms.FormEditor
                     if (x + control.MarginStyle.Left + control.Width > this.ClientWidth)
                     {
                         y = y + iLineHeight;
-                        x = 0;
+                        x = this.ClientLeft;
                         z = y;
                         iLineHeight = this.LayoutStyle.LineHeight;
                     }
@@ -178,7 +178,9 @@ namespace Leopard.WinForms.FormEditor
                     Rectangle rect = new Rectangle(x, y, control.MarginStyle.Left + control.Width, control.MarginStyle.Top + control.Height);
                     foreach (FormEditorBaseControl item in WrapItems)
                     {
-                        Rectangle itemRect = new Rectangle(item.Left, item.Top, item.Width, item.Height);
+                        Rectangle itemRect = new Rectangle(item.OffsetLeft + item.Left, item.OffsetTop + item.Top,
+                            item.MarginStyle.Left + item.Width + item.MarginStyle.Right,
+                            item.MarginStyle.Top + item.Height + item.MarginStyle.Bottom);
                         if (rect.IntersectsWith(itemRect))
                         {
                             x = itemRect.Right;
@@ -218,7 +220,7 @@ namespace Leopard.WinForms.FormEditor
             ArrayList LayoutedControls = new ArrayList();
 
             int iLineTop;
-            iLineTop = 0;
+            iLineTop = this.ClientTop;
             LineHeights.Add(this.LayoutStyle.LineHeight);
 
             Rectangle rect;
@@ -265,8 +267,8 @@ namespace Leopard.WinForms.FormEditor
                     iCol++;
                 }
 
-                control.OffsetLeft = iColWidth * iCol + control.MarginStyle.Left;
-                control.OffsetTop = iLineTop + control.MarginStyle.Top;
+                control.OffsetLeft = this.ClientLeft + iColWidth * iCol;
+                control.OffsetTop = iLineTop;
 
                 int w = iColWidth * control.ColSpan - control.MarginStyle.Left - control.MarginStyle.Right;
 
