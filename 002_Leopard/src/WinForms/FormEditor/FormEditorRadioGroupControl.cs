@@ -350,6 +350,13 @@ namespace Leopard.WinForms.FormEditor
         /// <returns>文本</returns>
         public override string GetText()
         {
+            foreach (RadioButton rbt in m_Editor.Controls)
+            {
+                if (rbt.Checked)
+                {
+                    return rbt.Text;
+                }
+            }
             return m_Editor.Text;
         }
 
