@@ -59,6 +59,7 @@ namespace Leopard.WinForms.FormEditor
 			}
 			Table.RowHeights.Add(RowIndex, Height); 
 			
+			while (Table.GetCell(RowIndex, ColumnIndex) != null) ColumnIndex ++ ; 
 			ColumnCount = ColumnIndex; 
 			return true; 
 		}
