@@ -190,13 +190,13 @@ namespace Leopard.WinForms.GridView.Designer
 
 
 
-            if (IsInherit(gridViewBaseItem.GetType(), typeof(GridViewBaseContainerItem))) 
+            if (IsInherit(gridViewBaseItem.GetType(), typeof(GridViewBaseColumnItem))) 
             {
                 smiDeleteColumn.Enabled = true;
             }else if(IsInherit(gridViewBaseItem.GetType(),typeof(GridViewBaseContainerItem)))
             {
                 smiNewColumn.Enabled = true;
-                smiDeleteColumn.Enabled = true;
+                smiDeleteColumn.Enabled = currentTreeNode.Parent != null;
             }
            
         }
