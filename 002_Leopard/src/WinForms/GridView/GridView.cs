@@ -22,6 +22,7 @@ namespace Leopard.WinForms.GridView
         private Label m_SummaryLabel;
         private ArrayList m_Columns;
         private Hashtable m_Selectors;
+        private bool m_ShowSummary = false;
 
         /// <summary>
         /// 列选择器的选择事件
@@ -161,7 +162,8 @@ namespace Leopard.WinForms.GridView
                 }
             }
 
-            m_SummaryLabel.Visible = root.SelectSingleNode("Summary") != null;
+            m_ShowSummary = root.SelectSingleNode("Summary") != null;
+            m_SummaryLabel.Visible = m_ShowSummary;
             UpdateSummary();
             return ret.ReturnSuccess();
         }
@@ -206,7 +208,7 @@ namespace Leopard.WinForms.GridView
 
         private void UpdateSummary()
         {
-            if (m_SummaryLabel.Visible) m_SummaryLabel.Text = GetSummaryText();
+            if (m_ShowSummary) m_SummaryLabel.Text = GetSummaryText();
         }
 
         private GridViewBaseColumn GetColumnByDetailIndex(int DetailIndex)
