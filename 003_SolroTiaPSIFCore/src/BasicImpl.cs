@@ -1168,15 +1168,20 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
         public LeopardReturn SaveProductPicture(int EditMode,BSC_ProductPicture ProductPicture,string LocalFilePath)
         {
             LeopardReturn returnByte = new LeopardReturn();
+            LeopardReturn factoryReturn;
             if (EditMode == 1)
             {
                 //插入记录
-                ProductPicture.x.Insert();
+                factoryReturn = ProductPicture.x.Insert();
             }
             else
             {
                 //修改记录
-                ProductPicture.x.Update();
+                factoryReturn = ProductPicture.x.Update();
+            }
+            if (factoryReturn.IsUnSuccess())
+            {
+                return returnByte.ReturnError(factoryReturn, "保存商品图片失败");
             }
 
 
@@ -1186,7 +1191,11 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
                 ProductPicture.FileName = string.Format("{0:D6}{1:S}", ProductPicture.ProductPictureID, Path.GetExtension(LocalFilePath));
                 string FilePath = LeopardConfigs.ApplicationFolder + LeopardConfigs.ServerProductPictureFolder + ProductPicture.FileName;
                 File.Copy(LocalFilePath, FilePath, true);
-                ProductPicture.x.Update();
+                factoryReturn = ProductPicture.x.Update();
+                if (factoryReturn.IsUnSuccess())
+                {
+                    return returnByte.ReturnError(factoryReturn, "更新商品图片文件名失败");
+                }
             }
  
             //返回成功
@@ -2530,6 +2539,7 @@ WhereClause+" order by a.OperatorTime desc";
             //查询商品个性积分数据
              BSC_ProductPoint ProductPoint=new BSC_ProductPoint();
              ProductPoint.ProductID=ProductID;
+             ProductPoint.ProductSpecID=ProductSpecID;
              resultReturn =ProductPoint.x.Select();
              if(resultReturn.IsSuccess())
              {
