@@ -360,6 +360,11 @@ namespace SolroTia.PSIF.Core
 					return wrtn.ReturnError(rtn,"查询收款单失败");
 				}
 
+				if(Receipt.Status!=LeopardConstant.BILL_STATUS_EFFECTIVE && Receipt.Status!=LeopardConstant.BILL_STATUS_FULLEND)
+				{
+					return wrtn.ReturnError("收款单不是有效状态");
+				}
+
 				EntityQueryer eq=new EntityQueryer("FNC_ReceiptItem");
 				eq.AddFilter("ReceiptID",ReceiptID);
 				rtn=eq.Query(transactionWork);
@@ -914,6 +919,11 @@ namespace SolroTia.PSIF.Core
 				if(rtn.IsUnSuccess())
 				{
 					return wrtn.ReturnError(rtn,"查询付款单失败");
+				}
+
+				if(Payment.Status!=LeopardConstant.BILL_STATUS_EFFECTIVE && Payment.Status!=LeopardConstant.BILL_STATUS_FULLEND)
+				{
+					return wrtn.ReturnError("付款单不是有效状态");
 				}
 
 				EntityQueryer eq=new EntityQueryer("FNC_PaymentItem");
