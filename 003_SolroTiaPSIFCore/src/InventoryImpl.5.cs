@@ -290,15 +290,15 @@ namespace SolroTia.PSIF.Core
             {                
                 //设置计算价格方式
                 int validCostPriceMode = 0;
-                int stookCostPriceMode = Convert.ToInt32(dr["CostPriceMode"]);
-                int productCostPriceMode = Convert.ToInt32(dr["ProductCostPriceMode"]);
+                int stookCostPriceMode = dr.IsNull("CostPriceMode") ? 0 : Convert.ToInt32(dr["CostPriceMode"]);
+                int productCostPriceMode = dr.IsNull("ProductCostPriceMode") ? 0 : Convert.ToInt32(dr["ProductCostPriceMode"]);
                 if (stookCostPriceMode > 0) validCostPriceMode = stookCostPriceMode;
                 else if (productCostPriceMode > 0) validCostPriceMode = productCostPriceMode;
                 dr["ValidCostPriceMode"] = validCostPriceMode;
                 //设置固定成本价
                 double validFixedCostPrice = 0;
-                double stockFixedCostPrice = Convert.ToDouble(dr["FixedCostPrice"]);
-                double productFixedCostPrice = Convert.ToDouble(dr["ProductFixedCostPrice"]);
+                double stockFixedCostPrice = dr.IsNull("FixedCostPrice") ? 0 : Convert.ToDouble(dr["FixedCostPrice"]);
+                double productFixedCostPrice = dr.IsNull("ProductFixedCostPrice") ? 0 : Convert.ToDouble(dr["ProductFixedCostPrice"]);
                 if (stockFixedCostPrice > 0) validFixedCostPrice = stockFixedCostPrice;
                 else if (productFixedCostPrice > 0) validFixedCostPrice = productFixedCostPrice;
                 dr["ValidFixedCostPrice"] = validFixedCostPrice;
