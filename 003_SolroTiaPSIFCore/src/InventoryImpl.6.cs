@@ -108,7 +108,7 @@ namespace SolroTia.PSIF.Core
                 CostPriceMode = PSIFParameter.CostPriceMode;
             }
 	        if (CostPriceMode == (int)ECostPriceMode.SpecificIdentification
-                && !(
+                && (
                 (StockChange.ChangeType == (int)EProductStockChangeType.StockOut && StockChange.ProductStockDetailID == 0)
                     || (StockChange.ChangeType == (int)EProductStockChangeType.CostPriceCorrect && ProductStockChangeRequest.NewBatchNo == string.Empty)))
             {
@@ -431,7 +431,7 @@ namespace SolroTia.PSIF.Core
                 {
                     EntityQueryer ChangeDetailQueryer = new EntityQueryer("IVT_ProductStockChangeDetail");
                     ChangeDetailQueryer.AddFilter("ProductStockChangeID", StockChange.ProductStockChangeID);
-                    ret = ChangeDetailQueryer.Query();
+                    ret = ChangeDetailQueryer.Query(transactionWork);
                     if (ret.IsUnSuccess())
                     {
                         return Return.ReturnError(ret, "查询商品库存变动明细列表失败");
