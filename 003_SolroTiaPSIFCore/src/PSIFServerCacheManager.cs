@@ -164,9 +164,13 @@ namespace SolroTia.PSIF.Core
 
         public static LeopardReturn CreateDomainCache(int DomainID)
         {
-            if ( !ExistDomainCacheInfo(DomainID) )
+            DomainCacheInfo clsDomainCache = AddDomainCacheInfo(DomainID);
+            lock(clsDomainCache.Lock)
             {
-                return LoadDomainCache(DomainID);
+                if ( clsDomainCache.LastLoadDateTime == DateTime.MinValue )
+                {
+                    return LoadDomainCache(DomainID);
+                }
             }
 
             return LeopardReturn.ReturnNewSccess();
