@@ -126,6 +126,10 @@ namespace SolroTia.PSIF.Core
 			BillItem.Amount = Math.Round(BillItem.ActualPrice * BillItem.Quantity, 2);
 			BillItem.PromotionInfo = string.Empty;
 
+			r = BillItem_SubmitLimitSalesImplement(ImplementPromotionBillItem);
+			if( r.IsUnSuccess() == true )
+				return r2.ReturnError(r, "提交订单明细限购执行失败");
+
 			foreach( BSC_PromotionRuleExt PromotionRuleExt in m_PromotionRuleExts )
 			{
 				if ( PromotionRuleExt.CheckDate() == false )
@@ -256,6 +260,9 @@ namespace SolroTia.PSIF.Core
 			{
 				foreach( BSC_PromotionRuleExt PromotionRuleExt in m_PromotionRuleExts )
 				{
+					if ( PromotionRuleExt.CheckDate() == false )
+						continue;
+
 					// 执行目标必须为[订单明细]
 					if ( PromotionRuleExt.PromotionRule.ImplementTarget != (int)SCPS_PromotionImplementTarget.BillItem )
 						continue;
@@ -316,6 +323,8 @@ namespace SolroTia.PSIF.Core
 						BooleanValue = true;
 				}
 			}
+			else if ( BillItem.Quantity >= OverQuantity )
+				BooleanValue = true;
 
 			r2.ReturnValue = BooleanValue;
 			return r2.ReturnSuccess();
@@ -353,6 +362,8 @@ namespace SolroTia.PSIF.Core
 						BooleanValue = true;
 				}
 			}
+			else if ( BillItem.Amount >= OverAmount )
+				BooleanValue = true;
 
 			r2.ReturnValue = BooleanValue;
 			return r2.ReturnSuccess();
