@@ -472,7 +472,7 @@ namespace SolroTia.PSIF.Core
             if (BillID != 0) Filter += " and a.BillID=@BillID";
             if (!string.IsNullOrEmpty(BillNo)) Filter += " and a.BillNo like @BillNo";
             if (WarehouseID != 0) Filter += " and a.WarehouseID=@WarehouseID";
-            if (ProviderID != 0) Filter += " and a.ProviderID=@ProviderID";
+            if (ProviderID != 0) Filter += " and a.AccountID=@ProviderID";
             if (BuyerID != 0) Filter += " and a.BuyerID=@BuyerID";
             if (!string.IsNullOrEmpty(FromDate)) Filter += " and a.BillDate>=@FromDate";
             if (!string.IsNullOrEmpty(ToDate)) Filter += " and a.BillDate<=@ToDate";
@@ -1603,6 +1603,12 @@ namespace SolroTia.PSIF.Core
                 return Return2.ReturnError(Return, "采购入库单管理失败");
             }
 
+            //如果采购退单状态不是已提交或已付款，则返回
+            if (Bill.Status != (int)BillStatus.Submit && Bill.Status != (int)BillStatus.Pay)
+            {
+                return Return2.ReturnError("该采购退单状态不能撤销");
+            }
+
             //////////////////////////////////////////////////////////////////////////
             //查询采购退单明细
             BillItemQueryer = new EntityQueryer("PCS_BillItem");
@@ -2486,7 +2492,7 @@ namespace SolroTia.PSIF.Core
             Sql = "select d.*,e.ProductCategoryName from " +
                 "  (select d.ProductCategoryID,sum(a.Quantity) as TotalQuantity,sum(a.Amount) as TotalAmount from PCS_BillItem a " +
                 "   left join PCS_Bill b on a.DomainID=b.DomainID and a.BillID=b.BillID " +
-                "   left join BSC_Product d on a.DomainID=b.DomainID and a.ProductID=d.ProductID " +
+                "   left join BSC_Product d on a.DomainID=d.DomainID and a.ProductID=d.ProductID " +
                 "   left join BSC_Branch h on b.DomainID=h.DomainID and b.BranchID=h.BranchID " +
                 "   where " + Filter + "  group by d.ProductCategoryID) d" +
                 " left join BSC_ProductCategory e on e.DomainID=@DomainID and e.ProductCategoryID=d.ProductCategoryID" +
