@@ -1775,6 +1775,14 @@ namespace SolroTia.PSIF.Core
 
                     bi.Profit = System.Math.Round(bi.Amount - bi.CostAmount, 2);
                     bi.ProfitRate = bi.Amount > 0 ? System.Math.Round(bi.Profit / bi.Amount, 4) : 0;
+
+                    lr = bi.x.UpdateByIdentity(tw);
+                    if (lr.IsUnSuccess())
+                    {
+                        tw.Rollback();
+                        return ret.ReturnError(lr, "更新单据明细利润失败");
+                    }
+
                     Bill.TotalCostAmount += bi.CostAmount;
                 }
 
@@ -1871,6 +1879,11 @@ namespace SolroTia.PSIF.Core
                 if (lr.IsUnSuccess())
                 {
                     return ret.ReturnError(lr, "查询销售退单失败");
+                }
+
+                if (bill.Status != (int)BillStatusDefine.Payed)
+                {
+                    return ret.ReturnError("该销售退单状态不能撤销");
                 }
 
                 EntityQueryer eqBillItem = new EntityQueryer("SLS_BillItem");
