@@ -100,7 +100,9 @@ namespace SolroTia.PSIF.Core.WeiXin
                 return objRemotingRequest.Call();
             }
 
-            string strSQL = "select count(*) from WX_Product a where 1=1";
+            string strSQL = "select count(*) from WX_Product a "
+                + " left join WX_ProductCategory b on a.WeiXinProductCategoryID=b.WeiXinProductCategoryID "
+                + " where 1=1";
             if (ProductNo != string.Empty)
                 strSQL += string.Format(" and a.WeiXinProductNo like '%{0:S}%'", EscapeSqlValue(ProductNo));
             if (ProductName != string.Empty)
@@ -109,8 +111,28 @@ namespace SolroTia.PSIF.Core.WeiXin
                 strSQL += string.Format(" and a.WordKey like '%{0:S}%'", EscapeSqlValue(WordKey));
             if (BarCode != string.Empty)
                 strSQL += string.Format(" and a.BarCode = '{0:S}'", EscapeSqlValue(BarCode));
-            if (ProductCategoryID != string.Empty)
-                strSQL += string.Format(" and a.WeiXinProductCategoryID = '{0:S}'", EscapeSqlValue(ProductCategoryID));
+            if (string.IsNullOrEmpty(ProductCategoryID) == false)
+            {
+                if (WeiXinFactory.GetWeiXinProductCategoryCache().IsProductCategoryLeaf(ProductCategoryID))
+                {
+                    strSQL += string.Format(" and a.WeiXinProductCategoryID = '{0:S}'", EscapeSqlValue(ProductCategoryID));
+                }
+                else
+                {
+                    string strPath = WeiXinFactory.GetWeiXinProductCategoryCache().GetProductCategoryFullPath(ProductCategoryID);
+                    if (strPath.Length > 0)
+                    {
+                        if (LeopardConfigs.DBMS == EDBMS.MySql)
+                        {
+                            strSQL += string.Format(" and left(b.FullPath,{0:D})='{1:S}'", strPath.Length, strPath);
+                        }
+                        else
+                        {
+                            strSQL += string.Format(" and substr(b.FullPath,1,{0:D})='{1:S}'", strPath.Length, strPath);
+                        }
+                    }
+                }
+            }
             if (CommonFlag > 0)
                 strSQL += string.Format(" and a.CommonFlag = {0:D}", CommonFlag);
 
@@ -1205,6 +1227,8 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strWhere = "1=1 ";
             if (ExpressTemplateID > 0)
                 strWhere += string.Format(" and a.ExpressTemplateID = {0:D}", ExpressTemplateID);
+            if (WeiXinExpressTemplateID > 0)
+                strWhere += string.Format(" and b.WeiXinExpressTemplateID = {0:D}", WeiXinExpressTemplateID);
              if (string.IsNullOrEmpty(ExpressType) ==false)
                 strWhere += string.Format(" and a.ExpressType = '{0:S}'", EscapeSqlValue(ExpressType));
             if (TopFeeType > 0)
