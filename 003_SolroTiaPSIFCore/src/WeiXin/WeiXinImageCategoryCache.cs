@@ -45,9 +45,17 @@ namespace SolroTia.PSIF.Core.WeiXin
                 return theLR.ReturnError(theLR1, "查询图片类型记录失败");
             }
 
+            // 先全部放入缓存，再建立父子关系
             foreach(WX_ImageCategory theImageCategory in clsEQ.EntityList)
             {
                 clsImageCategoryEx = new WX_ImageCategoryEx();
+                clsImageCategoryEx.ImageCategory = theImageCategory;
+                m_ImageCategoryExes[theImageCategory.WeiXinImageCategoryID] = clsImageCategoryEx;
+            }
+
+            foreach(WX_ImageCategory theImageCategory in clsEQ.EntityList)
+            {
+                clsImageCategoryEx = GetImageCategoryEx(theImageCategory.WeiXinImageCategoryID);
                 clsImageCategoryEx.ImageCategory = theImageCategory;      
 
                 // 查找父类型对象
@@ -329,6 +337,14 @@ namespace SolroTia.PSIF.Core.WeiXin
                 }
 
                 m_ImageCategoryExes.Add(clsImageCategoryEx.ImageCategory.WeiXinImageCategoryID, clsImageCategoryEx);
+
+                // 取得ID后重新计算全路径
+                ImageCategory.FullPath = GetImageCategoryFullPath(ImageCategory.WeiXinImageCategoryID);
+                theLR1 = WeiXinFactory.GetWeiXinBasicImpl().SaveImageCategory(ImageCategory);
+                if ( theLR1.IsUnSuccess() )
+                {
+                    return theLR.ReturnError(theLR1, "更新图片类型全路径失败");
+                }
             }
             else
             {
