@@ -367,6 +367,8 @@ namespace SolroTia.PSIF.Core.WeiXin
 			}
 			foreach (WX_ProductStockChange staffProductStockChange in entityQueryer.EntityList)
 			{
+				if (staffProductStockChange.Status == (int)EnumProductStockChangeStatus.Cancelled)
+					continue;
 				WX_ProductStock ProductStockEnt = new WX_ProductStock();
 				ProductStockEnt.WeiXinProductStockID = staffProductStockChange.WeiXinProductStockID;
 				dbRet = ProductStockEnt.x.SelectByIdentity(transactionWork);
