@@ -175,7 +175,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 return lrTemp.ReturnError(lr, "获取商品主图片对象失败");
             }
             JArray listImageUrl = new JArray();
-            string[] arrayImg = Product.ImageList.Split(new Char[] { ',' });
+            string[] arrayImg = Product.ImageList.Split(new Char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string strImageID in arrayImg)
             {
                 int iImageID = 0;
