@@ -34,9 +34,12 @@ namespace SolroTia.PSIF.Core.WeiXin
         /// <param name="Observer">观察</param>
         public void AddObserver(BaseLeopardForm Observer)
         {
-            if(m_ObserverList.Contains(Observer) == false)
+            lock (m_ObserverList)
             {
-                m_ObserverList.Add(Observer);
+                if(m_ObserverList.Contains(Observer) == false)
+                {
+                    m_ObserverList.Add(Observer);
+                }
             }
         }
 
@@ -46,9 +49,12 @@ namespace SolroTia.PSIF.Core.WeiXin
         /// <param name="Observer">观察</param>
         public void RemoveObserver(BaseLeopardForm Observer)
         {
-            if (m_ObserverList.Contains(Observer))
+            lock (m_ObserverList)
             {
-                m_ObserverList.Remove(Observer);
+                if (m_ObserverList.Contains(Observer))
+                {
+                    m_ObserverList.Remove(Observer);
+                }
             }
         }
 
@@ -230,7 +236,12 @@ namespace SolroTia.PSIF.Core.WeiXin
             UIParamter["MsgType"] = MsgType;
             UIParamter["Content"] = Content;
             UIParamter["MsgId"] = MsgId;
-            foreach (BaseLeopardForm Observer in m_ObserverList)
+            object[] observers;
+            lock (m_ObserverList)
+            {
+                observers = m_ObserverList.ToArray();
+            }
+            foreach (BaseLeopardForm Observer in observers)
             {
                 Observer.InvokeSendThreadMessage(0, UIParamter);
             }
