@@ -330,7 +330,27 @@ namespace SolroTia.PSIF.Core.WeiXin
 				WX_ProductCategoryEx WX_ProductCategoryEx = GetProductCategoryEx(ProductCategory.WeiXinProductCategoryID);
 				if (WX_ProductCategoryEx != null)
 				{
+					WX_ProductCategoryEx OldParentWX_ProductCategoryEx = null;
+					foreach (WX_ProductCategoryEx ParentWX_ProductCategoryEx in m_ProductCategoryExes.Values)
+					{
+						if (ParentWX_ProductCategoryEx.Children.Contains(WX_ProductCategoryEx))
+						{
+							OldParentWX_ProductCategoryEx = ParentWX_ProductCategoryEx;
+						}
+					}
 					WX_ProductCategoryEx.ProductCategory.x.CopyFrom(ProductCategory);
+					WX_ProductCategoryEx NewParentWX_ProductCategoryEx = GetProductCategoryEx(WX_ProductCategoryEx.ProductCategory.ParentID);
+					if (OldParentWX_ProductCategoryEx != NewParentWX_ProductCategoryEx)
+					{
+						if (OldParentWX_ProductCategoryEx != null)
+						{
+							OldParentWX_ProductCategoryEx.Children.Remove(WX_ProductCategoryEx);
+						}
+						if (NewParentWX_ProductCategoryEx != null)
+						{
+							NewParentWX_ProductCategoryEx.Children.Add(WX_ProductCategoryEx);
+						}
+					}
 				}
 			}
 
