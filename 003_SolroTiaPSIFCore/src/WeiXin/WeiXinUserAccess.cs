@@ -177,6 +177,10 @@ namespace SolroTia.PSIF.Core.WeiXin
                 return oActReturn.ReturnError("返回报文字段[openid]不存在");
             }
             User.WeiXinUserID = jsonProperty.Value.ToString();
+            if (User.Subscribe == 0)
+            {
+                return oActReturn.ReturnSuccess();
+            }
 
             jsonProperty = jsonRoot.Property("nickname");
             if (jsonProperty == null)
@@ -692,12 +696,12 @@ namespace SolroTia.PSIF.Core.WeiXin
             if (MsgType == EWeiXinMsgType.text.ToString())
             {
                 //格式：Con属性:内容
-                string[] arr1 = MsgContent.Split(';');
+                string[] arr1 = MsgContent.Split(new char[] { ';' }, 1);
                 if (arr1.Length != 1)
                 {
                     return oActReturn.ReturnError("消息内容格式不正确");
                 }
-                string[] arr2 = arr1[0].Split(':');
+                string[] arr2 = arr1[0].Split(new char[] { ':' }, 2);
                 if (arr2.Length != 2)
                 {
                     return oActReturn.ReturnError("消息内容格式不正确");
