@@ -291,9 +291,9 @@ namespace SolroTia.Core
                     if (FullPath.Length > 0)
                     {
                         if (LeopardConfigs.DBMS == EDBMS.SQLSERVER)
-                            FilterSql = string.Format(" and left({0:S}.FullPath,{1:D})='{2:S}'", ProductCategoryTableAlias,FullPath.Length,FullPath);
+                            FilterSql = string.Format(" and ({0:S}.FullPath='{2:S}' or left({0:S}.FullPath,{1:D})='{2:S}#')", ProductCategoryTableAlias, FullPath.Length + 1, FullPath);
                         else
-                            FilterSql = string.Format(" and substr({0:S}.FullPath,1,{1:D})='{2:S}'", ProductCategoryTableAlias, FullPath.Length, FullPath);                                                                       
+                            FilterSql = string.Format(" and ({0:S}.FullPath='{2:S}' or substr({0:S}.FullPath,1,{1:D})='{2:S}#')", ProductCategoryTableAlias, FullPath.Length + 1, FullPath);                                                                       
                     }
                 }
             }

@@ -542,7 +542,7 @@ namespace SolroTia.Tests
             Assert.Equal(brand.ProductBrandID, cache.GetProductCategoryEx(child.ProductCategoryID).AssoProductBrandList.Cast<BSC_ProductBrandExt>().Single().ProductBrand.ProductBrandID);
             Assert.Equal(" and p.ProductCategoryID = " + child.ProductCategoryID, cache.GetFilterSql(child.ProductCategoryID, "p"));
             string path = "#" + top.ProductCategoryID;
-            Assert.Equal(string.Format(" and substr(p.FullPath,1,{0})='{1}'", path.Length, path), cache.GetFilterSql(top.ProductCategoryID, "p"));
+            Assert.Equal(string.Format(" and (p.FullPath='{1}' or substr(p.FullPath,1,{0})='{1}#')", path.Length + 1, path), cache.GetFilterSql(top.ProductCategoryID, "p"));
         }
     }
 }

@@ -70,11 +70,11 @@ namespace SolroTia.PSIF.Core.WeiXin
                     {
                         if (LeopardConfigs.DBMS == EDBMS.MySql)
                         {
-                            strSQL += string.Format(" and left(b.FullPath,{0:D})='{1:S}'",strPath.Length,strPath);
+                            strSQL += string.Format(" and (b.FullPath='{1:S}' or left(b.FullPath,{0:D})='{1:S}#')",strPath.Length + 1,strPath);
                         }
                         else
                         {
-                            strSQL += string.Format(" and substr(b.FullPath,1,{0:D})='{1:S}'", strPath.Length, strPath);
+                            strSQL += string.Format(" and (b.FullPath='{1:S}' or substr(b.FullPath,1,{0:D})='{1:S}#')", strPath.Length + 1, strPath);
                         }
                       
                     }
@@ -124,11 +124,11 @@ namespace SolroTia.PSIF.Core.WeiXin
                     {
                         if (LeopardConfigs.DBMS == EDBMS.MySql)
                         {
-                            strSQL += string.Format(" and left(b.FullPath,{0:D})='{1:S}'", strPath.Length, strPath);
+                            strSQL += string.Format(" and (b.FullPath='{1:S}' or left(b.FullPath,{0:D})='{1:S}#')", strPath.Length + 1, strPath);
                         }
                         else
                         {
-                            strSQL += string.Format(" and substr(b.FullPath,1,{0:D})='{1:S}'", strPath.Length, strPath);
+                            strSQL += string.Format(" and (b.FullPath='{1:S}' or substr(b.FullPath,1,{0:D})='{1:S}#')", strPath.Length + 1, strPath);
                         }
                     }
                 }
@@ -949,11 +949,11 @@ namespace SolroTia.PSIF.Core.WeiXin
                     {
                         if (LeopardConfigs.DBMS == EDBMS.MySql)
                         {
-                            strSQL += string.Format(" and left(b.FullPath,{0:D})='{1:S}'", strPath.Length, strPath);
+                            strSQL += string.Format(" and (b.FullPath='{1:S}' or left(b.FullPath,{0:D})='{1:S}#')", strPath.Length + 1, strPath);
                         }
                         else
                         {
-                            strSQL += string.Format(" and substr(b.FullPath,1,{0:D})='{1:S}'", strPath.Length, strPath);
+                            strSQL += string.Format(" and (b.FullPath='{1:S}' or substr(b.FullPath,1,{0:D})='{1:S}#')", strPath.Length + 1, strPath);
                         }
 
                     }
@@ -995,11 +995,11 @@ namespace SolroTia.PSIF.Core.WeiXin
                     {
                         if (LeopardConfigs.DBMS == EDBMS.MySql)
                         {
-                            strSQL += string.Format(" and left(b.FullPath,{0:D})='{1:S}'", strPath.Length, strPath);
+                            strSQL += string.Format(" and (b.FullPath='{1:S}' or left(b.FullPath,{0:D})='{1:S}#')", strPath.Length + 1, strPath);
                         }
                         else
                         {
-                            strSQL += string.Format(" and substr(b.FullPath,1,{0:D})='{1:S}'", strPath.Length, strPath);
+                            strSQL += string.Format(" and (b.FullPath='{1:S}' or substr(b.FullPath,1,{0:D})='{1:S}#')", strPath.Length + 1, strPath);
                         }
 
                     }
