@@ -174,11 +174,14 @@ namespace SolroTia.PSIF.Core
                 DomainID = LeopardFactory.GetDomainID();
             }
 
-            if (m_PriceCacheList.ContainsKey(DomainID))
+            lock (m_PriceCacheList.SyncRoot)
             {
-                return m_PriceCacheList[DomainID] as PriceCache;
+                if (m_PriceCacheList.ContainsKey(DomainID))
+                {
+                    return m_PriceCacheList[DomainID] as PriceCache;
+                }
+                return CreatePriceCache(DomainID);
             }
-            return CreatePriceCache(DomainID);
         }
 
         private static PriceCache CreatePriceCache(int DomainID)
@@ -240,11 +243,14 @@ namespace SolroTia.PSIF.Core
                 DomainID = LeopardFactory.GetDomainID();
             }
 
-            if (m_ProductSkuConfigCacheList.ContainsKey(DomainID))
+            lock (m_ProductSkuConfigCacheList.SyncRoot)
             {
-                return m_ProductSkuConfigCacheList[DomainID] as ProductSkuConfigCache;
+                if (m_ProductSkuConfigCacheList.ContainsKey(DomainID))
+                {
+                    return m_ProductSkuConfigCacheList[DomainID] as ProductSkuConfigCache;
+                }
+                return CreateProductSkuConfigCache(DomainID);
             }
-            return CreateProductSkuConfigCache(DomainID);
         }
 
         private static ProductSkuConfigCache CreateProductSkuConfigCache(int DomainID)
@@ -280,11 +286,14 @@ namespace SolroTia.PSIF.Core
                 DomainID = LeopardFactory.GetDomainID();
             }
 
-            if (m_ProductScopeCacheList.ContainsKey(DomainID))
+            lock (m_ProductScopeCacheList.SyncRoot)
             {
-                return m_ProductScopeCacheList[DomainID] as ProductScopeCache;
+                if (m_ProductScopeCacheList.ContainsKey(DomainID))
+                {
+                    return m_ProductScopeCacheList[DomainID] as ProductScopeCache;
+                }
+                return CreateProductScopeCache(DomainID);
             }
-            return CreateProductScopeCache(DomainID);
         }
 
         private static ProductScopeCache CreateProductScopeCache(int DomainID)

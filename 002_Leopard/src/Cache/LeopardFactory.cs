@@ -111,11 +111,14 @@ namespace Leopard.Cache
             {
                 DomainID = GetDomainID();
             }
-            if (!m_ParameterCacheList.ContainsKey(DomainID))   //如果不包含域标识
+            lock (m_ParameterCacheList.SyncRoot)
             {
-                return CreateParameterCache(DomainID);       //创建参数定义列表
+                if (!m_ParameterCacheList.ContainsKey(DomainID))   //如果不包含域标识
+                {
+                    return CreateParameterCache(DomainID);       //创建参数定义列表
+                }
+                return m_ParameterCacheList[DomainID] as ParameterCache;         //返回参数定义列表
             }
-            return m_ParameterCacheList[DomainID] as ParameterCache;         //返回参数定义列表
         }
         /// <summary>
         /// 创建参数定义列表
@@ -157,11 +160,14 @@ namespace Leopard.Cache
             {
                 DomainID = GetDomainID();
             }
-            if (!m_DictCacheList.ContainsKey(DomainID))   //如果不包含域标识
+            lock (m_DictCacheList.SyncRoot)
             {
-                return CreateDictCache(DomainID);       //创建数据字典缓存
+                if (!m_DictCacheList.ContainsKey(DomainID))   //如果不包含域标识
+                {
+                    return CreateDictCache(DomainID);       //创建数据字典缓存
+                }
+                return m_DictCacheList[DomainID] as DictCache;          //返回数据字典缓存
             }
-            return m_DictCacheList[DomainID] as DictCache;          //返回数据字典缓存
         }
         /// <summary>
         /// 创建数据字典缓存
@@ -204,11 +210,14 @@ namespace Leopard.Cache
             {
                 DomainID = GetDomainID();
             }
-            if (!m_TreeCacheList.ContainsKey(DomainID))     //树是否包含域标识
+            lock (m_TreeCacheList.SyncRoot)
             {
-                return CreateTreeCache(DomainID);           //创建树型选择菜单
+                if (!m_TreeCacheList.ContainsKey(DomainID))     //树是否包含域标识
+                {
+                    return CreateTreeCache(DomainID);           //创建树型选择菜单
+                }
+                return m_TreeCacheList[DomainID] as TreeCache;  //返回树型选择菜单
             }
-            return m_TreeCacheList[DomainID] as TreeCache;  //返回树型选择菜单
         }
         /// <summary>
         /// 创建树型选择菜单缓存
@@ -251,11 +260,14 @@ namespace Leopard.Cache
             {
                 DomainID = GetDomainID();
             }
-            if (!m_RoleRightCacheList.ContainsKey(DomainID))    //如果角色数据权限不包含域标识
+            lock (m_RoleRightCacheList.SyncRoot)
             {
-                return CreateRoleRightCache(DomainID);          //创建角色数据权限缓存
+                if (!m_RoleRightCacheList.ContainsKey(DomainID))    //如果角色数据权限不包含域标识
+                {
+                    return CreateRoleRightCache(DomainID);          //创建角色数据权限缓存
+                }
+                return m_RoleRightCacheList[DomainID] as RoleRightCache;          //返回角色数据权限缓存
             }
-            return m_RoleRightCacheList[DomainID] as RoleRightCache;          //返回角色数据权限缓存
         }
         /// <summary>
         /// 创建角色数据权限缓存
@@ -346,11 +358,14 @@ namespace Leopard.Cache
             {
                 DomainID = GetDomainID();
             }
-            if (!m_VoucherNumberCacheList.ContainsKey(DomainID))     //凭证编号是否包含域标识
+            lock (m_VoucherNumberCacheList.SyncRoot)
             {
-                return CreateVoucherNumberCache(DomainID);           //创建凭证编号缓存
+                if (!m_VoucherNumberCacheList.ContainsKey(DomainID))     //凭证编号是否包含域标识
+                {
+                    return CreateVoucherNumberCache(DomainID);           //创建凭证编号缓存
+                }
+                return m_VoucherNumberCacheList[DomainID] as VoucherNumberCache;  //返回凭证编号缓存
             }
-            return m_VoucherNumberCacheList[DomainID] as VoucherNumberCache;  //返回凭证编号缓存
         }
         /// <summary>
         /// 创建凭证编号缓存
