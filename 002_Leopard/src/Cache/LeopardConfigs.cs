@@ -744,7 +744,7 @@ namespace Leopard.Cache
                     DBMS = EDBMS.SqlServer;
 
                     //SqlServerAuthorizationMode
-                    string authorizationMode = ReadClientConfigValue("SqlServer", "AuthorizationMode");
+                    string authorizationMode = ReadClientConfigValue("SqlServer", "AuthorizationMode") ?? string.Empty;
                     if (authorizationMode.ToLower().Equals("windows"))
                     {
                         SqlServerAuthorizationMode = ESqlServerAuthorizationMode.Windows;
@@ -802,7 +802,7 @@ namespace Leopard.Cache
             else
             {
                 //RemotingProtocol
-                string protocol = ReadClientConfigValue("Remoting", "Protocol");
+                string protocol = ReadClientConfigValue("Remoting", "Protocol") ?? string.Empty;
                 if (protocol.ToLower().Equals("http"))
                 {
                     RemotingProtocol = ERemotingProtocol.Http;
@@ -824,7 +824,7 @@ namespace Leopard.Cache
                 ConvertUtil.SafeToInt32(strRemotingTcpServerPort, out RemotingTcpServerPort, 6000);
                 LeopardLog.Info("远程TCP端口[" + strRemotingTcpServerPort + "]");
                 //RemotingFormatType
-                string formatType = ReadClientConfigValue("Remoting", "FormatType");
+                string formatType = ReadClientConfigValue("Remoting", "FormatType") ?? string.Empty;
                 if (formatType.ToLower().Equals("xml"))
                 {
                     RemotingFormatType = Remoting.ELeopardRemotingCallFormatType.Xml;
