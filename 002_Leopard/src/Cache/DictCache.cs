@@ -282,6 +282,7 @@ namespace Leopard.Cache
             DictItem.DictItemValue = strDefaultValue;
             ArrayList DictItemList = (ArrayList)cbxBinder.DataSource;
             DictItemList.Insert(0, DictItem);
+            if (cbxBinder.BindingContext != null) ((CurrencyManager)cbxBinder.BindingContext[DictItemList]).Refresh();
         }
     }
 }
