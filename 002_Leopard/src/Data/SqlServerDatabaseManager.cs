@@ -144,10 +144,7 @@ namespace Leopard.Data
                 thisCommand.CommandType = CommandType.Text;
                 foreach (string key in Parameters.Keys)
                 {
-                    if (Parameters[key] == null)
-                        continue;
-
-                    thisCommand.Parameters.Add(new SqlParameter("@" + key, Parameters[key]));
+                    thisCommand.Parameters.Add(new SqlParameter("@" + key, Parameters[key] ?? DBNull.Value));
                 }
 
                 //Open the Connection and execute the Command.
@@ -229,10 +226,7 @@ namespace Leopard.Data
 
                 foreach (string key in Parameters.Keys)
                 {
-                    if (Parameters[key] == null)
-                        continue;
-
-                    thisCommand.Parameters.Add(new SqlParameter("@" + key, Parameters[key]));
+                    thisCommand.Parameters.Add(new SqlParameter("@" + key, Parameters[key] ?? DBNull.Value));
                 }
 
                 //Open the Connection and execute the Command.
@@ -311,10 +305,7 @@ namespace Leopard.Data
 
                 foreach (string key in Parameters.Keys)
                 {
-                    if (Parameters[key] == null)
-                        continue;
-
-                    thisCommand.Parameters.Add(new SqlParameter("@" + key, Parameters[key]));
+                    thisCommand.Parameters.Add(new SqlParameter("@" + key, Parameters[key] ?? DBNull.Value));
                 }
 
                 //Open the Connection and execute the Command.
@@ -397,10 +388,7 @@ namespace Leopard.Data
             {
                 foreach (string key in Parameters.Keys)
                 {
-                    if (Parameters[key] == null)
-                        continue;
-
-                    thisAdapter.SelectCommand.Parameters.Add(new SqlParameter("@" + key, Parameters[key]));
+                    thisAdapter.SelectCommand.Parameters.Add(new SqlParameter("@" + key, Parameters[key] ?? DBNull.Value));
                 }
             }
 
@@ -469,10 +457,7 @@ namespace Leopard.Data
             {
                 foreach (string key in Parameters.Keys)
                 {
-                    if (Parameters[key] == null)
-                        continue;
-
-                    thisAdapter.SelectCommand.Parameters.Add(new SqlParameter("@" + key, Parameters[key]));
+                    thisAdapter.SelectCommand.Parameters.Add(new SqlParameter("@" + key, Parameters[key] ?? DBNull.Value));
                 }
             }
 
