@@ -661,7 +661,7 @@ namespace Leopard.Data
                 switch (fieldConfig.FieldType)
                 {
                     case TInt32:
-                        if (oneFieldValue == null || (oneFieldValue.GetType() != typeof(Int32) && oneFieldValue.GetType() != typeof(Int64)))
+                        if (oneFieldValue == null || (oneFieldValue.GetType() != typeof(Int32) && oneFieldValue.GetType() != typeof(Int64) && oneFieldValue.GetType() != typeof(Int16) && oneFieldValue.GetType() != typeof(byte) && oneFieldValue.GetType() != typeof(decimal)))
                         {
                             oneFieldValue = 0;
                         }
@@ -671,7 +671,7 @@ namespace Leopard.Data
                         }
                         break;
                     case TDouble:
-                        if (oneFieldValue == null || (oneFieldValue.GetType() != typeof(Double) && oneFieldValue.GetType() != typeof(Single)))
+                        if (oneFieldValue == null || (oneFieldValue.GetType() != typeof(Double) && oneFieldValue.GetType() != typeof(Single) && oneFieldValue.GetType() != typeof(decimal)))
                         {
                             oneFieldValue = 0;
                         }
@@ -805,7 +805,7 @@ namespace Leopard.Data
                 switch (fieldConfig.FieldType)
                 {
                     case TInt32:
-                        if (oneFieldValue == null || (oneFieldValue.GetType() != typeof(Int32) && oneFieldValue.GetType() != typeof(Int64)))
+                        if (oneFieldValue == null || (oneFieldValue.GetType() != typeof(Int32) && oneFieldValue.GetType() != typeof(Int64) && oneFieldValue.GetType() != typeof(Int16) && oneFieldValue.GetType() != typeof(byte) && oneFieldValue.GetType() != typeof(decimal)))
                         {
                             oneFieldValue = 0;
                         }
@@ -815,7 +815,7 @@ namespace Leopard.Data
                         }
                         break;
                     case TDouble:
-                        if (oneFieldValue == null || (oneFieldValue.GetType() != typeof(Double) && oneFieldValue.GetType() != typeof(Single)))
+                        if (oneFieldValue == null || (oneFieldValue.GetType() != typeof(Double) && oneFieldValue.GetType() != typeof(Single) && oneFieldValue.GetType() != typeof(decimal)))
                         {
                             oneFieldValue = 0;
                         }
