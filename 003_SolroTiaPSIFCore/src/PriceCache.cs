@@ -921,6 +921,9 @@ namespace SolroTia.PSIF.Core
 
 			foreach ( BSC_PromotionRuleExt PromotionRuleExt in m_PromotionRuleExts )
 			{
+				if ( PromotionRuleExt.CheckDate() == false )
+					continue;
+
 				// 执行目标必须为[订单],并且执行模式必须为赠送赠品
 				if ( PromotionRuleExt.PromotionRule.ImplementTarget != (int)SCPS_PromotionImplementTarget.Bill
 					|| PromotionRuleExt.PromotionRule.ImplementMode != (int)SCPS_PromotionImplementMode.Larger_ConsumeX_Largess_Y_GoodsZ )
