@@ -579,7 +579,7 @@ namespace SolroTia.PSIF.Core
 					"c.RemainClearAmount,(c.BillAmount-c.RemainClearAmount) as PayedAmount " +
 					" from FNC_ReceiptItem a " + 
 					" left join FNC_Receipt b on a.DomainID=b.DomainID and a.ReceiptID=b.ReceiptID " + 
-					" left join SLS_Bill c on a.DomainID=b.DomainID and a.BillID=c.BillID " + 
+					" left join SLS_Bill c on a.DomainID=c.DomainID and a.BillID=c.BillID " + 
 					" where a.DomainID={0:D} and a.ReceiptID={1:D} order by c.BillNo";
 				sql=string.Format(sql,LeopardFactory.GetDomainID(),ReceiptID);
 				return DatabaseFactory.GetCurrent().GetDataTable(sql);
@@ -1140,7 +1140,7 @@ namespace SolroTia.PSIF.Core
 					"c.RemainClearAmount " +
 					" from FNC_PaymentItem a " + 
 					" left join FNC_Payment b on a.DomainID=b.DomainID and a.PaymentID=b.PaymentID " + 
-					" left join PCS_Bill c on a.DomainID=b.DomainID and a.BillID=c.BillID " + 
+					" left join PCS_Bill c on a.DomainID=c.DomainID and a.BillID=c.BillID " + 
 					" where a.DomainID={0:D} and a.PaymentID={1:D} order by c.BillNo";
 				sql=string.Format(sql,LeopardFactory.GetDomainID(),PaymentID);
 				return DatabaseFactory.GetCurrent().GetDataTable(sql);

@@ -477,7 +477,7 @@ namespace SolroTia.PSIF.Core
                 string sql = "select a.*,b.ProductNo,b.ProductName,b.ProductUnit,b.SalesPrice,b.PurchasePrice,c.ProductSpecText"
                     + " from IVT_StockProfitLossItem a"
                     + " left join BSC_Product b on a.DomainID=b.DomainID and a.ProductID=b.ProductID "
-                    + " left join BSC_ProductSpec c on a.DomainID=b.DomainID and a.ProductSpecID=c.ProductSpecID "
+                    + " left join BSC_ProductSpec c on a.DomainID=c.DomainID and a.ProductSpecID=c.ProductSpecID "
                     + " where a.DomainID={0:D} and a.StockProfitLossID={1:D}";
                 sql = string.Format(sql, LeopardFactory.GetDomainID(), StockProfitLossID);
                 return DatabaseFactory.GetCurrent().GetDataTable(sql);

@@ -91,7 +91,7 @@ namespace SolroTia.PSIF.Core
             {
                 string comtext = "select a.*,b.ProductNo,b.ProductName,b.ProductUnit,b.SalesPrice,b.PurchasePrice,c.ProductSpecText"
                         + " from IVT_ProductCombineItem a left join BSC_Product b on a.DomainID=b.DomainID and a.ProductID=b.ProductID "
-                        + " left join BSC_ProductSpec c on a.DomainID=b.DomainID and a.ProductSpecID=c.ProductSpecID "
+                        + " left join BSC_ProductSpec c on a.DomainID=c.DomainID and a.ProductSpecID=c.ProductSpecID "
                         + " where a.DomainID={0:D} and a.ProductCombineID={1:D}";
                 comtext = string.Format(comtext, LeopardFactory.GetDomainID(), ProductCombineID);
                 return DatabaseFactory.GetCurrent().GetDataTable(comtext);

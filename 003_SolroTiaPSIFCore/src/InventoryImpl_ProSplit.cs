@@ -143,7 +143,7 @@ namespace SolroTia.PSIF.Core
             {
                 string comtext = "select a.*,b.ProductNo,b.ProductName,b.ProductUnit,b.SalesPrice,b.PurchasePrice,c.ProductSpecText"
                         + " from IVT_ProductSplitItem a left join BSC_Product b on a.DomainID=b.DomainID and a.ProductID=b.ProductID "
-                        + " left join BSC_ProductSpec c on a.DomainID=b.DomainID and a.ProductSpecID=c.ProductSpecID "
+                        + " left join BSC_ProductSpec c on a.DomainID=c.DomainID and a.ProductSpecID=c.ProductSpecID "
                         + " where a.DomainID={0:D} and a.ProductSplitID={1:D}";
                 comtext = string.Format(comtext, LeopardFactory.GetDomainID(), ProductSplitID);
                 return DatabaseFactory.GetCurrent().GetDataTable(comtext);
