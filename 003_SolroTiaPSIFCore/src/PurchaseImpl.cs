@@ -1735,7 +1735,7 @@ namespace SolroTia.PSIF.Core
             Filter = " a.DomainID=@DomainID ";
             Filter += string.Format(" and b.Status in ({0:D},{1:D}) and b.BillType={2:D} ",
                 (int)BillStatus.Submit, (int)BillStatus.Pay, (int)BillType.Buy);
-            if (ProviderID > 0) Filter += " and b.ProviderID=@ProviderID";
+            if (ProviderID > 0) Filter += " and b.AccountID=@ProviderID";
             if (WarehouseID > 0) Filter += " and b.WarehouseID=@WarehouseID";
             if (ProductID > 0) Filter += " and a.ProductID=@ProductID";
             if (!string.IsNullOrEmpty(FromDate)) Filter += " and b.BillDate>=@FromDate";
