@@ -351,7 +351,27 @@ namespace SolroTia.PSIF.Core.WeiXin
                 WX_ImageCategoryEx clsImageCategoryEx = GetImageCategoryEx(ImageCategory.WeiXinImageCategoryID);
                 if ( clsImageCategoryEx != null )
                 {
+                    WX_ImageCategoryEx clsOldParentEx = null;
+                    foreach ( WX_ImageCategoryEx clsParentEx in m_ImageCategoryExes.Values )
+                    {
+                        if ( clsParentEx.Children.Contains(clsImageCategoryEx) )
+                        {
+                            clsOldParentEx = clsParentEx;
+                        }
+                    }
                     clsImageCategoryEx.ImageCategory.x.CopyFrom(ImageCategory);
+                    WX_ImageCategoryEx clsNewParentEx = GetImageCategoryEx(clsImageCategoryEx.ImageCategory.ParentID);
+                    if ( clsOldParentEx != clsNewParentEx )
+                    {
+                        if ( clsOldParentEx != null )
+                        {
+                            clsOldParentEx.Children.Remove(clsImageCategoryEx);
+                        }
+                        if ( clsNewParentEx != null )
+                        {
+                            clsNewParentEx.Children.Add(clsImageCategoryEx);
+                        }
+                    }
                 }
             }
 
