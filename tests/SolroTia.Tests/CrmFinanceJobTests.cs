@@ -126,6 +126,11 @@ namespace SolroTia.Tests
             Assert.Equal(new[] { 1, 1, 0 }, new[] { account.MemberFlag, account.CustomerFlag, account.ProviderFlag });
             Assert.True(new CRM_Customer { CustomerID = member.MemberID }.x.Exist());
             Assert.Equal(birthdays + 1, Convert.ToInt32(Check(crm.QueryMemberSummary()).GetValue("MemberBirthdayCount")));
+            CRM_Member older = NewMember(0);
+            older.Birthday = DateTime.Today.AddYears(-28).ToString("yyyy-MM-dd");
+            Check(crm.SaveMember((int)EEditMode.Edit, ReadAccount(older.MemberID), older));
+            Assert.Equal(birthdays + 2, Convert.ToInt32(Check(crm.QueryMemberSummary()).GetValue("MemberBirthdayCount")));
+            Check(crm.DeleteMember(older.MemberID));
 
             member.MobilePhone = "13800000000";
             Check(crm.SaveMember((int)EEditMode.Edit, account, member));
@@ -188,6 +193,8 @@ namespace SolroTia.Tests
             Assert.Equal(7, MemberPoints(member.MemberID));
             Check(crm.CancelMemberPointChange(member.MemberID, 9, voucher, 3));
             Assert.Equal(10, MemberPoints(member.MemberID));
+            Assert.True(crm.CancelMemberPointChange(member.MemberID, 9, voucher, 3).IsUnSuccess());
+            Assert.Equal(10, MemberPoints(member.MemberID));
             Assert.Equal(2, Check(crm.QueryMemberPointChangeList(member.MemberID, 0, null, null, (int)ERecordStatus.Status_Cancel, 0, 10)).ReturnTable.Rows.Count);
             Assert.True(crm.CancelMemberPointChange(member.MemberID, 9, voucher, 99).IsUnSuccess());
         }
@@ -241,9 +248,11 @@ namespace SolroTia.Tests
             Check(finance.SaveFinanceAccount(account));
             Assert.Equal(ESubjectNo.BankDeposit, account.SubjectNo);
             account.FinanceAccountName += "改";
+            account.FinanceAccountCategory = 1;
             Check(finance.SaveFinanceAccount(account));
             Assert.Equal(1, CoreJobs.Count(finance.QueryFinanceAccountCount(account.FinanceAccountName)));
-            Assert.Equal(bank.BankAccountNo, CoreJobs.Row(finance.QueryFinanceAccountList(account.FinanceAccountName, 0, 10), "FinanceAccountID", account.FinanceAccountID)["BankAccountNo"]);
+            DataRow saved = CoreJobs.Row(finance.QueryFinanceAccountList(account.FinanceAccountName, 0, 10), "FinanceAccountID", account.FinanceAccountID);
+            Assert.Equal(new object[] { bank.BankAccountNo, ESubjectNo.Cash }, new[] { saved["BankAccountNo"], saved["SubjectNo"] });
             FNC_FinanceAccount other = new FNC_FinanceAccount { FinanceAccountName = account.FinanceAccountName + "乙", FinanceAccountCategory = 1 };
             Check(finance.SaveFinanceAccount(other));
             Assert.Equal(1, Check(finance.QueryFinanceAccountList(account.FinanceAccountName, 1, 1)).ReturnTable.Rows.Count);

@@ -355,6 +355,13 @@ namespace SolroTia.Tests
             Assert.Equal("6/48/8", Value(average.ProductID));
             Assert.Equal("6/48/0", Value(fifo.ProductID));
             Assert.Equal("4@7,2@10", Batches(fifo.ProductID));
+
+            // 个别定价法：入库不需批次，出库须指定批次
+            BSC_ProductSpec specific = NewSpec(4);
+            StockIn(wh, specific.ProductSpecID, 6);
+            Assert.True(impl.SubmitStockOut(new IVT_StockOut { StockOutNo = NewCode("SO"), WarehouseID = wh, OperatorID = operatorID },
+                List(new IVT_StockOutItem { ProductSpecID = specific.ProductSpecID, Quantity = 1 })).IsUnSuccess());
+            Assert.Equal(6, Stock(wh, specific.ProductSpecID));
         }
 
         [Fact]

@@ -169,6 +169,7 @@ namespace SolroTia.Tests
             LPD_DictExt ext = cache.GetDictExt(code);
             Assert.Equal(2, ext.DictItemList.Count);
             Assert.Equal("银行卡", cache.GetDictItemValue(code, 2));
+            Assert.Equal("银行卡", cache.GetDictItem(code, 2).DictItemValue);
             Assert.Equal(1, cache.GetDictItemKey(code, "现金"));
 
             Check(m_Impl.DeleteDictItem(code, "1"));

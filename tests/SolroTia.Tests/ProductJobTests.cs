@@ -440,6 +440,7 @@ namespace SolroTia.Tests
 
                 // 单品价格：A 打折，限购价优先于促销
                 Assert.Equal(8.0, Check(Direct(() => prices.CalculateProductPrice(0, a.ProductID, 0))).ReturnValue);
+                Assert.Equal(20.0, Check(Direct(() => prices.CalculateProductPrice(0, b.ProductID, 0))).ReturnValue);
                 CoreJobs.Sql("insert into BSC_LimitSalesProduct (DomainID,ProductID,LimitSalesPrice,BeginTime,EndTime) values ({0},{1},3,'{2} 00:00:00','{3} 23:59:59')",
                     LeopardFactory.GetDomainID(), a.ProductID, Today(), Today());
                 SLS_BillItem limited = new SLS_BillItem { ProductID = a.ProductID, Quantity = 2 };

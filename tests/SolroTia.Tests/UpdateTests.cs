@@ -110,6 +110,9 @@ namespace SolroTia.Tests
             Assert.Equal(new[] {
                 "insert into UPD_Sample (SampleID,SampleName) values (1,'更新示例')",
                 "insert into UPD_Sample (SampleID,SampleName) values (2,'O''Brien')" }, File.ReadAllLines(insertSql));
+            File.WriteAllText(selects, "UPD_Sample,SELECT SampleID,SampleName FROM UPD_Sample WHERE SampleID=2\n");
+            Assert.True(helper.GenerateInsertSqls(selects, insertSql).IsSuccess());
+            Assert.Equal(new[] { "insert into UPD_Sample (SampleID,SampleName) values (2,'O''Brien')" }, File.ReadAllLines(insertSql));
 
             Assert.Equal("0001", helper.GenerateCreateTableSqls(Path.Combine(dir, "none.txt"), createSql).ReturnCode);
             Directory.Delete(dir, true);

@@ -183,6 +183,15 @@ namespace SolroTia.Tests
             Check(cache.SaveProductCategory(b));
             Assert.Equal("改名" + ids[1], Category(ids[1])["WeiXinProductCategoryName"]);
 
+            //改父类型：缓存里从原父类型移到新父类型下
+            WX_ProductCategory c = cache.GetProductCategory(ids[2]);
+            c.ParentID = ids[1];
+            Check(cache.SaveProductCategory(c));
+            Assert.Equal(ids[2], ((WX_ProductCategory)cache.GetProductCategoryChildren(ids[1]).Cast<object>().Single()).WeiXinProductCategoryID);
+            Assert.Single(cache.GetProductCategoryChildren(ids[0]));
+            c.ParentID = ids[0];
+            Check(cache.SaveProductCategory(c));
+
             Check(cache.DeleteProductCategory(ids[1]));
             Assert.Equal(0, Convert.ToInt32(Category(ids[0])["IsLeaf"]));
             Check(cache.DeleteProductCategory(ids[2]));
@@ -262,6 +271,8 @@ namespace SolroTia.Tests
             WX_ImageCategory child = new WX_ImageCategory { WeiXinImageCategoryName = NewCode("图类"), ParentID = parent.WeiXinImageCategoryID, IsLeaf = 1 };
             Check(cache.SaveImageCategory(child));
             Assert.Equal(0, Convert.ToInt32(Rows(basic.QueryImageCategoryList(parent.WeiXinImageCategoryName)).Single()["IsLeaf"]));
+            Assert.Equal(string.Format("#{0}#{1}", parent.WeiXinImageCategoryID, child.WeiXinImageCategoryID),
+                Rows(basic.QueryImageCategoryList(child.WeiXinImageCategoryName)).Single()["FullPath"]);
 
             Check(cache.LoadCache());
             Assert.False(cache.IsImageCategoryLeaf(parent.WeiXinImageCategoryID));
@@ -346,6 +357,8 @@ namespace SolroTia.Tests
 
             Check(inventory.CancelProductStockChange(1, outNo, 7));
             Assert.Equal(10.0, Convert.ToDouble(Check(inventory.QueryProductStockQuantity(productID, "", pair)).GetValue("Quantity")));
+            Assert.Equal(10.0, WeiXinStock(weiXinID, pair));
+            Check(inventory.CancelProductStockChange(1, outNo, 7));
             Assert.Equal(10.0, WeiXinStock(weiXinID, pair));
 
             string today = DateTime.Now.ToString("yyyy-MM-dd");
