@@ -13,7 +13,7 @@ using Xunit;
 namespace SolroTia.Tests
 {
     /// <summary>
-    /// CRM 与 SolroTia 财务作业(issue 8)：客户、供应商、会员、会员级别与积分、账户及其变动；
+    /// CRM 与 SolroTia 财务作业：客户、供应商、会员、会员级别与积分、账户及其变动；
     /// 财务账户及其变动、科目及其变动、银行账户、损益、固定资产、营业报表与资产负债表
     /// </summary>
     public class CrmFinanceJobTests

@@ -11,7 +11,7 @@ using Xunit;
 namespace SolroTia.Tests
 {
     /// <summary>
-    /// PSIF 财务作业(issue 12)：收款单、付款单(提交/保存/审核/撤销/查询)与往来报表。
+    /// PSIF 财务作业：收款单、付款单(提交/保存/审核/撤销/查询)与往来报表。
     /// 销售单、采购单经销售、采购作业提交(状态6有效)或暂存
     /// </summary>
     public class FinanceJobTests

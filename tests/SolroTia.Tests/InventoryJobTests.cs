@@ -11,7 +11,7 @@ using Xunit;
 namespace SolroTia.Tests
 {
     /// <summary>
-    /// 库存作业(issue 11)：其他入库/出库、移库、盘点、报损报溢、组装与拆分、库存变动、库存查询与报表
+    /// 库存作业：其他入库/出库、移库、盘点、报损报溢、组装与拆分、库存变动、库存查询与报表
     /// </summary>
     public class InventoryJobTests
     {

@@ -15,7 +15,7 @@ using Xunit;
 namespace SolroTia.Tests
 {
     /// <summary>
-    /// PSIF 商品作业(issue 9)：商品、SKU、规格、图片、价格、尺码颜色、价格方案、促销规则与商品范围、促销计算、赠品与积分、域、数据清理
+    /// PSIF 商品作业：商品、SKU、规格、图片、价格、尺码颜色、价格方案、促销规则与商品范围、促销计算、赠品与积分、域、数据清理
     /// </summary>
     public class ProductJobTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace SolroTia.Tests
 {
     /// <summary>
-    /// 销售与采购作业(issue 10)：订单、单据(提交/审核/收付款/撤销)、退单、统计报表，
+    /// 销售与采购作业：订单、单据(提交/审核/收付款/撤销)、退单、统计报表，
     /// 及其库存、往来账户的变动
     /// </summary>
     public class SalesPurchaseJobTests

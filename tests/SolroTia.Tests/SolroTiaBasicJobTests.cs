@@ -13,7 +13,7 @@ using Xunit;
 namespace SolroTia.Tests
 {
     /// <summary>
-    /// SolroTia.Core 基础作业(issue 7)：登录与用户上下文、机构、仓库/项目/部门/员工、终端、班次、商品品牌/类型/单位及其缓存
+    /// SolroTia.Core 基础作业：登录与用户上下文、机构、仓库/项目/部门/员工、终端、班次、商品品牌/类型/单位及其缓存
     /// </summary>
     public class SolroTiaBasicJobTests
     {

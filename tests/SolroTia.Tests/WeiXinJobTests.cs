@@ -23,7 +23,7 @@ using Xunit;
 namespace SolroTia.Tests
 {
     /// <summary>
-    /// 微信小店作业(issue 13)：商品类型、SKU配置、商品、图片、邮费模板、微信库存、用户与分组、消息接收客户端，
+    /// 微信小店作业：商品类型、SKU配置、商品、图片、邮费模板、微信库存、用户与分组、消息接收客户端，
     /// 经服务端对微信替身(stubs/WeiXin/weixin_standin.py)
     /// </summary>
     public class WeiXinJobTests : IClassFixture<WeiXinJobTests.StandIn>
