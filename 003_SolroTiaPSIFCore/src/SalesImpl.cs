@@ -1298,7 +1298,7 @@ namespace SolroTia.PSIF.Core
 
 
 
-                lr = ((BaseEntity)fa).x.SelectByIdentity(tw);
+                lr = fa.x.SelectByIdentity(tw);
                 if (lr.IsUnSuccess())
                 {
                     return ret.ReturnError(lr, "查询财务账户失败");

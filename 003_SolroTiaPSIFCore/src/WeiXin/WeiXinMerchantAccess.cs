@@ -332,7 +332,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strResult = string.Empty;
             LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
             if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
-            JObject jsonResult = (JObject)JObject.Parse(strResult);
+            JObject jsonResult = JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
 
@@ -389,7 +389,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strResult = string.Empty;
             LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
             if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
-            JObject jsonResult = (JObject)JObject.Parse(strResult);
+            JObject jsonResult = JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
 
@@ -470,7 +470,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strResult = string.Empty;
             LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
             if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
-            JObject jsonResult = (JObject)JObject.Parse(strResult);
+            JObject jsonResult = JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
             JProperty jpTemp = jsonResult.Property("errcode");
@@ -513,7 +513,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strResult = string.Empty;
             LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
             if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
-            JObject jsonResult = (JObject)JObject.Parse(strResult);
+            JObject jsonResult = JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
             JProperty jpTemp = jsonResult.Property("errcode");
@@ -557,7 +557,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strResult = string.Empty;
             LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
             if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
-            JObject jsonResult = (JObject)JObject.Parse(strResult);
+            JObject jsonResult = JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
             JProperty jpTemp = jsonResult.Property("errcode");
@@ -601,7 +601,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strResult = string.Empty;
             LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
             if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
-            JObject jsonResult = (JObject)JObject.Parse(strResult);
+            JObject jsonResult = JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
             JProperty jpTemp = jsonResult.Property("errcode");
@@ -753,7 +753,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             }
 
 
-            JObject jsonResult = (JObject)JObject.Parse(strContent);
+            JObject jsonResult = JObject.Parse(strContent);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
             string strTemplateID = string.Empty;
@@ -812,7 +812,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strResult = string.Empty;
             LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
             if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
-            JObject jsonResult = (JObject)JObject.Parse(strResult);
+            JObject jsonResult = JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
 
@@ -872,7 +872,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strResult = string.Empty;
             LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
             if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
-            JObject jsonResult = (JObject)JObject.Parse(strResult);
+            JObject jsonResult = JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
 
@@ -943,7 +943,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strResult = string.Empty;
             LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
             if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
-            JObject jsonResult = (JObject)JObject.Parse(strResult);
+            JObject jsonResult = JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
             JProperty jpTemp = jsonResult.Property("errcode");
@@ -990,7 +990,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             string strResult = string.Empty;
             LeopardReturn lrPost = PostToWeiXin(strUrl, strRequestContent, ref strResult);
             if (lrPost.IsUnSuccess()) { return lrTemp.ReturnError(lrPost, "提交微信请求失败"); }
-            JObject jsonResult = (JObject)JObject.Parse(strResult);
+            JObject jsonResult = JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
             JProperty jpTemp = jsonResult.Property("errcode");
@@ -1213,7 +1213,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 
             try { strResult = Encoding.UTF8.GetString(new System.Net.WebClient().UploadData(strUrl, imgBytes)); }
             catch (Exception e) { return lrTemp.ReturnError("发送HTTP请求失败:" + e.Message); }
-            JObject jsonResult = (JObject)JObject.Parse(strResult);
+            JObject jsonResult = JObject.Parse(strResult);
             string strErrorCode = string.Empty;
             string strErrorMsg = string.Empty;
             string strUploadImgUrl = string.Empty;
