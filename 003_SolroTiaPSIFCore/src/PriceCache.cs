@@ -256,7 +256,7 @@ namespace SolroTia.PSIF.Core
 			if ( r.IsUnSuccess() == true )
 				return r2.ReturnError(r, "提交订单明细限购执行失败");
 
-			if ( PromotionBillItem.BillItem.LimitSalesFlag == 0 )
+			if ( PromotionBillItem.BillItem.LimitSalesFlag == (int)SCPS_BillItem_LimitSalesFlag.NotLimitSales )
 			{
 				foreach( BSC_PromotionRuleExt PromotionRuleExt in m_PromotionRuleExts )
 				{

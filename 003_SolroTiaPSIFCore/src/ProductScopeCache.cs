@@ -65,7 +65,7 @@ namespace SolroTia.PSIF.Core
                     ProductScopeExt.Items.Add(ProductScopeItem);
 
                     //区分包含项和排除项
-                    if (ProductScopeItem.ProductScopeItemMode == 1)
+                    if (ProductScopeItem.ProductScopeItemMode == (int)EProductScopeItemMode.Inclusion)
                     {
                         ProductScopeExt.InclusionItems.Add(ProductScopeItem);
                     }
@@ -221,7 +221,7 @@ namespace SolroTia.PSIF.Core
                 }
             }
 
-            Return.ReturnValue = (DefinedProductScopeItem != null && DefinedProductScopeItem.ProductScopeItemMode == 1);  //为包含项校验成功
+            Return.ReturnValue = (DefinedProductScopeItem != null && DefinedProductScopeItem.ProductScopeItemMode == (int)EProductScopeItemMode.Inclusion);  //为包含项校验成功
             Return.SetValue("ProductScopeItem", DefinedProductScopeItem);
 
             return Return.ReturnSuccess();

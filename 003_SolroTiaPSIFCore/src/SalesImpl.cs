@@ -269,7 +269,7 @@ namespace SolroTia.PSIF.Core
                 //如果未指定分店，则使用默认分店
                 if (Order.BranchID == 0) Order.BranchID = gd.Branch.BranchID;
 
-                Order.Status = 1;
+                Order.Status = (int)ESalesOrderStatus.Save;
                 if (Order.OrderID == 0)
                 {
                     //插入订单
@@ -744,7 +744,7 @@ namespace SolroTia.PSIF.Core
                 Hashtable ht = new Hashtable();
                 ht["DomainID"] = LeopardFactory.GetDomainID();
                 ht["BillNo"] = Bill.BillNo;
-                ht["Status"] = 1;
+                ht["Status"] = (int)BillStatusDefine.Saved;
                 string sql = "select BillID from SLS_Bill where DomainID=@DomainID and BillNo=@BillNo and Status=@Status";
                 lr = tw.ExecuteScalar(sql, ht);
                 if (lr.IsUnSuccess())

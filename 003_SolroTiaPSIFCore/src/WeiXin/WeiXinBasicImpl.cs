@@ -609,7 +609,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 
           
             //叶子节点才能删除
-            if (objProductCategory.IsLeaf == 0)
+            if (objProductCategory.IsLeaf == (int)EWeiXinProductCategoryLeafFlag.EIsNotLeaf)
             {
                 return objLRTran.ReturnError("该商品类型非叶子节点，不能删除");
             }
@@ -670,7 +670,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 EscapeSqlValue(ProductCategoryID));
             LeopardReturn objLRTmp = transactionWork.ExecuteScalar(strSQL);
             int nCount = objLRTmp.GetIntValue();
-            int nIsLeaf = nCount == 0 ? 1 : 0;
+            int nIsLeaf = nCount == 0 ? (int)EWeiXinProductCategoryLeafFlag.EIsLeaf : (int)EWeiXinProductCategoryLeafFlag.EIsNotLeaf;
 
             //更新叶子节点
             if (objWX_ProductCategory.IsLeaf != nIsLeaf)

@@ -416,7 +416,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 			}
             else
             {
-				string sqlCondition = " a.Status='1' ";
+				string sqlCondition = string.Format(" a.Status={0:D} ", (int)EnumProductStockChangeStatus.Auditing);
 				if (WarehouseID > 0)
 					sqlCondition += string.Format(" and b.WarehouseID={0:D}", WarehouseID);
 				if (ProductID > 0)

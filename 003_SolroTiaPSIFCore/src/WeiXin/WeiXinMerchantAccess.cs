@@ -77,7 +77,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 
 
             ArrayList listProductCustomExpress;
-            if (wxProduct.DeliveryType == 0)
+            if (wxProduct.DeliveryType == (int)EWeiXinProductDeliveryType.CustomExpress)
             {
                 EntityQueryer eqProductCustomExpress = new EntityQueryer("WX_ProductCustomExpress");
                 eqProductCustomExpress.AddFilter("ProductID", ProductID);
@@ -150,7 +150,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             JArray detail = new JArray();
             foreach (WX_ProductDetail wxProductDetail in ProductDetailList)
             {
-                if (wxProductDetail.DetailType == 2)
+                if (wxProductDetail.DetailType == (int)EWeiXinProductDetailType.Text)
                  {
                      detail.Add(new JObject(
                         new JProperty("text", wxProductDetail.DetailText)));
@@ -661,7 +661,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 EntityQueryer eqTopFeeDefault = new EntityQueryer("WX_ExpressTemplateTopFee");
                 eqTopFeeDefault.AddFilter("ExpressTemplateID", ExpressTemplateID);
                 eqTopFeeDefault.AddFilter("ExpressType", strExpressType);
-                eqTopFeeDefault.AddFilter("TopFeeType", 1);
+                eqTopFeeDefault.AddFilter("TopFeeType", (int)EWeiXinExpressTemplateTopFeeType.Normal);
                 lr = eqTopFeeDefault.Query();
 
                 if (lr.IsUnSuccess())
@@ -688,7 +688,7 @@ namespace SolroTia.PSIF.Core.WeiXin
                 EntityQueryer eqTopFeeCustom = new EntityQueryer("WX_ExpressTemplateTopFee");
                 eqTopFeeCustom.AddFilter("ExpressTemplateID", ExpressTemplateID);
                 eqTopFeeCustom.AddFilter("ExpressType", strExpressType);
-                eqTopFeeCustom.AddFilter("TopFeeType", 2);
+                eqTopFeeCustom.AddFilter("TopFeeType", (int)EWeiXinExpressTemplateTopFeeType.Custom);
                 lr = eqTopFeeCustom.Query();
 
                 if (lr.IsUnSuccess())

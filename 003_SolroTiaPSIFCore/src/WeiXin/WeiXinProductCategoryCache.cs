@@ -214,7 +214,7 @@ namespace SolroTia.PSIF.Core.WeiXin
 			{
 				return false ;
 			}
-			return (WX_ProductCategory.IsLeaf==1)?true:false;
+			return WX_ProductCategory.IsLeaf == (int)EWeiXinProductCategoryLeafFlag.EIsLeaf;
 		}
 		
 		/// <summary>
