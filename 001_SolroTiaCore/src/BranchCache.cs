@@ -335,11 +335,11 @@ namespace SolroTia.Core
             return Return.ReturnSuccess();
         }
 
-        public string GetBranchFullPath(int ParentID)
+        public string GetBranchFullPath(int BranchID)
         {
             string strValue = string.Empty;
 
-            BSC_BranchEx BE = this.GetBranchEx(ParentID);
+            BSC_BranchEx BE = this.GetBranchEx(BranchID);
             while ((BE != null) && (BE.Branch.BranchID > 0))
             {
                 strValue = string.Format("#{0:D}{1:S}", BE.Branch.BranchID, strValue);

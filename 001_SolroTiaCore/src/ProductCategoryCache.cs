@@ -254,12 +254,12 @@ namespace SolroTia.Core
 		/// <summary>
 		/// 获取Lpd类型商品类型的全路径
 		/// </summary>
-		/// <param name="ParentID">父商品类型编号</param>
+		/// <param name="ProductCategoryID">商品类型编号</param>
 		/// <returns></returns>
-		public string GetProductCategoryFullPath(int ParentID)
+		public string GetProductCategoryFullPath(int ProductCategoryID)
 		{
 			string FullPath = string.Empty;
-			BSC_ProductCategoryEx lpdProductCategoryExParent = GetProductCategoryEx(ParentID);
+			BSC_ProductCategoryEx lpdProductCategoryExParent = GetProductCategoryEx(ProductCategoryID);
 
 			while(lpdProductCategoryExParent != null && lpdProductCategoryExParent.ProductCategory.ProductCategoryID > 0)
 			{

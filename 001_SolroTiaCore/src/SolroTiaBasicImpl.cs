@@ -476,21 +476,21 @@ namespace SolroTia.Core
 		/// <summary>
 		/// 获取机构全路径
 		/// </summary>
-		public LeopardReturn GetBranchFullPath(TransactionWork transactionWork, int ProudctCategoryID, out String FullPath)
+		public LeopardReturn GetBranchFullPath(TransactionWork transactionWork, int BranchID, out String FullPath)
 		{
 			LeopardReturn Return, TargetReturn = new LeopardReturn();
 			FullPath = String.Empty;
-			while (ProudctCategoryID > 0)
+			while (BranchID > 0)
 			{
 				BSC_Branch Branch = new BSC_Branch();
-				Branch.BranchID = ProudctCategoryID;
+				Branch.BranchID = BranchID;
 				Return = Branch.x.SelectByIdentity(transactionWork);
 				if (Return.IsUnSuccess())
 				{
 					return TargetReturn.ReturnError(Return, "查询机构失败");
 				}
 				FullPath = string.Format("#{0:D}{1:S}",Branch.BranchID, FullPath);
-				ProudctCategoryID = Branch.ParentID;
+				BranchID = Branch.ParentID;
 			}
 			return TargetReturn.ReturnSuccess();
 		}

@@ -283,13 +283,13 @@ namespace SolroTia.PSIF.Core.WeiXin
         /// <summary>
         /// 取微信图片类型全路径
         /// </summary>
-        /// <param name="ParentID">父类ID</param>
+        /// <param name="ImageCategoryID">微信图片类型ID</param>
         /// <returns>微信图片类型全路径</returns>
-        public string GetImageCategoryFullPath(int ParentID)
+        public string GetImageCategoryFullPath(int ImageCategoryID)
         {
             string strFullPath = string.Empty;
 
-            WX_ImageCategoryEx clsImageCategoryEx = GetImageCategoryEx(ParentID);
+            WX_ImageCategoryEx clsImageCategoryEx = GetImageCategoryEx(ImageCategoryID);
 
             while(clsImageCategoryEx != null && clsImageCategoryEx.ImageCategory.WeiXinImageCategoryID > 0)
             {

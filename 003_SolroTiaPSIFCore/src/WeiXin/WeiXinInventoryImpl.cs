@@ -365,27 +365,27 @@ namespace SolroTia.PSIF.Core.WeiXin
 			{
 				return leopardReturn.ReturnError("查询微信商品库存变动无记录");
 			}
-			foreach (WX_ProductStockChange staffProductStockChange in entityQueryer.EntityList)
+			foreach (WX_ProductStockChange productStockChange in entityQueryer.EntityList)
 			{
-				if (staffProductStockChange.Status == (int)EnumProductStockChangeStatus.Cancelled)
+				if (productStockChange.Status == (int)EnumProductStockChangeStatus.Cancelled)
 					continue;
 				WX_ProductStock ProductStockEnt = new WX_ProductStock();
-				ProductStockEnt.WeiXinProductStockID = staffProductStockChange.WeiXinProductStockID;
+				ProductStockEnt.WeiXinProductStockID = productStockChange.WeiXinProductStockID;
 				dbRet = ProductStockEnt.x.SelectByIdentity(transactionWork);
 				if (dbRet.IsUnSuccess())
 				{
 					return leopardReturn.ReturnError(dbRet, "查询微信商品库存无记录");
 				}
-				staffProductStockChange.Status = (int)EnumProductStockChangeStatus.Cancelled;
-				dbRet = staffProductStockChange.x.UpdateByIdentity(transactionWork);
+				productStockChange.Status = (int)EnumProductStockChangeStatus.Cancelled;
+				dbRet = productStockChange.x.UpdateByIdentity(transactionWork);
 				if (dbRet.IsUnSuccess())
 				{
 					return leopardReturn.ReturnError(dbRet, "更新微信商品库存变动状态失败");
 				}
 				double changeQuantity = 0;
-				if (staffProductStockChange.ChangeType == (int)EnumProductStockChangeType.StockOut)
-					changeQuantity = staffProductStockChange.ChangeQuantity;
-				else changeQuantity = -staffProductStockChange.ChangeQuantity;
+				if (productStockChange.ChangeType == (int)EnumProductStockChangeType.StockOut)
+					changeQuantity = productStockChange.ChangeQuantity;
+				else changeQuantity = -productStockChange.ChangeQuantity;
 				ProductStockEnt.Quantity += changeQuantity;
 				dbRet = ProductStockEnt.x.UpdateByIdentity(transactionWork);
 				if (dbRet.IsUnSuccess())

@@ -282,13 +282,13 @@ namespace SolroTia.PSIF.Core.WeiXin
 		/// <summary>
 		/// 得到商品类型全路径
 		/// </summary>
-		/// <param name="ParentID">父商品类型ID</param>
+		/// <param name="ProductCategoryID">商品类型ID</param>
 		/// <returns>商品类型全路径</returns>
-		public string GetProductCategoryFullPath(string ParentID)
+		public string GetProductCategoryFullPath(string ProductCategoryID)
 		{
 			string result = string.Empty;
 			
-			WX_ProductCategoryEx TempProductCategoryEx = GetProductCategoryEx(ParentID) ;
+			WX_ProductCategoryEx TempProductCategoryEx = GetProductCategoryEx(ProductCategoryID) ;
 			while (TempProductCategoryEx != null && !string.IsNullOrEmpty(TempProductCategoryEx.ProductCategory.WeiXinProductCategoryID))
 			{
 				result = string.Format("#{0:S}{1:S}",TempProductCategoryEx.ProductCategory.WeiXinProductCategoryID,result);

@@ -167,21 +167,21 @@ namespace SolroTia.PSIF.Core.WeiXin
                         return returnValue.ReturnError("商品SKU值解析失败");
                     }
 
-                    String idValue = OneSku[0];
-                    String nameValue = OneSku[1];
+                    String skuID = OneSku[0];
+                    String skuValueID = OneSku[1];
 
-                    WX_ProductSkuConfigEx skuconfigEx = GetProductSkuConfigEx(idValue);
+                    WX_ProductSkuConfigEx skuconfigEx = GetProductSkuConfigEx(skuID);
 
                     if(skuconfigEx == null)
                     {
-                        return returnValue.ReturnError(string.Format("商品SKU[{0:S}]配置不存在", idValue));
+                        return returnValue.ReturnError(string.Format("商品SKU[{0:S}]配置不存在", skuID));
                     }
 
-                    WX_ProductSkuValueConfig valueConfig = skuconfigEx.GetProductSkuValueConfig(nameValue);
+                    WX_ProductSkuValueConfig valueConfig = skuconfigEx.GetProductSkuValueConfig(skuValueID);
 
                     if(valueConfig == null)
                     {
-                        return returnValue.ReturnError(string.Format("商品SKU[{0:S}]配置中的值[{1:S}]不存在", idValue, nameValue));
+                        return returnValue.ReturnError(string.Format("商品SKU[{0:S}]配置中的值[{1:S}]不存在", skuID, skuValueID));
                     }
                        
                     if (!string.IsNullOrEmpty(text))
