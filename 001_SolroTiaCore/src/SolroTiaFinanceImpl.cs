@@ -377,7 +377,7 @@ namespace SolroTia.Core
             else
             {
                 // 增加
-                if (EditMode == 1)
+                if (EditMode == (int)EEditMode.Add)
                 {
                     return Subject.x.Insert();
                 }
@@ -619,7 +619,7 @@ namespace SolroTia.Core
                 BankAccount.WordKey = LeopardFactory.GetWordKeyCache().GetWordKeyDigest(BankAccount.BankAccountName);
 
                 // 增加
-                if (EditMode == 1)
+                if (EditMode == (int)EEditMode.Add)
                 {
                     return BankAccount.x.Insert();
                 }

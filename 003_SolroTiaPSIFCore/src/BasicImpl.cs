@@ -1169,7 +1169,7 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
         {
             LeopardReturn returnByte = new LeopardReturn();
             LeopardReturn factoryReturn;
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 //插入记录
                 factoryReturn = ProductPicture.x.Insert();
@@ -1380,7 +1380,7 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
         public LeopardReturn SaveProductSizeGroup(int EditMode,BSC_ProductSizeGroup ProductSizeGroup)
         {
             //保存记录
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 return ProductSizeGroup.x.Insert();
             }
@@ -1462,7 +1462,7 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
         public LeopardReturn SaveProductSize(int EditMode,BSC_ProductSize ProductSize)
         {
             //保存记录
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 return ProductSize.x.Insert();
             }
@@ -1510,7 +1510,7 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
         public LeopardReturn SaveProductColorGroup(int EditMode,BSC_ProductColorGroup ProductColorGroup)
         {
             //保存记录
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 return ProductColorGroup.x.Insert();
             }
@@ -1592,7 +1592,7 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
         public LeopardReturn SaveProductColor(int EditMode,BSC_ProductColor ProductColor)
         {
             //保存记录
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 return ProductColor.x.Insert();
             }
@@ -1683,7 +1683,7 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
             }
             //保存价格方案记录
             //函数开始
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 return PriceConcessionGroup.x.Insert();
             }
@@ -1849,7 +1849,7 @@ where {0:S} order by a.Priority desc";
             }
             //保存促销规则记录
             //函数开始
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 return PromotionRule.x.Insert();
             }
@@ -2316,7 +2316,7 @@ where a.DomainID={0:D} and a.ProductScopeID={1:D} order by ProductScopeItemMode"
                  request.AddNonRefRequestField("Largess",Largess);
                  return request.Call();
             }
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                if (Largess.x.Exist())
                {
@@ -2637,7 +2637,7 @@ WhereClause+" order by a.OperatorTime desc";
                  return request.Call();
             }
             //保存记录
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                if (ProductPoint.x.Exist())
                {
@@ -2737,7 +2737,7 @@ WhereClause+" order by a.OperatorTime desc";
                  return request.Call();
             }
             //保存记录
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                if (ProductCategoryPoint.x.Exist())
                {

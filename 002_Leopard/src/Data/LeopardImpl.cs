@@ -244,7 +244,7 @@ namespace Leopard.Data
             {
                 return LeopardReturn.ReturnNewError("该字典已被锁定");
             }
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 return Dict.Insert();
             }
@@ -281,7 +281,7 @@ namespace Leopard.Data
                 {
                     return ret.ReturnError("该字典已被锁定");
                 }
-                if (EditMode == 1)
+                if (EditMode == (int)EEditMode.Add)
                 {
                     return DictItem.Insert();
                 }
@@ -500,7 +500,7 @@ namespace Leopard.Data
             LeopardReturn R;
             LeopardReturn ret = new LeopardReturn();
 
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 TransactionWork oTransactionWork = DatabaseFactory.GetCurrent().GetTransactionWork();
                 ret.SetTransactionWork(oTransactionWork);
@@ -569,7 +569,7 @@ namespace Leopard.Data
                 return oRequest.Call();
             }
 
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 return TreeItem.Insert();
             }
@@ -718,7 +718,7 @@ namespace Leopard.Data
                 return oRequest.Call();
             }
 
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 Operator.Password = MD5Util.MD5Encrypt("123456");
 
@@ -1082,7 +1082,7 @@ namespace Leopard.Data
                 return oRequest.Call();
             }
 
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 return Role.Insert();
             }
@@ -1183,7 +1183,7 @@ namespace Leopard.Data
                 return oRequest.Call();
             }
 
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 return VoucherNumber.Insert();
             }
@@ -1325,7 +1325,7 @@ namespace Leopard.Data
                 return oRequest.Call();
             }
 
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 return VoucherNumberItem.Insert();
             }
@@ -1493,7 +1493,7 @@ namespace Leopard.Data
                 return oRequest.Call();
             }
 
-            if (EditMode == 1)
+            if (EditMode == (int)EEditMode.Add)
             {
                 return Sequence.Insert();
             }
