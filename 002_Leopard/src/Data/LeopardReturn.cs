@@ -340,11 +340,11 @@ namespace Leopard.Data
 		}	
 		public void SetError(string returnMessage)
 		{
-			SetReturn(true,(LeopardReturn)null,"9999",returnMessage);
+			SetReturn(true,null,"9999",returnMessage);
 		}
 		public void SetError(	string returnCode, string returnMessage)
 		{
-			SetReturn(true,(LeopardReturn)null,returnCode,returnMessage);
+			SetReturn(true,null,returnCode,returnMessage);
 		}
 		public void SetError(LeopardReturn subReturn)
 		{
@@ -360,11 +360,11 @@ namespace Leopard.Data
 		}
 		public void SetSuccess()
 		{
-			SetReturn(true,(LeopardReturn)null,"0000","成功");
+			SetReturn(true,null,"0000","成功");
 		}
 		public void SetSuccess(string returnMessage)
 		{
-			SetReturn(true,(LeopardReturn)null,"0000",returnMessage);
+			SetReturn(true,null,"0000",returnMessage);
 		}
 		public void SetSuccess(LeopardReturn subReturn)
 		{
@@ -436,11 +436,11 @@ namespace Leopard.Data
 		/// </summary>
 		public void SetErrorNotLog(string returnMessage)
 		{
-			SetReturn(false,(LeopardReturn)null,"9999",returnMessage);
+			SetReturn(false,null,"9999",returnMessage);
 		}
 		public void SetErrorNotLog(	string returnCode, string returnMessage)
 		{
-			SetReturn(false,(LeopardReturn)null,returnCode,returnMessage);
+			SetReturn(false,null,returnCode,returnMessage);
 		}
 		public void SetErrorNotLog(LeopardReturn subReturn)
 		{
@@ -460,11 +460,11 @@ namespace Leopard.Data
 		/// </summary>	
 		public void SetSuccessNotLog()
 		{
-			SetReturn(false,(LeopardReturn)null,"0000","成功");
+			SetReturn(false,null,"0000","成功");
 		}
 		public void SetSuccessNotLog(string returnMessage)
 		{
-			SetReturn(false,(LeopardReturn)null,"0000",returnMessage);
+			SetReturn(false,null,"0000",returnMessage);
 		}
 		public void SetSuccessNotLog(LeopardReturn subReturn)
 		{
@@ -546,8 +546,8 @@ namespace Leopard.Data
 			string returnValue;
 		
 			MemoryStream stream = new MemoryStream();  
-			Encoding gb2312=Encoding.Default;
-			XmlTextWriter writer = new XmlTextWriter(stream, gb2312); 
+			Encoding encoding=Encoding.Default;
+			XmlTextWriter writer = new XmlTextWriter(stream, encoding); 
 			
 			writer.WriteStartDocument();
 			writer.WriteStartElement("Response");
@@ -571,7 +571,7 @@ namespace Leopard.Data
 			writer.WriteEndElement();
 			writer.WriteEndDocument();
 			writer.Flush();	
-			returnValue = gb2312.GetString(stream.GetBuffer(), 0, (int)stream.Length);
+			returnValue = encoding.GetString(stream.GetBuffer(), 0, (int)stream.Length);
 			writer.Close();
 			return returnValue;
 		}
@@ -582,7 +582,7 @@ namespace Leopard.Data
         /// <returns></returns>
 		public LeopardReturn ImportXml(string xmlContent)
 		{
-			LeopardReturn myFileReadUploadReturn=new LeopardReturn();
+			LeopardReturn importReturn=new LeopardReturn();
 
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver=null;
@@ -592,27 +592,27 @@ namespace Leopard.Data
 			}
 			catch(Exception e)
 			{
-				return myFileReadUploadReturn.ReturnError(e.Message);
+				return importReturn.ReturnError(e.Message);
 			}
 
 			XmlElement root=(XmlElement)doc.SelectSingleNode("/Response/ReturnInfo");
 			if(root==null)
 			{
-				return myFileReadUploadReturn.ReturnError("获取Response节点失败");
+				return importReturn.ReturnError("获取Response节点失败");
 			}
 			
 			XmlElement node;
 			node=(XmlElement)root.SelectSingleNode("ReturnCode");
 			if(node==null)
 			{
-				return myFileReadUploadReturn.ReturnError("获取ReturnCode节点失败");
+				return importReturn.ReturnError("获取ReturnCode节点失败");
 			}
 			ReturnCode=node.InnerText;
 
 			node=(XmlElement)root.SelectSingleNode("ReturnMessage");
 			if(node==null)
 			{
-				return myFileReadUploadReturn.ReturnError("获取ReturnMessage节点失败");
+				return importReturn.ReturnError("获取ReturnMessage节点失败");
 			}
 			ReturnMessage=node.InnerText;
 
@@ -625,7 +625,7 @@ namespace Leopard.Data
 				}
 			}
 
-			return myFileReadUploadReturn.ReturnSuccess();
+			return importReturn.ReturnSuccess();
 		}
 	}
 }
