@@ -105,8 +105,7 @@ namespace Leopard.Data
         /// <returns></returns>
         public override TransactionWork GetTransactionWork()
         {
-            SQLiteTransactionWork tw = new SQLiteTransactionWork(this);
-            return tw;
+            return new SQLiteTransactionWork(this);
         }
 
         #region 不带事务的访问数据库操作

@@ -81,9 +81,7 @@ namespace Leopard.Data
 
         public override TransactionWork GetTransactionWork()
         {
-            SqlServerTransactionWork SSwork = new SqlServerTransactionWork(this);
-
-            return SSwork;
+            return new SqlServerTransactionWork(this);
         }
 
 

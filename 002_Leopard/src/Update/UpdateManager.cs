@@ -161,7 +161,7 @@ namespace Leopard.Update
             LeopardReturn l;
             LeopardReturn ret = new LeopardReturn();
 
-            string[] _sFileObjectNames, _sFileNames;
+            string[] _sFileObjectNames, _sSqlLines;
             string sTableSchemaCfgFileName, sTableSchemaFileName, sSqlStatement;
             sTableSchemaCfgFileName = string.Format(@"{0:S}\TableSchema.cfg", m_UpdateTempFolder).Replace('\\', Path.DirectorySeparatorChar);
             if (!File.Exists(sTableSchemaCfgFileName))
@@ -186,10 +186,10 @@ namespace Leopard.Update
                     }
                     else
                     {
-                        _sFileNames = File.ReadAllLines(sTableSchemaFileName, System.Text.Encoding.Default);
-                        foreach (string filename in _sFileNames)
+                        _sSqlLines = File.ReadAllLines(sTableSchemaFileName, System.Text.Encoding.Default);
+                        foreach (string sqlLine in _sSqlLines)
                         {
-                            if (filename == "GO")
+                            if (sqlLine == "GO")
                             {
                                 sSqlStatement = builder.ToString();
                                 l = transactionWork.ExecuteNonQuery(sSqlStatement);
@@ -203,9 +203,9 @@ namespace Leopard.Update
                             }
                             else
                             {
-                                if (filename.Trim().Length > 0)
+                                if (sqlLine.Trim().Length > 0)
                                 {
-                                    builder.AppendLine(filename);
+                                    builder.AppendLine(sqlLine);
                                 }
                             }
                         }

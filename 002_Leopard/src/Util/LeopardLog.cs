@@ -32,9 +32,7 @@ namespace Leopard.Util
         /// <returns></returns>
         public static Hashtable GetConfigInfo()
         {
-            Hashtable info = new Hashtable();
-            
-            return info;
+            return new Hashtable();
         }
         /// <summary>
         /// 初始化日志管理器

@@ -205,8 +205,7 @@ namespace Leopard.WinForms.Base.Input
 
 			if (ReadOnly && (!KeepBackColorWhenReadOnly))
 			{
-				Color c = m_BackgroundColor;
-				m_InputControl.BackColor = c;
+				m_InputControl.BackColor = m_BackgroundColor;
 			}
 			else
 			{

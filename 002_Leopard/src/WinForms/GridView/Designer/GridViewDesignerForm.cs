@@ -143,7 +143,7 @@ namespace Leopard.WinForms.GridView.Designer
 
             if (IsInherit(Item.GetType(), typeof(GridViewBaseContainerItem))) 
             {
-                GridViewBaseContainerItem baseContainer = (GridViewBaseContainerItem)Item as GridViewBaseContainerItem;
+                GridViewBaseContainerItem baseContainer = (GridViewBaseContainerItem)Item;
                 if (baseContainer.GetItemCount()>0) 
                 {
                     foreach (GridViewBaseItem childItem in baseContainer.Children) 
