@@ -26,19 +26,19 @@ namespace Leopard.Remoting
             PackContent = string.Empty;
 
             //创建JSON文档
-            JObject jUnpackDocument = new JObject();
+            JObject jDocument = new JObject();
 
             //创建调用信息节点
             JObject jInvokeInfoNode = new JObject();
             jInvokeInfoNode.Add(new JProperty("ServiceName", ServiceName));
             jInvokeInfoNode.Add(new JProperty("MethodName", MethodName));
-            jUnpackDocument.Add(new JProperty("InvokeInfo", jInvokeInfoNode));
+            jDocument.Add(new JProperty("InvokeInfo", jInvokeInfoNode));
 
             //打包返回对象
             if (Return != null)
             {
                 JObject jReturnNode = new JObject();
-                jUnpackDocument.Add(new JProperty("Return"    , jReturnNode));
+                jDocument.Add(new JProperty("Return"    , jReturnNode));
                 jReturnNode.Add(new JProperty("ReturnCode"    , Return.ReturnCode));
                 jReturnNode.Add(new JProperty("ReturnMessage" , Return.ReturnMessage));
 
@@ -73,7 +73,7 @@ namespace Leopard.Remoting
         
             //创建字段节点
             JArray jFields = new JArray();
-            jUnpackDocument.Add(new JProperty("Fields", jFields));
+            jDocument.Add(new JProperty("Fields", jFields));
             foreach (LeopardRemotingField field in Fields)
             {
                 JObject jField = new JObject();
@@ -98,7 +98,7 @@ namespace Leopard.Remoting
             }
 
             //返回JSON字符串
-            PackContent = jUnpackDocument.ToString();
+            PackContent = jDocument.ToString();
             return lReturn.ReturnSuccess();
         }
 
@@ -191,12 +191,12 @@ namespace Leopard.Remoting
             //创建节点
             LeopardReturn lReturn = new LeopardReturn();
             string jNodeName = string.IsNullOrEmpty(nodeName) ? "Entity" : nodeName;
-            JObject jUnpackEntity = new JObject();
-            jParentObject.Add(new JProperty(jNodeName, jUnpackEntity));
+            JObject jDataTable = new JObject();
+            jParentObject.Add(new JProperty(jNodeName, jDataTable));
 
             //创建列集合
             JArray jColumns = new JArray();
-            jUnpackEntity.Add(new JProperty("Columns", jColumns));
+            jDataTable.Add(new JProperty("Columns", jColumns));
             foreach (DataColumn dataColumn in dataTable.Columns)
             {
                 JObject jColumn = new JObject();
@@ -207,7 +207,7 @@ namespace Leopard.Remoting
 
             //创建记录集合
             JArray jRecords = new JArray();
-            jUnpackEntity.Add(new JProperty("Rows", jRecords));
+            jDataTable.Add(new JProperty("Rows", jRecords));
             foreach (DataRow dataRow in dataTable.Rows)
             {
                 JObject jRecord = new JObject();
@@ -238,27 +238,27 @@ namespace Leopard.Remoting
             //创建节点
             LeopardReturn lReturn = new LeopardReturn();
             string jNodeName = string.IsNullOrEmpty(nodeName) ? "Entity" : nodeName;
-            JObject jUnpackEntity = new JObject();
-            jParentObject.Add(new JProperty(jNodeName, jUnpackEntity));
-            jUnpackEntity.Add(new JProperty("DllName"   , baseEntity.x.Config.DllName));
-            jUnpackEntity.Add(new JProperty("NameSpace" , baseEntity.x.Config.NameSpace));
-            jUnpackEntity.Add(new JProperty("TableName" , baseEntity.x.TableName));
+            JObject jEntity = new JObject();
+            jParentObject.Add(new JProperty(jNodeName, jEntity));
+            jEntity.Add(new JProperty("DllName"   , baseEntity.x.Config.DllName));
+            jEntity.Add(new JProperty("NameSpace" , baseEntity.x.Config.NameSpace));
+            jEntity.Add(new JProperty("TableName" , baseEntity.x.TableName));
             
             //创建字段集合
-            JArray jUnpackFields = new JArray();
-            jUnpackEntity.Add(new JProperty("Fields", jUnpackFields));
+            JArray jFields = new JArray();
+            jEntity.Add(new JProperty("Fields", jFields));
 
             Hashtable hashFields = new Hashtable();
             baseEntity.x.CopyTo(hashFields);
             foreach (string fieldName in hashFields.Keys)
             {
-                JObject jUnpackField = new JObject();
-                jUnpackFields.Add(jUnpackField);
+                JObject jField = new JObject();
+                jFields.Add(jField);
                 object fieldValue = hashFields[fieldName];
                 string dataTypeName = LeopardRemotingUtil.GetObjectTypeName(fieldValue.GetType());
-                jUnpackField.Add(new JProperty("DataType" , dataTypeName));
-                jUnpackField.Add(new JProperty("Name" , fieldName));
-                jUnpackField.Add(new JProperty(dataTypeName , fieldValue.ToString()));
+                jField.Add(new JProperty("DataType" , dataTypeName));
+                jField.Add(new JProperty("Name" , fieldName));
+                jField.Add(new JProperty(dataTypeName , fieldValue.ToString()));
             }
             return lReturn.ReturnSuccess();
         }
@@ -280,32 +280,32 @@ namespace Leopard.Remoting
 
             //创建节点
             string jNodeName = string.IsNullOrEmpty(nodeName) ? "MemoryEntity" : nodeName;
-            JObject jUnpackEntity = new JObject();
-            jParentObject.Add(new JProperty(jNodeName, jUnpackEntity));
+            JObject jEntity = new JObject();
+            jParentObject.Add(new JProperty(jNodeName, jEntity));
 
             Type type = memoryEntity.GetType();
             string entityDllName = type.Module.Name;
             string entityNameSpace = type.Namespace;
             string entityClassName = type.Name;
 
-            jUnpackEntity.Add(new JProperty("DllName"   , entityDllName));
-            jUnpackEntity.Add(new JProperty("NameSpace" , entityNameSpace));
-            jUnpackEntity.Add(new JProperty("TableName" , entityClassName));
+            jEntity.Add(new JProperty("DllName"   , entityDllName));
+            jEntity.Add(new JProperty("NameSpace" , entityNameSpace));
+            jEntity.Add(new JProperty("TableName" , entityClassName));
 
             
             //创建字段集合
-            JArray jUnpackFields = new JArray();
-            jUnpackEntity.Add(new JProperty("Fields", jUnpackFields));
+            JArray jFields = new JArray();
+            jEntity.Add(new JProperty("Fields", jFields));
             foreach (string fieldName in memoryEntity.Values.Keys)
             {
-                JObject jUnpackField = new JObject();
-                jUnpackFields.Add(jUnpackField);
+                JObject jField = new JObject();
+                jFields.Add(jField);
                 object fieldValue = memoryEntity.GetValue(fieldName);
                 string dataTypeName = LeopardRemotingUtil.GetObjectTypeName(fieldValue.GetType());
-                jUnpackField.Add(new JProperty("DataType" , dataTypeName));
-                jUnpackField.Add(new JProperty("Name" , fieldName));
+                jField.Add(new JProperty("DataType" , dataTypeName));
+                jField.Add(new JProperty("Name" , fieldName));
 
-                r = PackObjectJson(jUnpackField, fieldValue);
+                r = PackObjectJson(jField, fieldValue);
                 if (r.IsUnSuccess())
                 {
                     return lReturn.ReturnError(r , "打包对象节点失败");
