@@ -552,11 +552,11 @@ namespace SolroTia.Core
 		/// <summary>
 		/// 重置机构序列的序号
 		/// </summary>
-		public LeopardReturn ResetOrderNo(TransactionWork transactionWork, int ParentProductCateogoryID)
+		public LeopardReturn ResetOrderNo(TransactionWork transactionWork, int ParentBranchID)
 		{
 			LeopardReturn Return, TargetReturn = new LeopardReturn();
 			EntityQueryer Queryer = new EntityQueryer("BSC_Branch");
-			Queryer.AddFilter("ParentID", ParentProductCateogoryID);
+			Queryer.AddFilter("ParentID", ParentBranchID);
 			Queryer.OrderBy = "OrderNo ASC";
 			Return = Queryer.Query(transactionWork);
 			if (Return.IsUnSuccess()){
@@ -1807,8 +1807,8 @@ namespace SolroTia.Core
                 SqlString = @"select count(*) from BSC_ProductCategory where DomainID={0:D} and ParentID={1:D}";
                 SqlString = string.Format(SqlString, LeopardFactory.GetDomainID(), ProductCategoryID);
                 Return = DatabaseFactory.GetCurrent().ExecuteScalar(SqlString);
-                int ChildBranchCount = Convert.ToInt32(Return.ReturnValue);
-                if (ChildBranchCount > 0) return TargetReturn.ReturnError("该商品类型非叶子节点，不能删除");
+                int ChildProductCategoryCount = Convert.ToInt32(Return.ReturnValue);
+                if (ChildProductCategoryCount > 0) return TargetReturn.ReturnError("该商品类型非叶子节点，不能删除");
 
                 //检查是否已经被对应关系引用
                 ConjunctionDetector Detector = new ConjunctionDetector();

@@ -380,18 +380,18 @@ namespace SolroTia.PSIF.Core
         {
             string strSql;
             LeopardReturn factoryReturn;
-            LeopardReturn returnByte=new LeopardReturn();
+            LeopardReturn baseReturn=new LeopardReturn();
             
             SolroTiaUserContext UserContext=SolroTiaFactory.GetSolroTiaUserContext();
             //不能保存用户为空的操作
             if (UserContext == null)
             {
-                return returnByte.ReturnError("用户未登录");
+                return baseReturn.ReturnError("用户未登录");
             }
             //不能保存商品编号为空的数据
             if (string.IsNullOrEmpty(Product.ProductNo))
             {
-                return returnByte.ReturnError("商品编号不能为空");
+                return baseReturn.ReturnError("商品编号不能为空");
             }
             Product.LastUpdateTime = DateTime.Now;
             Product.LastUpdateOperatorID = UserContext.Operator.OperatorID;
@@ -403,7 +403,7 @@ namespace SolroTia.PSIF.Core
                 //如果商品编号已经存在
                 if (Product.x.Exist(transactionWork))
                 {
-                    return returnByte.ReturnError("商品编号已经存在");
+                    return baseReturn.ReturnError("商品编号已经存在");
                 }
                 if (Product.Status == 0) Product.Status = 1;
                 Product.LastCostPrice = Product.PurchasePrice;
@@ -414,7 +414,7 @@ namespace SolroTia.PSIF.Core
                 factoryReturn = Product.x.Insert(transactionWork);
                 if (factoryReturn.IsUnSuccess())
                 {
-                    return returnByte.ReturnError(factoryReturn,"插入商品记录失败");
+                    return baseReturn.ReturnError(factoryReturn,"插入商品记录失败");
                 }
                 //插入商品默认规格
                 ProductSpec.ProductID = Product.ProductID;
@@ -422,7 +422,7 @@ namespace SolroTia.PSIF.Core
                 factoryReturn = ProductSpec.x.Insert(transactionWork);
                 if (factoryReturn.IsUnSuccess())
                 {
-                    return returnByte.ReturnError(factoryReturn,"插入默认商品规格记录失败");
+                    return baseReturn.ReturnError(factoryReturn,"插入默认商品规格记录失败");
                 }
                 //插入商品SKU信息
                 if(Product.MultiSpecFlag==1&&PSIFParameter.EnableProductSku==1&&ProductSkuInfoList!=null&&ProductSkuInfoList.Count>0)
@@ -433,7 +433,7 @@ namespace SolroTia.PSIF.Core
                         factoryReturn =info.x.Insert(transactionWork);
                         if (factoryReturn.IsUnSuccess())
                         {
-                            return returnByte.ReturnError(factoryReturn,"插入商品SKU信息失败");
+                            return baseReturn.ReturnError(factoryReturn,"插入商品SKU信息失败");
                         }
                     }
                 }
@@ -442,7 +442,7 @@ namespace SolroTia.PSIF.Core
                 factoryReturn = Product.x.UpdateByIdentity(transactionWork);
                 if (factoryReturn.IsUnSuccess())
                 {
-                    return returnByte.ReturnError(factoryReturn,"修改商品记录的默认商品规格ID失败");
+                    return baseReturn.ReturnError(factoryReturn,"修改商品记录的默认商品规格ID失败");
                 }
                 //插入初始库存
                 if (ProductSpec.StockInitQuantity > 0)
@@ -464,7 +464,7 @@ namespace SolroTia.PSIF.Core
                     factoryReturn = PSIFFactory.GetInventoryImpl().SubmitProductStockChange(transactionWork,StockChangeParameter);
                     if (factoryReturn.IsUnSuccess())
                     {
-                        return returnByte.ReturnError(factoryReturn,"提交商品库存变动失败");
+                        return baseReturn.ReturnError(factoryReturn,"提交商品库存变动失败");
                     }
                 }
             }
@@ -477,12 +477,12 @@ namespace SolroTia.PSIF.Core
                  factoryReturn = transactionWork.ExecuteScalar(strSql);
                  if (factoryReturn.IsUnSuccess())
                  {
-                   return returnByte.ReturnError(factoryReturn,  "查询商品规格数量失败");
+                   return baseReturn.ReturnError(factoryReturn,  "查询商品规格数量失败");
                  }
                  int ProductSpecCount=factoryReturn.GetIntValue();
                  if (ProductSpecCount > 1)
                  {
-                    return returnByte.ReturnError("该商品存在多个商品规格，不能设置为单规格商品。\n请先删除非该商品所有默认商品规格！");
+                    return baseReturn.ReturnError("该商品存在多个商品规格，不能设置为单规格商品。\n请先删除非该商品所有默认商品规格！");
                  }
                 }
                 
@@ -492,16 +492,16 @@ namespace SolroTia.PSIF.Core
                 {
                     if (factoryReturn.ReturnCode.Equals("0001"))
                     {
-                        return returnByte.ReturnError("商品没有变化不用更新");
+                        return baseReturn.ReturnError("商品没有变化不用更新");
                     }
-                    return returnByte.ReturnError(factoryReturn,"更新商品失败");
+                    return baseReturn.ReturnError(factoryReturn,"更新商品失败");
                 }
                 factoryReturn = ProductSpec.x.UpdateByIdentity(transactionWork);
                 if (factoryReturn.IsUnSuccess())
                 {
                     if (!factoryReturn.ReturnCode.Equals("0001"))
                     {
-                        return returnByte.ReturnError("更新商品规格失败");
+                        return baseReturn.ReturnError("更新商品规格失败");
                     }
                 }
             }
@@ -512,10 +512,10 @@ namespace SolroTia.PSIF.Core
             factoryReturn = Product.ProductBrandID == 0 ? LeopardReturn.ReturnNewSccess() : SolroTiaFactory.GetSolroTiaBasicImpl().SaveProductCategoryBrand(transactionWork, CategoryBrand);
             if (factoryReturn.IsUnSuccess())
             {
-                return returnByte.ReturnError(factoryReturn,"保存商品类型品牌关联失败");
+                return baseReturn.ReturnError(factoryReturn,"保存商品类型品牌关联失败");
             }
             //返回成功
-            return returnByte.ReturnSuccess();              
+            return baseReturn.ReturnSuccess();              
         }
 
         /// <summary>
@@ -1167,7 +1167,7 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
         /// <param name="LocalFilePath">本地文件路径</param>
         public LeopardReturn SaveProductPicture(int EditMode,BSC_ProductPicture ProductPicture,string LocalFilePath)
         {
-            LeopardReturn returnByte = new LeopardReturn();
+            LeopardReturn baseReturn = new LeopardReturn();
             LeopardReturn factoryReturn;
             if (EditMode == (int)EEditMode.Add)
             {
@@ -1181,7 +1181,7 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
             }
             if (factoryReturn.IsUnSuccess())
             {
-                return returnByte.ReturnError(factoryReturn, "保存商品图片失败");
+                return baseReturn.ReturnError(factoryReturn, "保存商品图片失败");
             }
 
 
@@ -1194,12 +1194,12 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
                 factoryReturn = ProductPicture.x.Update();
                 if (factoryReturn.IsUnSuccess())
                 {
-                    return returnByte.ReturnError(factoryReturn, "更新商品图片文件名失败");
+                    return baseReturn.ReturnError(factoryReturn, "更新商品图片文件名失败");
                 }
             }
  
             //返回成功
-            return returnByte.ReturnSuccess();
+            return baseReturn.ReturnSuccess();
         }
         #endregion
         
@@ -1267,7 +1267,7 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
             }
             //定义变量
             LeopardReturn factoryReturn;
-            LeopardReturn returnByte=new LeopardReturn();
+            LeopardReturn baseReturn=new LeopardReturn();
             //不保存主记录为空的数据
             BSC_Product Product=new BSC_Product();
             BSC_ProductPriceChange ProductPriceChange =new BSC_ProductPriceChange();
@@ -1275,15 +1275,15 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
             factoryReturn = Product.x.SelectByIdentity();
             if (factoryReturn.IsUnSuccess())
             {
-                return returnByte.ReturnError(factoryReturn,"查询商品记录失败");
+                return baseReturn.ReturnError(factoryReturn,"查询商品记录失败");
             }
             //判断是否需要修改
             if(Product.SalesPrice==SalesPrice&&Product.PurchasePrice==PurchasePrice)
             {
-               return returnByte.ReturnSuccess();
+               return baseReturn.ReturnSuccess();
             }
             TransactionWork transactionWork=DatabaseFactory.GetCurrent().GetTransactionWork();
-            returnByte.SetTransactionWork(transactionWork);
+            baseReturn.SetTransactionWork(transactionWork);
             transactionWork.BeginTransition();
             if(Product.SalesPrice!=SalesPrice)
             {
@@ -1304,17 +1304,17 @@ if(!string.IsNullOrEmpty(Title)) strSql=strSql+" and a.PriceGroup like @Title";
             factoryReturn = ProductPriceChange.x.Insert(transactionWork);
             if (factoryReturn.IsUnSuccess())
             {
-                return returnByte.ReturnError(factoryReturn, "插入价格变动记录失败");
+                return baseReturn.ReturnError(factoryReturn, "插入价格变动记录失败");
             }
             
             //修改商品记录
             factoryReturn = Product.x.UpdateByIdentity(transactionWork);
             if (factoryReturn.IsUnSuccess())
             {
-                return returnByte.ReturnError(factoryReturn, "更新商品价格记录失败");
+                return baseReturn.ReturnError(factoryReturn, "更新商品价格记录失败");
             }
             //返回成功
-            return returnByte.ReturnSuccess();
+            return baseReturn.ReturnSuccess();
         }
         
         /// <summary>

@@ -651,17 +651,17 @@ namespace SolroTia.PSIF.Core
                     StockProfitLoss.Status = (int)StockProfitLossStatus.Committed;
 
                     // 查询出明细记录
-                    EntityQueryer he = new EntityQueryer("IVT_StockProfitLossItem");
-                    he.AddFilter("StockProfitLossID", StockProfitLossID);
+                    EntityQueryer eq = new EntityQueryer("IVT_StockProfitLossItem");
+                    eq.AddFilter("StockProfitLossID", StockProfitLossID);
 
-                    lReturn = he.Query();
+                    lReturn = eq.Query();
                     if (lReturn.IsUnSuccess())
                     {
                         return lrReturn.ReturnError(lReturn, "查询商品报损报溢明细失败");
                     }
 
                     // 设置为已提交并完成
-                    lReturn = FinishStockProfitLoss(false, StockProfitLoss, he.EntityList);
+                    lReturn = FinishStockProfitLoss(false, StockProfitLoss, eq.EntityList);
                     if (lReturn.IsUnSuccess())
                     {
                         return lrReturn.ReturnError(lReturn, "提交商品报损报溢单失败");

@@ -26,8 +26,8 @@ namespace SolroTia.PSIF.Core
             LeopardReturn dbRtn;
             TransactionWork dbWork = DatabaseFactory.GetCurrent().GetTransactionWork();
             LeopardReturn psiRtn = new LeopardReturn(dbWork);
-            SolroTiaUserContext hasUserCxt = SolroTiaFactory.GetSolroTiaUserContext();
-            if (hasUserCxt == null)
+            SolroTiaUserContext userContext = SolroTiaFactory.GetSolroTiaUserContext();
+            if (userContext == null)
                 return psiRtn.ReturnError("用户上下文不存在");
 
             //开始事务
@@ -45,16 +45,16 @@ namespace SolroTia.PSIF.Core
                     return psiRtn.ReturnError(dbRtn, "查询暂存状态的销售单记录失败");
 
                 //删除暂存的报损报溢单
-                int delSalesOutID = dbRtn.GetIntValue();
-                if (delSalesOutID > 0)
+                int draftStockProfitLossID = dbRtn.GetIntValue();
+                if (draftStockProfitLossID > 0)
                 {
                     dbCmd = string.Format("delete from IVT_StockProfitLoss where DomainID={0:D} and StockProfitLossID={1:D}",
-                        LeopardFactory.GetDomainID(), delSalesOutID);
+                        LeopardFactory.GetDomainID(), draftStockProfitLossID);
                     dbRtn = dbWork.ExecuteNonQuery(dbCmd);
                     if (dbRtn.IsUnSuccess())
                         return psiRtn.ReturnError(dbRtn, "删除暂存销售出库单失败");
                     dbCmd = string.Format("delete from IVT_StockProfitLossItem where DomainID={0:D} and StockProfitLossID={1:D}",
-                        LeopardFactory.GetDomainID(), delSalesOutID);
+                        LeopardFactory.GetDomainID(), draftStockProfitLossID);
                     dbRtn = dbWork.ExecuteNonQuery(dbCmd);
                     if (dbRtn.IsUnSuccess())
                         return psiRtn.ReturnError(dbRtn, "删除暂存销售出库单明细失败");
@@ -62,15 +62,15 @@ namespace SolroTia.PSIF.Core
                 #endregion
 
                 //提交报损报溢数据
-                if (StockProfitLoss.BranchID == 0) StockProfitLoss.BranchID = hasUserCxt.Branch.BranchID;
+                if (StockProfitLoss.BranchID == 0) StockProfitLoss.BranchID = userContext.Branch.BranchID;
                 dbRtn = StockProfitLoss.x.Insert(dbWork);
                 if (dbRtn.IsUnSuccess())
                     return psiRtn.ReturnError(dbRtn, "插入商品报损报溢单记录失败");
-                foreach (IVT_StockProfitLossItem salesOutItem in StockProfitLossItemList)
+                foreach (IVT_StockProfitLossItem stockProfitLossItem in StockProfitLossItemList)
                 {
                     //插入商品报损报溢明细
-                    salesOutItem.StockProfitLossID = StockProfitLoss.StockProfitLossID; 
-                    dbRtn = salesOutItem.x.Insert(dbWork);
+                    stockProfitLossItem.StockProfitLossID = StockProfitLoss.StockProfitLossID; 
+                    dbRtn = stockProfitLossItem.x.Insert(dbWork);
                     if (dbRtn.IsUnSuccess())
                         return psiRtn.ReturnError(dbRtn, "插入商品报损报溢记录失败");
                 }
@@ -84,18 +84,18 @@ namespace SolroTia.PSIF.Core
             #endregion
 
             #region 提交库存变动
-            int changeType = (StockProfitLoss.StockProfitLossType == 2) ? 3 : 2;
-            foreach (IVT_StockProfitLossItem salesOutItem in StockProfitLossItemList)
+            int changeType = (StockProfitLoss.StockProfitLossType == (int)EStockProfitLossType.StockLoss) ? (int)EProductStockChangeType.StockOut : (int)EProductStockChangeType.StockIn;
+            foreach (IVT_StockProfitLossItem stockProfitLossItem in StockProfitLossItemList)
             {
                 IVT_ProductStockChangeRequest stockChangeReq = new IVT_ProductStockChangeRequest();
-                stockChangeReq.ProductSpecID = salesOutItem.ProductSpecID;
+                stockChangeReq.ProductSpecID = stockProfitLossItem.ProductSpecID;
                 stockChangeReq.WarehouseID = StockProfitLoss.WarehouseID;
                 stockChangeReq.ChangeType = changeType;
-                stockChangeReq.ChangeQuantity = salesOutItem.Quantity;
+                stockChangeReq.ChangeQuantity = stockProfitLossItem.Quantity;
                 stockChangeReq.ChangeReason = string.Empty;
-                stockChangeReq.AssoVoucherType = 37;
+                stockChangeReq.AssoVoucherType = (int)EVoucherType.StockProfitLoss;
                 stockChangeReq.AssoVoucherNo = StockProfitLoss.StockProfitLossNo;
-                stockChangeReq.AssoVoucherID = salesOutItem.StockProfitLossItemID;
+                stockChangeReq.AssoVoucherID = stockProfitLossItem.StockProfitLossItemID;
                 stockChangeReq.OperatorID = StockProfitLoss.OperatorID;
                 dbRtn = PSIFFactory.GetInventoryImpl().SubmitProductStockChange(dbWork, stockChangeReq);
                 if (dbRtn.IsUnSuccess())
@@ -147,7 +147,7 @@ namespace SolroTia.PSIF.Core
             foreach (IVT_StockProfitLossItem currRow in eq.EntityList)
             {
                 leoRtn = PSIFFactory.GetInventoryImpl().CancelProductStockChange(dbWork,
-                    37, stockProfitLoss.StockProfitLossNo, currRow.StockProfitLossItemID);
+                    (int)EVoucherType.StockProfitLoss, stockProfitLoss.StockProfitLossNo, currRow.StockProfitLossItemID);
                 if (leoRtn.IsUnSuccess())
                     return psiRtn.ReturnError(leoRtn, "撤销商品库存变动失败");
 

@@ -49,7 +49,7 @@ namespace SolroTia.PSIF.Core
                 ParameterList["ToDate"] = ToDate;
                 ParameterList["Status"] = Status;
 
-                SolroTiaUserContext h = SolroTiaFactory.GetSolroTiaUserContext();
+                SolroTiaUserContext userContext = SolroTiaFactory.GetSolroTiaUserContext();
 
                 string filter = " a.DomainID=@DomainID ";
                 if (ProductCombineID > 0) filter += " and a.ProductCombineID=@ProductCombineID";
@@ -60,7 +60,7 @@ namespace SolroTia.PSIF.Core
                 if (!string.IsNullOrEmpty(ToDate)) filter += " and a.ProductCombineDate<=@ToDate";
                 if (Status > 0) filter += " and a.Status=@Status";
                 if (BranchID > 0) filter += " and a.BranchID=@BranchID ";
-                if (h != null) filter += SolroTiaFactory.GetBranchCache().GetFilterSql(h.Branch.BranchID, "h");
+                if (userContext != null) filter += SolroTiaFactory.GetBranchCache().GetFilterSql(userContext.Branch.BranchID, "h");
 
                 string comtext = "select a.*,b.WarehouseName,c.ProductNo,c.ProductName,c.ProductUnit,d.ProductSpecText,"
                         + "e.OperatorName,h.BranchName "
@@ -146,8 +146,8 @@ namespace SolroTia.PSIF.Core
                 string comtext = null;
                 LeopardReturn ret;
                 LeopardReturn UpdateResult = new LeopardReturn();
-                SolroTiaUserContext h = SolroTiaFactory.GetSolroTiaUserContext();
-                if (h == null)
+                SolroTiaUserContext userContext = SolroTiaFactory.GetSolroTiaUserContext();
+                if (userContext == null)
                 {
                     return UpdateResult.ReturnError("用户上下文不存在");
                 }
@@ -191,7 +191,7 @@ namespace SolroTia.PSIF.Core
                 ////////////////////////////////////////////////////////////////////////////////////////////////////
                 //保存单据
                 ////////////////////////////////////////////////////////////////////////////////////////////////////
-                if (ProductCombine.BranchID == 0) ProductCombine.BranchID = h.Branch.BranchID;
+                if (ProductCombine.BranchID == 0) ProductCombine.BranchID = userContext.Branch.BranchID;
                 ret = ProductCombine.x.Insert(MyTransaction);
                 if (ret.IsUnSuccess())
                 {
@@ -287,8 +287,8 @@ namespace SolroTia.PSIF.Core
             TransactionWork MyTransaction = DatabaseFactory.GetCurrent().GetTransactionWork();
             LeopardReturn UpdateResult = new LeopardReturn(MyTransaction);
 
-            SolroTiaUserContext h = SolroTiaFactory.GetSolroTiaUserContext();
-            if (h == null)
+            SolroTiaUserContext userContext = SolroTiaFactory.GetSolroTiaUserContext();
+            if (userContext == null)
             {
                 return UpdateResult.ReturnError("用户上下文不存在");
             }
@@ -335,7 +335,7 @@ namespace SolroTia.PSIF.Core
                 ////////////////////////////////////////////////////////////////////////////////////////////////////
                 //保存商品捆绑单
                 ////////////////////////////////////////////////////////////////////////////////////////////////////
-                if (ProductCombine.BranchID == 0) ProductCombine.BranchID = h.Branch.BranchID;
+                if (ProductCombine.BranchID == 0) ProductCombine.BranchID = userContext.Branch.BranchID;
                 ret = ProductCombine.x.Insert(MyTransaction);
                 if (ret.IsUnSuccess())
                 {

@@ -46,7 +46,7 @@ namespace SolroTia.PSIF.Core
                 ParameterList["ToDate"] = ToDate;
                 ParameterList["Status"] = Status;
 
-                SolroTiaUserContext h = SolroTiaFactory.GetSolroTiaUserContext();
+                SolroTiaUserContext userContext = SolroTiaFactory.GetSolroTiaUserContext();
 
                 string filter = " a.DomainID=@DomainID";
                 if (ProductSplitID > 0) filter += " and a.ProductSplitID=@ProductSplitID";
@@ -57,7 +57,7 @@ namespace SolroTia.PSIF.Core
                 if (!string.IsNullOrEmpty(ToDate)) filter += " and a.ProductSplitDate<=@ToDate";
                 if (Status > 0) filter += " and a.Status=@Status";
                 if (BranchID > 0) filter += " and a.BranchID=@BranchID ";
-                if (h != null) filter += SolroTiaFactory.GetBranchCache().GetFilterSql(h.Branch.BranchID, "h");
+                if (userContext != null) filter += SolroTiaFactory.GetBranchCache().GetFilterSql(userContext.Branch.BranchID, "h");
 
                 string comtext = "select count(*) as TotalCount from IVT_ProductSplit a " 
                         + " left join BSC_Branch h on a.DomainID=h.DomainID and a.BranchID=h.BranchID "
@@ -101,7 +101,7 @@ namespace SolroTia.PSIF.Core
                 ParameterList["ToDate"] = ToDate;
                 ParameterList["Status"] = Status;
 
-                SolroTiaUserContext h = SolroTiaFactory.GetSolroTiaUserContext();
+                SolroTiaUserContext userContext = SolroTiaFactory.GetSolroTiaUserContext();
 
                 string filter = " a.DomainID=@DomainID";
                 if (ProductSplitID > 0) filter += " and a.ProductSplitID=@ProductSplitID";
@@ -112,7 +112,7 @@ namespace SolroTia.PSIF.Core
                 if (!string.IsNullOrEmpty(ToDate)) filter += " and a.ProductSplitDate<=@ToDate";
                 if (Status > 0) filter += " and a.Status=@Status";
                 if (BranchID > 0) filter += " and a.BranchID=@BranchID ";
-                if (h != null) filter += SolroTiaFactory.GetBranchCache().GetFilterSql(h.Branch.BranchID, "h");
+                if (userContext != null) filter += SolroTiaFactory.GetBranchCache().GetFilterSql(userContext.Branch.BranchID, "h");
 
                 string comtext = "select a.*,b.WarehouseName,c.ProductName,d.ProductSpecText,"
                         + "e.OperatorName,h.BranchName "
