@@ -96,7 +96,7 @@ namespace SolroTia.Core
                 LeopardReturn lr = new LeopardReturn();
 
                 // 设置科目编号
-                FinanceAccount.SubjectNo = FinanceAccount.FinanceAccountCategory == 1 ? "100100" : "100200";
+                FinanceAccount.SubjectNo = FinanceAccount.FinanceAccountCategory == 1 ? ESubjectNo.Cash : ESubjectNo.BankDeposit;
 
                 // 插入
                 if (FinanceAccount.FinanceAccountID <= 0)
@@ -418,7 +418,7 @@ namespace SolroTia.Core
             LeopardReturn lr = new LeopardReturn();
 
             // 插入科目变动记录
-            SubjectChange.ChangeType = 1; // 成功变动
+            SubjectChange.ChangeType = (int)ESubjectChangeType.OK; // 成功变动
             lret = SubjectChange.x.Insert(transactionWork);
             if (!lret.IsSuccess())
             {
@@ -788,7 +788,7 @@ namespace SolroTia.Core
                 }
 
                 // 更新账户余额
-                FinanceAccount.Balance += Subject.IncreaseDCFlag == "C" ? ProfitLossChange.ChangeAmount : -ProfitLossChange.ChangeAmount;
+                FinanceAccount.Balance += Subject.IncreaseDCFlag == EDCFlag.Credit ? ProfitLossChange.ChangeAmount : -ProfitLossChange.ChangeAmount;
                 lret = FinanceAccount.x.UpdateByIdentity(transaction);
                 if (!lret.IsSuccess())
                 {
@@ -811,7 +811,7 @@ namespace SolroTia.Core
                 // 资产类科目
                 SubjectChangeDetail = new FNC_SubjectChangeDetail();
                 SubjectChangeDetail.SubjectNo = FinanceAccount.SubjectNo;
-                SubjectChangeDetail.DCFlag = (Subject.IncreaseDCFlag == "D") ? "C" : "D";
+                SubjectChangeDetail.DCFlag = (Subject.IncreaseDCFlag == EDCFlag.Debit) ? EDCFlag.Credit : EDCFlag.Debit;
                 SubjectChangeDetail.ChangeAmount = ProfitLossChange.ChangeAmount;
                 details.Add(SubjectChangeDetail);
                 // 损益类科目

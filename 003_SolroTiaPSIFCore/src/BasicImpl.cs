@@ -451,7 +451,7 @@ namespace SolroTia.PSIF.Core
                     StockChangeParameter.ProductSpecID = Product.DefaultProductSpecID;
                     StockChangeParameter.WarehouseID = SolroTiaFactory.GetSolroTiaUserContext().Warehouse.WarehouseID;
                     StockChangeParameter.ProductStockID = ProductSpec.ProductSpecID;
-                    StockChangeParameter.ChangeType = 1;
+                    StockChangeParameter.ChangeType = (int)EProductStockChangeType.StockInit;
                     StockChangeParameter.ChangeDate =DateTimeUtil.GetDateString();
                     StockChangeParameter.ChangePrice = (Product.UseSpecPriceFlag == 1 ? ProductSpec.PurchasePrice : Product.PurchasePrice);
                     StockChangeParameter.ChangeQuantity = ProductSpec.StockInitQuantity;

@@ -262,13 +262,8 @@ namespace SolroTia.PSIF.Core
 
         public static LeopardReturn QueryDomainList(int StartIndex, int MaxCount)
         {
-            LeopardReturn lr;
-            LeopardReturn leopardReturn = new LeopardReturn();
-
             string sql = "select * from LPD_Domain order by CreateTime desc";
-            lr = DatabaseFactory.GetCurrent().GetDataTable(sql, StartIndex, MaxCount);
-
-            return lr;
+            return DatabaseFactory.GetCurrent().GetDataTable(sql, StartIndex, MaxCount);
         }
 
         #endregion

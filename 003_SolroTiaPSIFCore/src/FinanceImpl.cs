@@ -304,7 +304,7 @@ namespace SolroTia.PSIF.Core
 			am.AssoVoucherType=LeopardConstant.VOUCHER_TYPE_RECEIPT;
 			am.AssoVoucherNo=Receipt.ReceiptNo;
 			am.AccountID=Receipt.AccountID;
-			am.ChangeCategory=1;
+			am.ChangeCategory=(int)EAccountChangeCategory.AccountChangeCategory_Receivable;
 			am.ChangeType=2;
 			am.ChangeAmount=Receipt.Amount;
 			am.EmployeeID=Receipt.EmployeeID;

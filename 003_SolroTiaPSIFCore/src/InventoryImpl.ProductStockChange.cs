@@ -299,14 +299,14 @@ namespace SolroTia.PSIF.Core
                     {
                         return Return.ReturnError(ret, "插入商品库存变动明细失败");
                     }
-                    CostAmountAdd = (double)PSIFUtil.CutToAmount(ProductStockDetail.CostPrice * ProductStockChangeDetail.ChangeQuantity);
+                    CostAmountAdd = PSIFUtil.CutToAmount(ProductStockDetail.CostPrice * ProductStockChangeDetail.ChangeQuantity);
                     StockChange.CostPrice = StockChange.ChangePrice;
                     StockChange.CostAmount = CostAmountAdd;
                     ProductStock.CostAmount += CostAmountAdd;
                 }
                 else if (CostPriceMode == (int)ECostPriceMode.ShiftAverageCostPrice)
                 {
-                    CostAmountAdd = (double)StockChange.ChangePrice * (double)StockChange.ChangeQuantity;
+                    CostAmountAdd = StockChange.ChangePrice * StockChange.ChangeQuantity;
                     StockChange.CostPrice = StockChange.ChangePrice;
                     StockChange.CostAmount = CostAmountAdd;
                     ProductStock.CostAmount += CostAmountAdd;
@@ -316,7 +316,7 @@ namespace SolroTia.PSIF.Core
                     }
                     else
                     {
-                        ProductStock.ShiftAverageCostPrice = (double)PSIFUtil.CutToAmount(ProductStock.CostAmount / ProductStock.Quantity);
+                        ProductStock.ShiftAverageCostPrice = PSIFUtil.CutToAmount(ProductStock.CostAmount / ProductStock.Quantity);
                     }
                 }
                 else if (CostPriceMode == (int)ECostPriceMode.LastPurchasePrice)

@@ -198,11 +198,11 @@ namespace SolroTia.PSIF.Core {
                 IVT_ProductStockChangeRequest _ChangeRequest = new IVT_ProductStockChangeRequest();
                 _ChangeRequest.ProductSpecID = _Item.ProductSpecID;
                 _ChangeRequest.WarehouseID = StockOut.WarehouseID;
-                _ChangeRequest.ChangeType = 3;
+                _ChangeRequest.ChangeType = (int)EProductStockChangeType.StockOut;
                 _ChangeRequest.ChangePrice = _Item.Price;
                 _ChangeRequest.ChangeQuantity = _Item.Quantity;
                 _ChangeRequest.ChangeReason = string.Empty;
-                _ChangeRequest.AssoVoucherType = 32;
+                _ChangeRequest.AssoVoucherType = (int)EVoucherType.OtherStockOut;
                 _ChangeRequest.AssoVoucherNo = StockOut.StockOutNo;
                 _ChangeRequest.AssoVoucherID = _Item.StockOutItemID;
                 _ChangeRequest.OperatorID = StockOut.OperatorID;
@@ -247,7 +247,7 @@ namespace SolroTia.PSIF.Core {
             _Work.BeginTransition();
 
             foreach (IVT_StockOutItem _Item in _Queryer.EntityList) {
-                _Rtn = PSIFFactory.GetInventoryImpl().CancelProductStockChange(_Work, 32, _StockOut.StockOutNo, _Item.StockOutItemID);
+                _Rtn = PSIFFactory.GetInventoryImpl().CancelProductStockChange(_Work, (int)EVoucherType.OtherStockOut, _StockOut.StockOutNo, _Item.StockOutItemID);
                 if (_Rtn.IsUnSuccess()) {
                     _Work.Rollback();
                     return _Return.ReturnError(_Rtn, "撤销商品库存变动失败");

@@ -94,7 +94,7 @@ namespace SolroTia.PSIF.Core
                 IVT_ProductStockChangeRequest PSCR = new IVT_ProductStockChangeRequest();
                 PSCR.ProductSpecID = StockShiftItem.ProductSpecID;
                 PSCR.WarehouseID = StockShift.WarehouseOutID;
-                PSCR.ChangeType = 3;
+                PSCR.ChangeType = (int)EProductStockChangeType.StockOut;
                 PSCR.ChangePrice = StockShiftItem.Price;
                 PSCR.ChangeQuantity = StockShiftItem.Quantity;
                 PSCR.ChangeReason = string.Empty;
@@ -108,7 +108,7 @@ namespace SolroTia.PSIF.Core
                     return lrt.ReturnError(rt, "提交移出库存变动失败");
                 }
 
-                PSCR.ChangeType = 2;
+                PSCR.ChangeType = (int)EProductStockChangeType.StockIn;
                 PSCR.WarehouseID = StockShift.WarehouseInID;
                 rt = PSIFFactory.GetInventoryImpl().SubmitProductStockChange(tw, PSCR);
                 if (rt.IsUnSuccess())
@@ -583,7 +583,7 @@ namespace SolroTia.PSIF.Core
                 IVT_ProductStockChangeRequest PSCR = new IVT_ProductStockChangeRequest();
                 PSCR.ProductSpecID = StockCheckItem.ProductSpecID;
                 PSCR.WarehouseID = StockCheck.WarehouseID;
-                PSCR.ChangeType = StockCheckItem.ProfitLossQuantity > 0 ? 2 : 3;
+                PSCR.ChangeType = StockCheckItem.ProfitLossQuantity > 0 ? (int)EProductStockChangeType.StockIn : (int)EProductStockChangeType.StockOut;
                 PSCR.ChangeQuantity = Math.Abs(StockCheckItem.ProfitLossQuantity);
                 PSCR.ChangeReason = string.Empty;
                 PSCR.AssoVoucherType = (int)VoucherType.StockCheck;
@@ -600,7 +600,7 @@ namespace SolroTia.PSIF.Core
                 #endregion
             }
 
-            StockCheck.Status = 2;
+            StockCheck.Status = (int)EStockCheckStatus.Finish;
             rt = StockCheck.x.UpdateByIdentity(tw);
             if (rt.IsUnSuccess())
             {

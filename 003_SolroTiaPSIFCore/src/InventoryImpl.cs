@@ -378,11 +378,11 @@ namespace SolroTia.PSIF.Core
                 IVT_ProductStockChangeRequest pscr = new IVT_ProductStockChangeRequest();
                 pscr.ProductSpecID = StockInItem.ProductSpecID;
                 pscr.WarehouseID = StockIn.WarehouseID;
-                pscr.ChangeType = 2;
+                pscr.ChangeType = (int)EProductStockChangeType.StockIn;
                 pscr.ChangePrice = StockInItem.Price;
                 pscr.ChangeQuantity = StockInItem.Quantity;
                 pscr.ChangeReason = string.Empty;
-                pscr.AssoVoucherType = 31;
+                pscr.AssoVoucherType = (int)EVoucherType.OtherStockIn;
                 pscr.AssoVoucherNo = StockIn.StockInNo;
                 pscr.AssoVoucherID = StockInItem.StockInItemID;
                 pscr.OperatorID = StockIn.OperatorID;
@@ -436,7 +436,7 @@ namespace SolroTia.PSIF.Core
             foreach (IVT_StockInItem detail in detailDQ.EntityList)
             {
                 //退回商品库存
-                qtReturn = PSIFFactory.GetInventoryImpl().CancelProductStockChange(tw, 31, StockIn.StockInNo, detail.StockInItemID);
+                qtReturn = PSIFFactory.GetInventoryImpl().CancelProductStockChange(tw, (int)EVoucherType.OtherStockIn, StockIn.StockInNo, detail.StockInItemID);
                 if (qtReturn.IsUnSuccess())
                 {
                     return qaReturn.ReturnError(qtReturn, "撤销商品库存变动失败");

@@ -369,10 +369,10 @@ namespace SolroTia.PSIF.Core
             IVT_ProductStockChangeRequest req = new IVT_ProductStockChangeRequest();
             req.ProductSpecID = ProductCombine.ProductSpecID;
             req.WarehouseID = ProductCombine.WarehouseID;
-            req.ChangeType = 2;
+            req.ChangeType = (int)EProductStockChangeType.StockIn;
             req.ChangeQuantity = ProductCombine.Quantity;
             req.ChangeReason = string.Empty;
-            req.AssoVoucherType = 33;
+            req.AssoVoucherType = (int)EVoucherType.ProductCombine;
             req.AssoVoucherNo = ProductCombine.ProductCombineNo;
             req.AssoVoucherID = ProductCombine.ProductCombineID;
             req.OperatorID = ProductCombine.OperatorID;
@@ -386,10 +386,10 @@ namespace SolroTia.PSIF.Core
             {
                 req.ProductSpecID = e.ProductSpecID;
                 req.WarehouseID = ProductCombine.WarehouseID;
-                req.ChangeType = 3;
+                req.ChangeType = (int)EProductStockChangeType.StockOut;
                 req.ChangeQuantity = e.Quantity;
                 req.ChangeReason = string.Empty;
-                req.AssoVoucherType = 33;
+                req.AssoVoucherType = (int)EVoucherType.ProductCombine;
                 req.AssoVoucherNo = ProductCombine.ProductCombineNo;
                 req.AssoVoucherID = e.ProductCombineID;
                 req.OperatorID = ProductCombine.OperatorID;
@@ -443,7 +443,7 @@ namespace SolroTia.PSIF.Core
                 MyTransaction.BeginTransition();
                 UpdateResult.SetTransactionWork(MyTransaction);
                 //单据的库存变动(目标商品与明细商品)都以单据ID关联，一并撤销
-                ret = PSIFFactory.GetInventoryImpl().CancelProductStockChange(MyTransaction, 33, o.ProductCombineNo, o.ProductCombineID);
+                ret = PSIFFactory.GetInventoryImpl().CancelProductStockChange(MyTransaction, (int)EVoucherType.ProductCombine, o.ProductCombineNo, o.ProductCombineID);
                 if (ret.IsUnSuccess())
                 {
                     return UpdateResult.ReturnError(ret, "撤销商品库存变动失败");

@@ -170,12 +170,12 @@ namespace SolroTia.PSIF.Core
 
                 if (EnableAudit)
                 {
-                    ProductSplit.Status = 3;
+                    ProductSplit.Status = (int)ProductSplitStatus.Saved;
                     return this.SaveProductSplit(ProductSplit, ProductSplitItemList);
                 }
                 else
                 {
-                    ProductSplit.Status = 6;
+                    ProductSplit.Status = (int)ProductSplitStatus.Committed;
                     return this.FinishProductSplit(true, ProductSplit, ProductSplitItemList);
                 }
             }
