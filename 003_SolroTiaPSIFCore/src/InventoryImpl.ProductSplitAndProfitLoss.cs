@@ -459,7 +459,7 @@ namespace SolroTia.PSIF.Core
                     " left join BSC_Branch h on a.DomainID=h.DomainID and a.BranchID=h.BranchID " +
                     " where " + filterInfo;
 
-                return DatabaseFactory.GetCurrent().GetDataTable(sql, ht);
+                return DatabaseFactory.GetCurrent().GetDataTable(sql, ht, StartIndex, MaxCount);
             }
         }
 

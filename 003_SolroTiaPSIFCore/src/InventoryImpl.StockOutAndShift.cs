@@ -366,7 +366,7 @@ namespace SolroTia.PSIF.Core {
 					           left join LPD_Operator d on a.DomainID=d.DomainID and a.OperatorID=d.OperatorID
 					           left join BSC_Branch h on a.DomainID=h.DomainID and a.BranchID=h.BranchID
 							   where " + _CondWhere;
-            return DatabaseFactory.GetCurrent().GetDataTable(_SqlList, _Params);
+            return DatabaseFactory.GetCurrent().GetDataTable(_SqlList, _Params, StartIndex, MaxCount);
         }
 
         public LeopardReturn QueryStockShiftItemList(int StockShiftID) {

@@ -72,7 +72,7 @@ namespace SolroTia.PSIF.Core
                         + " left join BSC_Branch h on a.DomainID=h.DomainID and a.BranchID=h.BranchID "
                         + " where " + filter;
 
-                return DatabaseFactory.GetCurrent().GetDataTable(comtext, ParameterList);
+                return DatabaseFactory.GetCurrent().GetDataTable(comtext, ParameterList, StartIndex, MaxCount);
             }
         }
         #endregion

@@ -154,6 +154,8 @@ namespace SolroTia.Tests
             Assert.Equal(waiting + 1, Check(impl.QueryInventorySummary()).GetIntValue("WaitAuditStockShiftCount"));
             int savedID = Int(CoreJobs.Row(impl.QueryStockShiftList(0, saved, 0, 0, 0, null, null, 3, 0, 10), "StockShiftNo", saved), "StockShiftID");
             Check(impl.AuditStockShift(savedID, operatorID, true));
+            // 分页：两张移库单，每页一张
+            Assert.Equal(1, Rows(impl.QueryStockShiftList(0, null, 0, target, 0, null, null, 0, 1, 1)));
             Assert.Equal(0, Stock(wh, a.ProductSpecID));
             Assert.Equal(5, Stock(target, a.ProductSpecID));
 
@@ -230,6 +232,7 @@ namespace SolroTia.Tests
                 List(new IVT_StockProfitLossItem { ProductSpecID = a.ProductSpecID, Quantity = 4 })));
             int profitID = Int(CoreJobs.Row(impl.QueryStockProfitLossList(0, profit, 0, 0, 0, null, null, 3, 0, 10), "StockProfitLossNo", profit), "StockProfitLossID");
             Check(impl.AuditStockProfitLoss(profitID, operatorID, true));
+            Assert.Equal(1, Rows(impl.QueryStockProfitLossList(0, null, 0, 0, wh, null, null, 0, 1, 1)));
             Assert.Equal(7, Stock(wh, a.ProductSpecID));
 
             Check(impl.CancelStockProfitLoss(lossID));
@@ -259,6 +262,9 @@ namespace SolroTia.Tests
             int splitID = Int(CoreJobs.Row(impl.QueryProductSplitList(0, split, 0, wh, 0, null, null, 3, 0, 10), "ProductSplitNo", split), "ProductSplitID");
             Assert.Equal(2, Rows(impl.QueryProductSplitItemList(splitID)));
             Assert.Equal(1, Check(impl.QueryProductSplitSummary(0, split, 0, 0, 0, null, null, 3)).GetIntValue("TotalCount"));
+            // 分页：仓库里各只一张，第二页为空
+            Assert.Equal(0, Rows(impl.QueryProductCombineList(0, null, 0, wh, 0, null, null, 0, 1, 1)));
+            Assert.Equal(0, Rows(impl.QueryProductSplitList(0, null, 0, wh, 0, null, null, 0, 1, 1)));
             Check(impl.AuditProductSplit(splitID, operatorID, true));
             Assert.Equal(new[] { 0.0, 5, 5 }, new[] { target, a, b }.Select(s => Stock(wh, s.ProductSpecID)));
             Check(impl.CancelProductSplit(splitID));
