@@ -245,9 +245,14 @@ namespace SolroTia.Tests
             Assert.Equal("销售订单", Check(m_Impl.QueryVoucherNumberList(code, null, 0, 10)).ReturnTable.Rows[0]["VoucherNumberName"]);
             Assert.Equal(3, Check(m_Impl.QueryVoucherNumberItemCount(code, null)).GetIntValue());
             Assert.Equal("销售单号", Check(m_Impl.QueryVoucherNumberItemList(code, null, 0, 10)).ReturnTable.Rows[2]["SequenceName"]);
+            // 序列取不到值时不生成编号
+            string bad = TestServer.NewCode("V");
+            Check(m_Impl.SaveVoucherNumber(1, new LPD_VoucherNumber { VoucherNumberCode = bad, VoucherNumberName = "无序列" }));
+            Check(m_Impl.SaveVoucherNumberItem(1, new LPD_VoucherNumberItem { VoucherNumberCode = bad, VoucherNumberItemCode = "1", VoucherNumberItemType = "SEQUENCE", SequenceCode = TestServer.NewCode("S"), Length = 4, OrderNo = 1 }));
 
             VoucherNumberCache cache = LeopardFactory.GetVoucherNumberCache();
             Check(cache.LoadCache());
+            Assert.True(cache.GenerateVoucherNumber(bad).IsUnSuccess());
             string prefix = "SO" + DateTime.Now.ToString("yyyyMMdd");
             Assert.Equal(prefix + "0007", Check(cache.GenerateVoucherNumber(code)).ReturnValue);
             Assert.Equal(prefix + "0008", Check(cache.GenerateVoucherNumber(code)).ReturnValue);

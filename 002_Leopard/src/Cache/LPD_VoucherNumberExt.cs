@@ -103,6 +103,8 @@ namespace Leopard.Cache
                                 ret = LeopardFactory.GetLeopardImpl().PickCurrentValue(null, voucherNumberItem.SequenceCode);
                             else
                                 ret = LeopardFactory.GetLeopardImpl().GetCurrentValue(voucherNumberItem.SequenceCode);
+                            if (ret.IsUnSuccess())
+                                return null;
 
                             value = ret.GetIntValue();
 

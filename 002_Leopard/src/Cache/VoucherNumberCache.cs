@@ -155,6 +155,8 @@ namespace Leopard.Cache
                 return ret.ReturnError(string.Format("凭证编号[{0:S}]", VoucherNumberCode));
 
             ret.ReturnValue = lpdVoucherNumberExt.GenerateVoucherNumber(Values);
+            if (ret.ReturnValue == null)
+                return ret.ReturnError(string.Format("生成凭证编号[{0:S}]失败", VoucherNumberCode));
 
             return ret.ReturnSuccess();
         }
@@ -184,6 +186,8 @@ namespace Leopard.Cache
                 return ret.ReturnError(string.Format("凭证编号[{0:S}]", VoucherNumberCode));
 
             ret.ReturnValue = lpdVoucherNumberExt.GetCurrentVoucherNumber(Values);
+            if (ret.ReturnValue == null)
+                return ret.ReturnError(string.Format("取当前凭证编号[{0:S}]失败", VoucherNumberCode));
 
             return ret.ReturnSuccess();
         }
