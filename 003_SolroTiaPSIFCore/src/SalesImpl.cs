@@ -1408,6 +1408,48 @@ namespace SolroTia.PSIF.Core
                     return ret.ReturnError(lr, "更新销售出库单状态失败");
                 }
 
+                //预收款处理：退回预收款单余额，删除核销记录
+                if (bill.ImprestAmount > 0)
+                {
+                    EntityQueryer eqReceiptItem = new EntityQueryer("FNC_ReceiptItem");
+                    eqReceiptItem.AddFilter("BillID", BillID);
+                    lr = eqReceiptItem.Query();
+                    if (lr.IsUnSuccess())
+                    {
+                        tw.Rollback();
+                        return ret.ReturnError(lr, "查询收款单明细失败");
+                    }
+
+                    foreach (FNC_ReceiptItem fri in eqReceiptItem.EntityList)
+                    {
+                        FNC_Receipt fr = new FNC_Receipt();
+                        fr.ReceiptID = fri.ReceiptID;
+                        lr = fr.x.SelectByIdentity(tw);
+                        if (lr.IsUnSuccess())
+                        {
+                            tw.Rollback();
+                            return ret.ReturnError(lr, "查询预收款单失败");
+                        }
+                        if (fr.ReceiptType != (int)ReceiptTypeDefine.Imprest) continue;
+
+                        fr.Balance += fri.Amount;
+                        lr = fr.x.UpdateByIdentity(tw);
+                        if (lr.IsUnSuccess())
+                        {
+                            tw.Rollback();
+                            return ret.ReturnError(lr, "更新预收款单余额失败");
+                        }
+
+                        string sql = string.Format("delete from FNC_ReceiptItem where DomainID={0:D} and ReceiptID={1:D} and BillID={2:D}", LeopardFactory.GetDomainID(), fr.ReceiptID, BillID);
+                        lr = tw.ExecuteNonQuery(sql);
+                        if (lr.IsUnSuccess())
+                        {
+                            tw.Rollback();
+                            return ret.ReturnError(lr, "删除收款单明细失败");
+                        }
+                    }
+                }
+
                 if (bill.AccountID > 0)
                 {
                     if (bill.TotalPointValue > 0)

@@ -70,11 +70,12 @@ namespace SolroTia.Tests
             return account.Balance;
         }
 
-        /// <summary>销售出库单(一行明细)，金额 amount，未收 amount：提交生效(应收款记入客户)或暂存</summary>
-        SLS_Bill NewSalesBill(int customerID, double amount, int status = LeopardConstant.BILL_STATUS_EFFECTIVE)
+        /// <summary>销售出库单(一行明细)，金额 amount，未收 amount：提交生效(应收款记入客户)或暂存；可用一张预收款单作定金</summary>
+        SLS_Bill NewSalesBill(int customerID, double amount, int status = LeopardConstant.BILL_STATUS_EFFECTIVE, FNC_Receipt deposit = null)
         {
             SLS_Bill bill = new SLS_Bill { BillNo = NewCode("XS"), BillType = 3, BillDate = Today, WarehouseID = warehouse.WarehouseID, AccountID = customerID, OperatorID = op.OperatorID, StockDirection = "StockOut",
-                TotalQuantity = 1, TotalAmount = amount, TotalActualAmount = amount, BillAmount = amount, RemainClearAmount = amount, ClearExpireDate = Today, Status = status };
+                TotalQuantity = 1, TotalAmount = amount, TotalActualAmount = amount, BillAmount = amount, RemainClearAmount = amount, ClearExpireDate = Today, Status = status,
+                ImprestAmount = deposit == null ? 0 : deposit.Amount, ImprestBillNo = deposit == null ? null : deposit.ReceiptNo };
             ArrayList items = new ArrayList { new SLS_BillItem { ProductID = product.ProductID, ProductSpecID = spec.ProductSpecID, Quantity = 1, SalesPrice = amount, ActualPrice = amount, Amount = amount } };
             Check(status == LeopardConstant.BILL_STATUS_EFFECTIVE ? PSIFFactory.GetSalesImpl().SubmitBill(bill, items) : PSIFFactory.GetSalesImpl().SaveBill(bill, items));
             return ReadSalesBill(bill.BillNo);
@@ -208,6 +209,22 @@ namespace SolroTia.Tests
             // 再撤销：账户变动已撤销，整单回滚，单据不再加回
             Assert.True(impl.CancelReceipt(receiptID).IsUnSuccess());
             Assert.Equal(100.0, ReadSalesBill(bill.BillID).RemainClearAmount);
+        }
+
+        [Fact]
+        public void CancelledSalesBillGivesBackTheDepositItUsed()
+        {
+            CRM_Account customer = NewAccount(false);
+            FNC_Receipt deposit = NewReceipt(customer, 30, new ArrayList());
+            Check(impl.SubmitReceipt(deposit, new ArrayList()));
+            int depositID = CoreJobs.Int(ReceiptRow(deposit.ReceiptNo)["ReceiptID"]);
+            SLS_Bill bill = NewSalesBill(customer.AccountID, 100, LeopardConstant.BILL_STATUS_EFFECTIVE, deposit);
+            Assert.Equal(0.0, Convert.ToDouble(ReceiptRow(deposit.ReceiptNo)["Balance"]));
+            Assert.Equal(1, Check(impl.QueryReceiptItemList(depositID)).ReturnTable.Rows.Count);
+
+            Check(PSIFFactory.GetSalesImpl().CancelBill(bill.BillID));
+            Assert.Equal(30.0, Convert.ToDouble(ReceiptRow(deposit.ReceiptNo)["Balance"]));
+            Assert.Equal(0, Check(impl.QueryReceiptItemList(depositID)).ReturnTable.Rows.Count);
         }
 
         [Fact]
