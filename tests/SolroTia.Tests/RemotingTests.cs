@@ -109,6 +109,19 @@ namespace SolroTia.Tests
             TestDatabase.Check(read.Select());
             Assert.Equal("远程字典", read.DictName);
 
+            // 长于报文头20位的会话标识(新会话的GUID)不挤乱其后的字段
+            LeopardRemotingServer server = LeopardRemotingServer.GetDefaultInstance();
+            string sessionID = server.SessionID;
+            server.SessionID = new LeopardRemotingSession().SessionID;
+            try
+            {
+                Assert.Equal(1, TestDatabase.Check(impl.QueryDictList(0, code, null, 0, 10)).ReturnTable.Rows.Count);
+            }
+            finally
+            {
+                server.SessionID = sessionID;
+            }
+
             LeopardReturn unknown = new LeopardRemotingRequest().Call("LeopardImpl", "NoSuchMethod");
             Assert.True(unknown.IsUnSuccess());
             Assert.Contains("NoSuchMethod", unknown.ReturnMessage);

@@ -38,8 +38,8 @@ namespace Leopard.Remoting
 
             byte[] bRequestContent = ContentEncoding.GetBytes(RequestContent);
             iBytes = bRequestContent.Length;
-            string sRequestHead = UserID.PadRight(FIX_USERID_LENGTH) +
-                SessionID.PadRight(FIX_SESSIONID_LENGTH) +
+            string sRequestHead = UserID.PadRight(FIX_USERID_LENGTH).Substring(0, FIX_USERID_LENGTH) +
+                SessionID.PadRight(FIX_SESSIONID_LENGTH).Substring(0, FIX_SESSIONID_LENGTH) +
                 FormatType.ToString().PadRight(FIX_FORMAT_LENGTH) +
                 ContentEncoding.BodyName.PadRight(FIX_ENCODING_LENGTH) +
                 iBytes.ToString().PadLeft(FIX_BYTES_LENGTH);

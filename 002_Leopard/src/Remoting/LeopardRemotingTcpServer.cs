@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -90,12 +91,20 @@ namespace Leopard.Remoting
                 string sessionID = headText.Substring(FIX_USERID_LENGTH, FIX_SESSIONID_LENGTH).Trim();
                 string format = headText.Substring(FIX_USERID_LENGTH + FIX_SESSIONID_LENGTH, FIX_FORMAT_LENGTH).Trim();
                 string encodingName = headText.Substring(FIX_HEAD_LENGTH - FIX_BYTES_LENGTH - FIX_ENCODING_LENGTH, FIX_ENCODING_LENGTH).Trim();
-                byte[] body = new byte[Convert.ToInt32(headText.Substring(FIX_HEAD_LENGTH - FIX_BYTES_LENGTH).Trim())];
-                if (!ReadFully(stream, body)) return;
+                //报文内容按到达的字节读入，不按报文头声称的字节数预先分配
+                int bodyLength = Convert.ToInt32(headText.Substring(FIX_HEAD_LENGTH - FIX_BYTES_LENGTH).Trim());
+                MemoryStream body = new MemoryStream();
+                byte[] buffer = new byte[8192];
+                while (body.Length < bodyLength)
+                {
+                    int n = stream.Read(buffer, 0, (int)Math.Min(buffer.Length, bodyLength - body.Length));
+                    if (n == 0) return;
+                    body.Write(buffer, 0, n);
+                }
 
                 Encoding encoding = encodingName.ToLower() == "utf-8" ? Encoding.UTF8 : Encoding.Default;
                 ELeopardRemotingCallFormatType formatType = format.ToLower() == "xml" ? ELeopardRemotingCallFormatType.Xml : ELeopardRemotingCallFormatType.Json;
-                string response = RemotingServiceManager.Current.Process(formatType, sessionID, encoding, encoding.GetString(body));
+                string response = RemotingServiceManager.Current.Process(formatType, sessionID, encoding, encoding.GetString(body.ToArray()));
 
                 byte[] responseBody = encoding.GetBytes(response);
                 string responseHead = userID +
