@@ -282,10 +282,11 @@ namespace Leopard.Data
         /// <summary>
         /// 获取SQLite实例
         /// </summary>
-        public static void GetSQLiteInstance(string DatabaseFilePath)
+        public static DatabaseManager GetSQLiteInstance(string DatabaseFilePath)
         {
             SQLiteDatabaseManager SQLiteManager = new SQLiteDatabaseManager("SQLite");
             SQLiteManager.SetConnectionInfo(DatabaseFilePath);
+            return (SQLiteManager);
         }
         /// <summary>
         /// 生成Access实例
@@ -301,10 +302,11 @@ namespace Leopard.Data
         /// <summary>
         /// 获取Access实例
         /// </summary>
-        public static void GetAccessInstance(string DatabaseFilePath)
+        public static DatabaseManager GetAccessInstance(string DatabaseFilePath)
         {
             AccessDatabaseManager AccessManager = new AccessDatabaseManager("Access");
             AccessManager.SetConnectionInfo(DatabaseFilePath);
+            return (AccessManager);
         }
     }
 }
