@@ -253,7 +253,7 @@ def upload_img(query, body, port):
 
 
 def getbyfilter(query, body):
-    status = int(body.get("status", body.get("Status", 0)) or 0)
+    status = int(body.get("status", 0) or 0)
     begin, end = body.get("begintime", 0), body.get("endtime", 2 ** 62)
     return {"order_list": [o for o in state["orders"].values()
                            if (status == 0 or o["order_status"] == status)

@@ -436,6 +436,35 @@ namespace SolroTia.Tests
             return false;
         }
 
+        /// <summary>微信上的订单(各字段齐全)</summary>
+        static JObject Order(string id, int status)
+        {
+            JObject order = new JObject(new JProperty("order_id", id), new JProperty("order_status", status),
+                new JProperty("order_create_time", DateTimeUtil.GetJavaTicksFromDateTime(DateTime.Now) / 1000));
+            foreach (string name in ("order_total_price order_express_price buyer_openid buyer_nick receiver_name receiver_province receiver_city receiver_address " +
+                "receiver_mobile receiver_phone product_id product_name product_price product_sku product_count product_img delivery_id delivery_company trans_id").Split(' '))
+                order[name] = 1;
+            return order;
+        }
+
+        [Fact]
+        public void OrdersAreReadFromWeiXinByStatus()
+        {
+            // 微信访问类在本进程直连微信替身
+            LeopardConfigs.WriteClientConfigValue("WeiXin", "ApiBaseUrl", "http://127.0.0.1:" + StandIn.Port);
+            LeopardConfigs.WriteClientConfigValue("WeiXin", "AppID", "wxstandin");
+            LeopardConfigs.WriteClientConfigValue("WeiXin", "AppSecret", "standinsecret");
+            Check(WeiXinFactory.GetWeiXinCommonCache().LoadCache());
+            string delivered = NewCode("o"), closed = NewCode("o");
+            StandIn.Call("/admin/load", new JObject(new JProperty("orders", new JArray(Order(delivered, 3), Order(closed, 5)))).ToString());
+
+            ArrayList orders = new ArrayList();
+            Check(WeiXinFactory.GetWeiXinMerchantAccess().GetOrderByFilter(DateTime.Now.AddHours(-1), DateTime.Now.AddHours(1), 3, orders));
+            string[] ids = orders.Cast<WX_Order>().Select(o => o.WeiXinOrderID).ToArray();
+            Assert.Contains(delivered, ids);
+            Assert.DoesNotContain(closed, ids);
+        }
+
         [Fact]
         public void MessageClientHandsServerMessageToObserversAndCloses()
         {

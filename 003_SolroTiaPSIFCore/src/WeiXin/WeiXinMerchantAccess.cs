@@ -864,7 +864,7 @@ namespace SolroTia.PSIF.Core.WeiXin
             long lBeginTimeStamp = DateTimeUtil.GetJavaTicksFromDateTime(BeginTime);
             long lEndTimeStamp = DateTimeUtil.GetJavaTicksFromDateTime(EndTime);
 
-            JObject objTemp = new JObject(new JProperty("Status", Status), new JProperty("begintime", lBeginTimeStamp / 1000), new JProperty("endtime", lEndTimeStamp / 1000));
+            JObject objTemp = new JObject(new JProperty("status", Status), new JProperty("begintime", lBeginTimeStamp / 1000), new JProperty("endtime", lEndTimeStamp / 1000));
             string strRequestContent = objTemp.ToString();
 
             string strUrl = WeiXinConstants.ApiBaseUrl + "/merchant/order/getbyfilter?access_token=ACCESS_TOKEN";
