@@ -1413,7 +1413,7 @@ namespace SolroTia.PSIF.Core
                 {
                     EntityQueryer eqReceiptItem = new EntityQueryer("FNC_ReceiptItem");
                     eqReceiptItem.AddFilter("BillID", BillID);
-                    lr = eqReceiptItem.Query();
+                    lr = eqReceiptItem.Query(tw);
                     if (lr.IsUnSuccess())
                     {
                         tw.Rollback();
